@@ -1,0 +1,12 @@
+using System;
+
+namespace Sage.DocumentManagement.Common
+{
+	/// <summary>Type-safe container for cypress users.</summary>
+	public class CypressUserListSecurity : CypressUserList
+	{
+		public CypressUserListSecurity()
+		{
+		}
+	}
+}

@@ -1,0 +1,25 @@
+namespace Sage.ServiceHost
+{
+  /// <summary>
+  /// This class provides a workstation-side representation of the
+  /// external "1-to-1" message board (always running out-of-process on the
+  /// server-side).
+  /// </summary>
+  /// <remarks>
+  /// <para><font color="red"><b>NOTE:</b> Do not add public methods to this
+  /// class; they will be exposed to remote clients.</font></para>
+  /// </remarks>
+  internal class ServerModeLocalMessageBoardProxy : MessageBoardProxyBase
+  {
+    #region Construction.
+
+    /// <summary>
+    /// Constructs an instance.
+    /// </summary>
+    public ServerModeLocalMessageBoardProxy()
+                  : base(new ServerModeLocalMessageBoardProxyPolicy(), false)
+    {}
+
+    #endregion
+  }
+}
