@@ -1,0 +1,127 @@
+-- Schema of the accounting-data stand-in (the tables of a data folder), applied by the Sage.Data.CRE
+-- stand-in when it creates the SQLite file of a data folder. Only the tables the stored procedures,
+-- the entity service and FormattingService read. Declared types decide the .NET type of a column
+-- read back: VARCHAR -> String, SMALLINT -> Int16, INT -> Int32, NUMERIC -> Decimal,
+-- BOOLEAN -> Boolean, DATETIME -> DateTime.
+
+-- Job cost (JC): jobs, extras, cost codes, categories, commitments and the JC controls.
+CREATE TABLE JC_JOB (
+    JOB VARCHAR(10) NOT NULL PRIMARY KEY,
+    DESCRIPTION VARCHAR(30));
+
+CREATE TABLE JC_EXTRA (
+    JOB VARCHAR(10) NOT NULL,
+    EXTRA VARCHAR(10) NOT NULL,
+    DESCRIPTION VARCHAR(30),
+    PRIMARY KEY (JOB, EXTRA));
+
+-- EXTRA is '' for a cost code of a job that does not track extras.
+CREATE TABLE JC_COST_CODE (
+    JOB VARCHAR(10) NOT NULL,
+    EXTRA VARCHAR(10) NOT NULL DEFAULT '',
+    COST_CODE VARCHAR(12) NOT NULL,
+    DESCRIPTION VARCHAR(30),
+    PRIMARY KEY (JOB, EXTRA, COST_CODE));
+
+CREATE TABLE JC_STANDARD_COST_CODE (
+    COST_CODE VARCHAR(12) NOT NULL PRIMARY KEY,
+    DESCRIPTION VARCHAR(30));
+
+CREATE TABLE JC_CATEGORY (
+    JOB VARCHAR(10) NOT NULL,
+    EXTRA VARCHAR(10) NOT NULL DEFAULT '',
+    COST_CODE VARCHAR(12) NOT NULL,
+    CATEGORY VARCHAR(3) NOT NULL,
+    DESCRIPTION VARCHAR(30),
+    PRIMARY KEY (JOB, EXTRA, COST_CODE, CATEGORY));
+
+CREATE TABLE JC_STANDARD_CATEGORY (
+    CATEGORY VARCHAR(3) NOT NULL PRIMARY KEY,
+    DESCRIPTION VARCHAR(30));
+
+CREATE TABLE JC_COMMITMENT (
+    JOB VARCHAR(10) NOT NULL,
+    COMMITMENT VARCHAR(10) NOT NULL,
+    DESCRIPTION VARCHAR(30),
+    PRIMARY KEY (JOB, COMMITMENT));
+
+-- One row. TRACK_EXTRAS: 2 = extras are tracked. USE_CATEGORIES: 1 = categories are used.
+CREATE TABLE JC_CONTROL (
+    TRACK_EXTRAS SMALLINT NOT NULL DEFAULT 0,
+    USE_CATEGORIES SMALLINT NOT NULL DEFAULT 0);
+
+-- Project jobs (PJ).
+CREATE TABLE PJ_JOB (
+    JOB VARCHAR(10) NOT NULL PRIMARY KEY,
+    DESCRIPTION VARCHAR(30));
+
+-- Equipment (EQ) cost codes.
+CREATE TABLE EQ_COST_CODE (
+    EQUIPMENT VARCHAR(10) NOT NULL,
+    COST_CODE VARCHAR(12) NOT NULL,
+    DESCRIPTION VARCHAR(30),
+    PRIMARY KEY (EQUIPMENT, COST_CODE));
+
+CREATE TABLE EQ_STANDARD_COST_CODE (
+    COST_CODE VARCHAR(12) NOT NULL PRIMARY KEY,
+    DESCRIPTION VARCHAR(30));
+
+-- Property management (PM): units, leases (LLRCMB: the lease's combined key), tenants.
+CREATE TABLE PM_UNIT (
+    PROP VARCHAR(10) NOT NULL,
+    UNIT VARCHAR(10) NOT NULL,
+    DESCRIPTION VARCHAR(30),
+    PRIMARY KEY (PROP, UNIT));
+
+CREATE TABLE PM_LEASE (
+    LLRCMB VARCHAR(30) NOT NULL PRIMARY KEY,
+    PROP VARCHAR(10) NOT NULL,
+    UNIT VARCHAR(10) NOT NULL,
+    LEASE VARCHAR(10) NOT NULL,
+    DESCRIPTION VARCHAR(30));
+
+CREATE TABLE PMN_TENANT_TENANT (
+    TENANT VARCHAR(10) NOT NULL PRIMARY KEY,
+    TNAME VARCHAR(30));
+
+CREATE TABLE PMN_TENANT_TENANT_LEASE (
+    TENID VARCHAR(10) NOT NULL,
+    LLRCMB VARCHAR(30) NOT NULL,
+    PRIMARY KEY (TENID, LLRCMB));
+
+-- Service management (SM) locations.
+CREATE TABLE SM_LOCATION (
+    ALIAS VARCHAR(15) NOT NULL PRIMARY KEY,
+    NAME VARCHAR(30));
+
+-- Accounts payable (AP): invoices (STATE: 0 None, 1 New, 2 Cleared, 3 Pending, 4 Paid, 5 Collected)
+-- and the AP controls (one row).
+CREATE TABLE AP_INVOICE (
+    VENDOR VARCHAR(10) NOT NULL,
+    INVOICE VARCHAR(15) NOT NULL,
+    STATE SMALLINT NOT NULL DEFAULT 1,
+    INVOICE_DATE DATETIME,
+    AMOUNT NUMERIC(12,2),
+    DESCRIPTION VARCHAR(30),
+    PRIMARY KEY (VENDOR, INVOICE));
+
+CREATE TABLE AP_CONTROL (
+    VERIFY_HISTORY BOOLEAN NOT NULL DEFAULT 0);
+
+-- Custom key fields (FormattingService): a field code's sections 1..n, each with its description and
+-- length (a section of length 0 is inactive); section 0 holds the description of the whole field.
+CREATE TABLE CUSTOM_FIELD (
+    FIELD_CODE INT NOT NULL,
+    SECTION INT NOT NULL,
+    DESCRIPTION VARCHAR(30),
+    LENGTH INT NOT NULL DEFAULT 0,
+    PRIMARY KEY (FIELD_CODE, SECTION));
+
+-- The list of values of a custom field, in SEQ order; the first entry is the field's default.
+CREATE TABLE CUSTOM_LIST (
+    FIELD_CODE INT NOT NULL,
+    SEQ INT NOT NULL,
+    DESCRIPTION VARCHAR(30),
+    PRIMARY KEY (FIELD_CODE, SEQ));
+
+PRAGMA user_version = 1;
