@@ -1,5 +1,6 @@
 // Stand-in for the inbox viewer control's event interface (AxCYPRESSINBOXLib.AxCypressInbox): the events the calling code
-// handles, each with its _DCypressInboxEvents_<Event>Event argument class and ...EventHandler delegate.#pragma warning disable 67 // declared for the hosts that handle them; the stand-in raises the ones its list and calls drive
+// handles, each with its _DCypressInboxEvents_<Event>Event argument class and ...EventHandler delegate.
+#pragma warning disable 67 // declared for the hosts that handle them; the stand-in raises the ones its list and calls drive
 namespace AxCYPRESSINBOXLib
 {
 	public partial class AxCypressInbox

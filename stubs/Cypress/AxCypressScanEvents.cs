@@ -1,5 +1,6 @@
 // Stand-in for the scan viewer control's event interface (AxCYPRESSSCANLib.AxCypressScan): the events the calling code
-// handles, each with its _DCypressScanEvents_<Event>Event argument class and ...EventHandler delegate.#pragma warning disable 67 // declared for the hosts that handle them; the stand-in raises the ones its list and calls drive
+// handles, each with its _DCypressScanEvents_<Event>Event argument class and ...EventHandler delegate.
+#pragma warning disable 67 // declared for the hosts that handle them; the stand-in raises the ones its list and calls drive
 namespace AxCYPRESSSCANLib
 {
 	public partial class AxCypressScan
