@@ -31,13 +31,15 @@ namespace Cypress.Viewers
 
 		public int NumDocumentsSelected(out object Count)
 		{
+			Settle();
 			Count = SelectedIds().Count;
 			return Success;
 		}
 
-		/// <summary>The index-th selected document (the active one first).</summary>
+		/// <summary>The index-th selected document.</summary>
 		public int GetSelectedDocument(int Index, out object DBName, out object DocID)
 		{
+			Settle();
 			List<int> ids = SelectedIds();
 			DBName = VaultName;
 			DocID = Index >= 0 && Index < ids.Count ? ids[Index] : 0;
@@ -52,7 +54,7 @@ namespace Cypress.Viewers
 				return NotAllowed;
 			if (Index < 0 || Index >= ids.Count)
 				return InvalidParam;
-			MoveTo(ids[Index]);
+			MoveTo(ids[Index], true);
 			return Success;
 		}
 

@@ -30,7 +30,7 @@ namespace Cypress.Viewers
 		VaultStore _store;
 		int _activeId;
 		int _page = 1;
-		bool _syncing, _pending, _toolbarVisible = true;
+		bool _syncing, _pending, _moving, _toolbarVisible = true;
 		string _creatorIndex;
 
 		protected StoreViewer(string clsid, string kind, bool multiSelect) : base(clsid)
@@ -102,7 +102,11 @@ namespace Cypress.Viewers
 
 		protected int ActiveId
 		{
-			get { return _activeId; }
+			get
+			{
+				Settle();
+				return _activeId;
+			}
 		}
 
 		protected int Page
@@ -198,16 +202,21 @@ namespace Cypress.Viewers
 			SelectionMoved();
 		}
 
-		/// <summary>Ids of the selected rows, active first.</summary>
+		/// <summary>Ids of the selected rows, in list order.</summary>
 		protected List<int> SelectedIds()
 		{
 			List<int> ids = new List<int>();
 			foreach (ListViewItem row in _list.Items)
 				if (row.Selected)
 					ids.Add((int)row.Tag);
-			if (ids.Remove(_activeId))
-				ids.Insert(0, _activeId);
 			return ids;
+		}
+
+		/// <summary>Brings the active item up to the list's selection (a list without a window raises no selection events).</summary>
+		protected void Settle()
+		{
+			if (!_syncing && !_pending)
+				SelectionMoved();
 		}
 
 		protected bool IsListed(int id)
@@ -218,22 +227,17 @@ namespace Cypress.Viewers
 			return false;
 		}
 
-		/// <summary>Selects the one row of id (none for 0) and makes it active, raising the change events.</summary>
-		protected void MoveTo(int id)
-		{
-			Select(id);
-			SelectionMoved();
-		}
-
-		void Select(int id)
+		/// <summary>Makes id active, raising the change events; unless keepSelection, its row becomes the only one selected.</summary>
+		protected void MoveTo(int id, bool keepSelection = false)
 		{
 			_syncing = true;
 			try
 			{
 				foreach (ListViewItem row in _list.Items)
 				{
-					row.Selected = (int)row.Tag == id;
-					if (row.Selected)
+					if (!keepSelection)
+						row.Selected = (int)row.Tag == id;
+					if ((int)row.Tag == id)
 						row.Focused = true;
 				}
 			}
@@ -241,6 +245,7 @@ namespace Cypress.Viewers
 			{
 				_syncing = false;
 			}
+			SelectionMoved();
 		}
 
 		void ListSelectionChanged()
@@ -259,27 +264,37 @@ namespace Cypress.Viewers
 
 		void SelectionMoved()
 		{
-			int id = 0;
-			ListViewItem focused = _list.FocusedItem;
-			if (focused != null && focused.Selected)
-				id = (int)focused.Tag;
-			else
-				foreach (ListViewItem row in _list.Items)
-					if (row.Selected)
-					{
-						id = (int)row.Tag;
-						break;
-					}
-			if (id == _activeId)
+			if (_moving)
 				return;
-			if (_activeId != 0 && IsListed(_activeId) && !RaiseBeforeChange(VaultName, _activeId))
+			_moving = true;
+			try
 			{
-				Select(_activeId);
-				return;
+				int id = 0;
+				ListViewItem focused = _list.FocusedItem;
+				if (focused != null && focused.Selected)
+					id = (int)focused.Tag;
+				else
+					foreach (ListViewItem row in _list.Items)
+						if (row.Selected)
+						{
+							id = (int)row.Tag;
+							break;
+						}
+				if (id == _activeId)
+					return;
+				if (_activeId != 0 && IsListed(_activeId) && !RaiseBeforeChange(VaultName, _activeId))
+				{
+					MoveTo(_activeId);
+					return;
+				}
+				_activeId = id;
+				_page = 1;
+				RaiseAfterChange(VaultName, id);
 			}
-			_activeId = id;
-			_page = 1;
-			RaiseAfterChange(VaultName, id);
+			finally
+			{
+				_moving = false;
+			}
 		}
 
 		/// <summary>Raises the viewer's before-change event; false when a handler cancels.</summary>
