@@ -54,15 +54,26 @@ namespace Cypress.DVA
 			VaultStore store = Store(null);
 			XmlDocument import = new XmlDocument();
 			import.Load(LocalPath(xmlFile));
-			XmlDocument settings = store.LoadSettings();
 			List<string> log = new List<string>();
+			store.ChangeSettings(settings => Import(store, settings, import, importType, log));
+			if (!string.IsNullOrEmpty(logFile))
+			{
+				string path = LocalPath(logFile);
+				if (!Path.IsPathRooted(path))
+					path = Path.Combine(store.Folder, path);
+				File.AppendAllText(path, string.Join(Environment.NewLine, log.ToArray()) + Environment.NewLine);
+			}
+		}
+
+		static void Import(VaultStore store, XmlDocument settings, XmlDocument import, int importType, List<string> log)
+		{
 			foreach (XmlElement list in import.DocumentElement.ChildNodes.Elements())
 			{
 				switch (list.Name)
 				{
 					case "index_list":
 					case "role_list":
-						foreach (XmlElement obj in list.SelectNodes(list.Name == "index_list" ? "index" : "role"))
+						foreach (XmlElement obj in list.SelectNodes(list.Name == "index_list" ? "index" : "role").Elements())
 							ImportObject(settings, list.Name, obj, importType, log);
 						break;
 					case "parameter_list":
@@ -77,14 +88,6 @@ namespace Cypress.DVA
 							RenameObject(store, settings, obj, log);
 						break;
 				}
-			}
-			store.SaveSettings(settings);
-			if (!string.IsNullOrEmpty(logFile))
-			{
-				string path = LocalPath(logFile);
-				if (!Path.IsPathRooted(path))
-					path = Path.Combine(store.Folder, path);
-				File.AppendAllText(path, string.Join(Environment.NewLine, log.ToArray()) + Environment.NewLine);
 			}
 		}
 

@@ -148,52 +148,65 @@ namespace Cypress
 
 		public XmlDocument LoadSettings()
 		{
-			lock (_sync)
-				return Load(SettingsFile);
+			return Load(SettingsFile);
 		}
 
-		public void SaveSettings(XmlDocument settings)
+		/// <summary>Reads, changes and writes settings.xml, one writer at a time.</summary>
+		public void ChangeSettings(Action<XmlDocument> change)
 		{
-			lock (_sync)
-				settings.Save(SettingsFile);
+			Update(SettingsFile, doc => { change(doc); return true; });
 		}
 
 		/// <summary>Reads documents.xml.</summary>
 		public T Read<T>(Func<XmlDocument, T> read)
 		{
-			lock (_sync)
-				return read(Load(ItemsFile));
+			return read(Load(ItemsFile));
 		}
 
-		/// <summary>Reads, changes and writes documents.xml under an exclusive open, so other processes wait.</summary>
+		/// <summary>Reads, changes and writes documents.xml, one writer at a time (across processes too).</summary>
 		public T Change<T>(Func<XmlDocument, T> change)
+		{
+			return Update(ItemsFile, change);
+		}
+
+		/// <summary>
+		/// Writers take &lt;file&gt;.lock (created exclusively, removed on close; one older than 30 seconds is
+		/// left over from an ended process and is broken) and replace the file in one rename, so readers
+		/// never see a half-written file.
+		/// </summary>
+		static T Update<T>(string file, Func<XmlDocument, T> change)
 		{
 			lock (_sync)
 			{
-				for (int attempt = 0; ; attempt++)
+				string lockFile = file + ".lock";
+				FileStream held = null;
+				while (held == null)
 				{
-					FileStream fs;
 					try
 					{
-						fs = new FileStream(ItemsFile, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+						held = new FileStream(lockFile, FileMode.CreateNew, FileAccess.Write, FileShare.None, 1, FileOptions.DeleteOnClose);
 					}
 					catch (IOException)
 					{
-						if (attempt > 100)
-							throw;
-						Thread.Sleep(50);
-						continue;
+						try
+						{
+							if (File.GetLastWriteTime(lockFile) < DateTime.Now.AddSeconds(-30))
+								File.Delete(lockFile);
+						}
+						catch (IOException)
+						{
+						}
+						Thread.Sleep(20);
 					}
-					using (fs)
-					{
-						XmlDocument doc = new XmlDocument();
-						doc.Load(fs);
-						T result = change(doc);
-						fs.SetLength(0);
-						fs.Position = 0;
-						doc.Save(fs);
-						return result;
-					}
+				}
+				using (held)
+				{
+					XmlDocument doc = Load(file);
+					T result = change(doc);
+					string temp = file + ".new";
+					doc.Save(temp);
+					File.Replace(temp, file, null);
+					return result;
 				}
 			}
 		}
@@ -205,7 +218,7 @@ namespace Cypress
 				try
 				{
 					XmlDocument doc = new XmlDocument();
-					using (FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+					using (FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
 						doc.Load(fs);
 					return doc;
 				}
@@ -213,7 +226,7 @@ namespace Cypress
 				{
 					if (attempt > 100)
 						throw;
-					Thread.Sleep(50);
+					Thread.Sleep(20);
 				}
 			}
 		}
