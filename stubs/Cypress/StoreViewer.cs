@@ -326,16 +326,16 @@ namespace Cypress.Viewers
 
 		#region Store access
 
-		/// <summary>Runs work on the named vault of this viewer's server; store errors become return codes.</summary>
+		/// <summary>Runs work on the viewer's vault (vault names it, or is empty); store errors become return codes.</summary>
 		private protected int Call(string vault, Func<VaultStore, int> work)
 		{
 			if (_store == null)
 				return NotAllowed;
+			if (!string.IsNullOrEmpty(vault) && !string.Equals(vault, _store.Name, StringComparison.OrdinalIgnoreCase))
+				return InvalidParam;
 			try
 			{
-				VaultStore store = string.IsNullOrEmpty(vault) || string.Equals(vault, _store.Name, StringComparison.OrdinalIgnoreCase)
-					? _store : VaultStore.Connect(vault + "@localhost");
-				return work(store);
+				return work(_store);
 			}
 			catch (COMException e)
 			{
@@ -344,7 +344,6 @@ namespace Cypress.Viewers
 					case DvaErrors.RecordNotFound: return RecordNotFound;
 					case DvaErrors.StampNotFound: return StampNotFound;
 					case DvaErrors.Locked: return AccessDenied;
-					case DvaErrors.ConnectRefused: return InvalidParam;
 					default: return DatabaseError;
 				}
 			}

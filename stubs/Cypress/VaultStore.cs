@@ -34,14 +34,16 @@
 //       <role name="DMUser"/>
 //       <lock owner="user@host:pid" since="2024-03-01T10:20:00"/>
 //     </document>
-//     <batch id="1" name="Batch 1" queue="Default" status="0" created="..." creator="..." pages="3">
+//     <batch id="1" name="Batch 1" queue="Default" created="..." creator="..." pages="3">
 //       (same children as a document)
 //     </batch>
 //   </vault>
 //   Every attribute but id may be left out when seeding (created: file time, creator: "", pages: 1).
 //   An index may hold several values: one <index> element per value. Times are local, ISO 8601.
 //   A document with an ExpirationTime index (OLE date) in the past is left out of queries unless
-//   ShowExpiredDoc is set.
+//   ShowExpiredDoc is set. A lock whose owner process on this machine has ended no longer counts.
+//   Releasing a batch in the scan viewer turns it into a new document. Writers take <file>.lock and
+//   replace the file in one rename; edit the files by hand only while no program is writing.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
