@@ -317,7 +317,7 @@ namespace Cypress.Viewers
 
 		protected int Request(string request)
 		{
-			if (_store == null || _activeId == 0)
+			if (_store == null || ActiveId == 0)
 				return NotAllowed;
 			return Allowed(RaiseRequest(request)) ? Success : Canceled;
 		}
@@ -426,12 +426,13 @@ namespace Cypress.Viewers
 		/// <summary>Shows page (1-based) of the active item.</summary>
 		protected int JumpTo(int page)
 		{
-			if (_activeId == 0)
+			int id = ActiveId;
+			if (id == 0)
 				return NotAllowed;
-			if (page < 1 || page > Pages(_activeId))
+			if (page < 1 || page > Pages(id))
 				return InvalidParam;
 			_page = page;
-			RaiseAfterPageChange(VaultName, _activeId, page);
+			RaiseAfterPageChange(VaultName, id, page);
 			return Success;
 		}
 
