@@ -4,3 +4,10 @@ set -euo pipefail
 cd "$(dirname "$0")"
 # task rights read by the DefaultSecurityManager stand-in (stubs/Sage.Framework/ApplicationServices.cs)
 install -D -m 644 stubs/Sage.Framework/TaskRights.xml /usr/share/Sage/ApplicationServices/TaskRights.xml
+# service host (006): type registry and settings, each mode folder's remoting settings, the mode routing catalogs
+install -D -m 644 006_SageServiceHost/data/TypeRegistry.xml /usr/share/Sage/ServiceHost/TypeRegistry.xml
+install -D -m 644 006_SageServiceHost/data/ServiceHostSettings.xml /usr/share/Sage/ServiceHost/ServiceHostSettings.xml
+install -D -m 644 006_SageServiceHost/data/ServerMode/RemoteHost.xml /usr/share/Sage/ServiceHost/ServerMode/RemoteHost.xml
+install -D -m 644 006_SageServiceHost/data/WorkstationMode/RemoteHost.xml /usr/share/Sage/ServiceHost/WorkstationMode/RemoteHost.xml
+install -D -m 644 006_SageServiceHost/data/RoutingCatalogs/ServerMode/ServiceHost.xml /usr/share/Sage/Messaging/RoutingCatalogs/Sage.ServiceHost.Host/ServerMode/ServiceHost.xml
+install -D -m 644 006_SageServiceHost/data/RoutingCatalogs/WorkstationMode/ServiceHost.xml /usr/share/Sage/Messaging/RoutingCatalogs/Sage.ServiceHost.Host/WorkstationMode/ServiceHost.xml

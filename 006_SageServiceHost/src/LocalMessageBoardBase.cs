@@ -6,7 +6,6 @@ using Sage.Messaging;
 using Sage.Threading;
 using Sage.Diagnostics;
 using Sage.ServiceHost;
-using Sage.ServiceHost.Interfaces;
 
 
 namespace Sage.ServiceHost

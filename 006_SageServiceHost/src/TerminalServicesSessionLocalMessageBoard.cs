@@ -2,7 +2,6 @@ namespace Sage.ServiceHost
 {
 	using Sage.Messaging;
 	using Sage.Diagnostics;
-	using Sage.Platform.Configuration;
 
 	/// <summary>
 	/// Message board serving a single Terminal Services session.

@@ -8,7 +8,6 @@ namespace Sage.ServiceHost
 	using System.Threading;
 	using Sage.Messaging;
 	using Sage.Diagnostics;
-	using Sage.Platform.Configuration;
 
 	/// <summary>
 	/// Local message board for workstation mode that also manages one message board per Terminal Services session.
