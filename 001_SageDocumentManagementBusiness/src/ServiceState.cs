@@ -26,6 +26,13 @@ namespace Sage.DocumentManagement.Business
         /// </summary>
         private static readonly HybridDictionary s_globalValues;
 
+        /// <summary>
+        /// Dictionaries of the other shared scopes (Account, Persistent, SessionScope)
+        /// </summary>
+        private static readonly HybridDictionary s_accountValues = new HybridDictionary();
+        private static readonly HybridDictionary s_persistentValues = new HybridDictionary();
+        private static readonly HybridDictionary s_sessionValues = new HybridDictionary();
+
 
         #endregion
 
@@ -59,6 +66,11 @@ namespace Sage.DocumentManagement.Business
         /// other instances of the service.
         /// </summary>
         private readonly HybridDictionary _localValues = new HybridDictionary();
+
+        /// <summary>
+        /// Dictionary of the request this service state carries to a target.
+        /// </summary>
+        private readonly HybridDictionary _requestValues = new HybridDictionary();
 
         #endregion
 
@@ -127,23 +139,7 @@ namespace Sage.DocumentManagement.Business
             // Assume the key is not present
             bool containsKey = false;
 
-            lock (_localValues.SyncRoot)
-            {
-                containsKey = _localValues.Contains(key);
-            }
-
-            if (!(containsKey))
-            {
-                // Find out if the key is not in both the global local
-                // dictionarys.  It is not enough to just look at the 
-                // keys returned from GetListWithKey since that function
-                // first searches the local dictionary.  We have to search 
-                // both dictionarys for the key to be sure it is not in both.
-                lock (s_globalValues.SyncRoot)
-                {
-                    containsKey = s_globalValues.Contains(key);
-                }
-            }
+            containsKey = (GetListWithKey(key) != null);
 
             return containsKey;
         }
@@ -170,19 +166,10 @@ namespace Sage.DocumentManagement.Business
             // Assume the key is not present
             bool containsKey = false;
 
-            if (scope == ServiceStateScope.Local)
+            IDictionary list = GetList(scope);
+            lock (((ICollection)list).SyncRoot)
             {
-                lock (_localValues.SyncRoot)
-                {
-                    containsKey = _localValues.Contains(key);
-                }
-            }
-            else
-            {
-                lock (s_globalValues.SyncRoot)
-                {
-                    containsKey = s_globalValues.Contains(key);
-                }
+                containsKey = list.Contains(key);
             }
 
             return containsKey;
@@ -206,21 +193,11 @@ namespace Sage.DocumentManagement.Business
             // Validate the request, throws exception if it is fails
             ValidateInsertParameters(key, newValue, scope);
 
-            if (scope == ServiceStateScope.Local)
+            // Add the value
+            IDictionary list = GetList(scope);
+            lock (((ICollection)list).SyncRoot)
             {
-                // Add the value
-                lock (_localValues.SyncRoot)
-                {
-                    _localValues.Add(key, newValue);
-                }
-            }
-            else
-            {
-                // Add the value
-				lock (s_globalValues.SyncRoot)
-                {
-                    s_globalValues.Add(key, newValue);
-                }
+                list.Add(key, newValue);
             }
         }
 
@@ -395,9 +372,13 @@ namespace Sage.DocumentManagement.Business
             {
                 ClearLocal();
             }
-            else
+            else if (scope == ServiceStateScope.Global)
             {
                 ClearGlobal();
+            }
+            else
+            {
+                ClearList(GetList(scope));
             }
         }
 
@@ -422,6 +403,27 @@ namespace Sage.DocumentManagement.Business
                 }
 
                 _localValues.Clear();
+            }
+        }
+
+
+        /// <summary>
+        /// Clear one dictionary, disposing the values that are disposable
+        /// </summary>
+        private static void ClearList(IDictionary list)
+        {
+            lock (((ICollection)list).SyncRoot)
+            {
+                foreach (DictionaryEntry entry in list)
+                {
+                    IDisposable disposableObject = entry.Value as IDisposable;
+                    if (disposableObject != null)
+                    {
+                        disposableObject.Dispose();
+                    }
+                }
+
+                list.Clear();
             }
         }
 
@@ -690,6 +692,22 @@ namespace Sage.DocumentManagement.Business
             {
                 list = s_globalValues;
             }
+            else if (scope == ServiceStateScope.RequestScope)
+            {
+                list = _requestValues;
+            }
+            else if (scope == ServiceStateScope.Account)
+            {
+                list = s_accountValues;
+            }
+            else if (scope == ServiceStateScope.SessionScope)
+            {
+                list = s_sessionValues;
+            }
+            else if (scope == ServiceStateScope.Persistent)
+            {
+                list = s_persistentValues;
+            }
 
             return list;
         }
@@ -706,31 +724,20 @@ namespace Sage.DocumentManagement.Business
         /// </returns>
         private IDictionary GetListWithKey(string key)
         {
-            IDictionary list;
-
-            if (_localValues.Contains(key))
+            // The instance's own dictionaries first, then the shared ones
+            foreach (IDictionary list in new IDictionary[] { _localValues, _requestValues, s_sessionValues, s_accountValues, s_globalValues, s_persistentValues })
             {
-                // Found key is in local list
-                list = _localValues;
-            }
-            else
-            {
-                lock (s_globalValues.SyncRoot)
+                lock (((ICollection)list).SyncRoot)
                 {
-                    if (s_globalValues.Contains(key))
+                    if (list.Contains(key))
                     {
-                        // Found key is in global list
-                        list = s_globalValues;
-                    }
-                    else
-                    {
-                        // Key not in either list
-                        list = null;
+                        return list;
                     }
                 }
             }
 
-            return list;
+            // Key not in any list
+            return null;
         }
         #endregion
     }
