@@ -1,7 +1,5 @@
 using System;
 
-using Sage.ConfigMediator;
-using BrideDex.DVWrapper.Xml.Xsd;
 using Sage.Diagnostics;
 using Sage.DocumentManagement.Common;
 using Sage.Business.CRE.Entities.PayableInvoices;

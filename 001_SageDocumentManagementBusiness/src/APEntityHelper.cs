@@ -8,9 +8,7 @@ using Sage.Business.AOF;
 using InvoiceTable = Sage.Business.CRE.Entities.PayableInvoices.InvoiceTable;
 using EntityOperations = Sage.Business.CRE.Entities.PayableInvoices.EntityOperations;
 using EntityOperationsParameters = Sage.Business.CRE.Entities.PayableInvoices.EntityOperations.EntityOperationsParameters;
-using Sage.Data.AOF;
 using Sage.Data.CRE;
-using Sage.Presentation.CRE;
 using Sage.Data.CRE.Transactional;
 
 using Sage.DocumentManagement.Common;

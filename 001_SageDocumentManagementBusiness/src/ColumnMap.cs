@@ -2,7 +2,6 @@ using System.Collections;
 using System.Data;
 
 using Sage.Data.CRE;
-using Sage.Patterns;
 using Sage.Xml;
 using Sage.DocumentManagement.Common;
 using System.Xml;

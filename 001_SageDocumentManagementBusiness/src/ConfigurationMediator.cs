@@ -9,7 +9,6 @@ using Sage.DocumentManagement.Common;
 using Sage.DocumentManagement.Data;
 using Sage.DocumentManagement.Interfaces;
 using Sage.Messaging;
-using Sage.Patterns;
 using Sage.Xml;
 using System.Collections.Generic;
 

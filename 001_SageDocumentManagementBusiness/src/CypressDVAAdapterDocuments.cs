@@ -396,10 +396,10 @@ namespace Sage.DocumentManagement.Business
 				case Index.IndexDisplayType.Date:
 				case Index.IndexDisplayType.Checkbox:
 
-					return DVIndexType.Integer;
+					return DVIndexType.Numeric;
 
 				default:
-					return DVIndexType.Character;
+					return DVIndexType.Text;
 			}
 		}
 		#endregion
@@ -413,12 +413,10 @@ namespace Sage.DocumentManagement.Business
 
 			switch (compOp)
 			{
-				case ComparisonOperatorEnum.Equals:
-				case ComparisonOperatorEnum.Equal:
+				case ComparisonOperatorEnum.Is:
 					return (valInDV == compValue);
 
-				case ComparisonOperatorEnum.NotEqual1:
-				case ComparisonOperatorEnum.NotEqual2:
+				case ComparisonOperatorEnum.IsNot:
 					return (valInDV != compValue);
 
 				default:
@@ -485,26 +483,22 @@ namespace Sage.DocumentManagement.Business
 
 			switch (compOp)
 			{
-				case ComparisonOperatorEnum.Equals:
-				case ComparisonOperatorEnum.Equal:
+				case ComparisonOperatorEnum.Is:
 					return (dblVal == compValueAsDouble);
 
-				case ComparisonOperatorEnum.NotEqual1:
-				case ComparisonOperatorEnum.NotEqual2:
+				case ComparisonOperatorEnum.IsNot:
 					return (dblVal != compValueAsDouble);
 
-				case ComparisonOperatorEnum.GreaterThan1:
-				case ComparisonOperatorEnum.GreaterThan2:
+				case ComparisonOperatorEnum.IsGreaterThan:
 					return (dblVal > compValueAsDouble);
 
-				case ComparisonOperatorEnum.GreaterThanOrEqualTo:
+				case ComparisonOperatorEnum.IsGreaterThanOrEqualTo:
 					return (dblVal >= compValueAsDouble);
 
-				case ComparisonOperatorEnum.LessThan1:
-				case ComparisonOperatorEnum.LessThan2:
+				case ComparisonOperatorEnum.IsLessThan:
 					return (dblVal < compValueAsDouble);
 
-				case ComparisonOperatorEnum.LessThanOrEqualTo:
+				case ComparisonOperatorEnum.IsLessThanOrEqualTo:
 					return (dblVal <= compValueAsDouble);
 					
 				default:
@@ -584,7 +578,7 @@ namespace Sage.DocumentManagement.Business
 
 							switch (cypType)
 							{
-								case DVIndexType.Integer:
+								case DVIndexType.Numeric:
 									bCurrResult = CompareValueForNumericIdx(
 										cond.ComparisonOperator, idxVal, cond.ComparisonValue,
 										cond.ComparisonIndex.DisplayType);

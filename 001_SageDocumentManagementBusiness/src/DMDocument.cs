@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using Sage.DocumentManagement.Business;
 using Sage.Data.CRE;
-using Sage.DocumentManagement.Common.Languages;
 
 namespace Sage.DocumentManagement.Business
 {
@@ -173,7 +172,7 @@ namespace Sage.DocumentManagement.Business
         {
             get
             {
-                return (_DocAdapter.GetCypressAdapter().GetControlType() == CypressAdapter.CypressControlTypes.Scan) ? CypressDocType.Scan : CypressDocType.File;
+                return (_DocAdapter.GetCypressAdapter().GetControlType() == CypressAdapter.CypressControlTypes.Scan) ? CypressDocType.Batch : CypressDocType.Document;
             }
         }
 
@@ -190,7 +189,7 @@ namespace Sage.DocumentManagement.Business
             if (_UnderlyingDataHasChanged())
             { 
                 _IsClassified = true;
-                if (StampExists(StampTypes.ReceivedStamp))
+                if (StampExists(StampTypes.Received))
                     _IsReceivedStamped = true;
             }
             
@@ -283,9 +282,9 @@ namespace Sage.DocumentManagement.Business
         {
             string StampId = "";
             if (_IsClassified)
-                StampId = (StampType == StampTypes.CodingStamp) ? _CodingStampId : _ReceivedStampId;
+                StampId = (StampType == StampTypes.Coding) ? _CodingStampId : _ReceivedStampId;
             else if (_DocType != null)
-                StampId = (StampType == StampTypes.CodingStamp) ? _DocType.CodingStampId : _DocType.ReceivedStampId;
+                StampId = (StampType == StampTypes.Coding) ? _DocType.CodingStampId : _DocType.ReceivedStampId;
             return StampId;
         }
 
@@ -409,7 +408,7 @@ namespace Sage.DocumentManagement.Business
 
                         _IsClassified = true;
 
-                        if (StampExists(StampTypes.ReceivedStamp))
+                        if (StampExists(StampTypes.Received))
                             _IsReceivedStamped = true;
 
                         DialogResult res = _ResolveUnderlyingDataChangeConflict();
@@ -437,7 +436,7 @@ namespace Sage.DocumentManagement.Business
 
                     _LastSavedDocType = _DocType;
                     _IsClassified = true;
-                    if (StampExists(StampTypes.ReceivedStamp))
+                    if (StampExists(StampTypes.Received))
                         _IsReceivedStamped = true;
                 }
             }
@@ -633,8 +632,8 @@ namespace Sage.DocumentManagement.Business
             else
                 _IdxsCurrUI = (DMIndexes)_IdxsLastSaved.Clone();
             _DocType = _LastSavedDocType;
-            _CodingStampId = DMDocumentHelper.GetStampIdFromIndexes(StampTypes.CodingStamp, _IdxsCurrUI);
-            _ReceivedStampId = DMDocumentHelper.GetStampIdFromIndexes(StampTypes.ReceivedStamp, _IdxsCurrUI);
+            _CodingStampId = DMDocumentHelper.GetStampIdFromIndexes(StampTypes.Coding, _IdxsCurrUI);
+            _ReceivedStampId = DMDocumentHelper.GetStampIdFromIndexes(StampTypes.Received, _IdxsCurrUI);
         }
 
         private void _SetInUseFlags()
@@ -662,7 +661,7 @@ namespace Sage.DocumentManagement.Business
         private string _GetStampIdForNewDocType(StampTypes StampType)
         {
             string StampId = "";
-            if (StampType == StampTypes.CodingStamp)
+            if (StampType == StampTypes.Coding)
                 StampId = _DocType.CodingStampId;
             else
                 StampId = _DocAdapter.GetReceivedStampId(_IsReceivedStamped, _ReceivedStampId, _DocType.ReceivedStampId);
@@ -680,8 +679,8 @@ namespace Sage.DocumentManagement.Business
 
         private void _SetStampsData()
         {
-            _CodingStampId = _SetStampIndex(_IdxsCurrUI, StampTypes.CodingStamp);
-            _ReceivedStampId = _SetStampIndex(_IdxsCurrUI, StampTypes.ReceivedStamp);
+            _CodingStampId = _SetStampIndex(_IdxsCurrUI, StampTypes.Coding);
+            _ReceivedStampId = _SetStampIndex(_IdxsCurrUI, StampTypes.Received);
         }
 
         private bool _CanSave()
@@ -691,8 +690,8 @@ namespace Sage.DocumentManagement.Business
 
         private void _SetCachedStampIds(DMIndexes Idxs)
         {
-            _CodingStampId = DMDocumentHelper.GetStampIdFromIndexes(StampTypes.CodingStamp, Idxs);
-            _ReceivedStampId = DMDocumentHelper.GetStampIdFromIndexes(StampTypes.ReceivedStamp, Idxs);
+            _CodingStampId = DMDocumentHelper.GetStampIdFromIndexes(StampTypes.Coding, Idxs);
+            _ReceivedStampId = DMDocumentHelper.GetStampIdFromIndexes(StampTypes.Received, Idxs);
         }
 
         private bool _SetCurrentIndexesOnDocument(DMIndexes Idxs)
@@ -709,7 +708,7 @@ namespace Sage.DocumentManagement.Business
 
             _SetCachedStampIds(Idxs);
             _IsClassified = true;
-            if (StampExists(StampTypes.ReceivedStamp))
+            if (StampExists(StampTypes.Received))
                 _IsReceivedStamped = true;
 
             return true;

@@ -9,11 +9,7 @@
  */
 using System;
 using Sage.DocumentManagement.Common;
-using Cypress.DVA.Kernel.Data;
 using System.Collections;
-using Cypress.DVA.Kernel.Cache;
-using Cypress.DVA.Kernel.Exceptions;
-using Cypress.DVA.Kernel.Data.Common;
 
 namespace Sage.DocumentManagement.Business
 {
@@ -625,7 +621,7 @@ namespace Sage.DocumentManagement.Business
 						(int)_ActiveDoc.DocAdapter.StampActivate
 						(	(StampTypes) e.StampType,
 							_ActiveDoc.IsReceivedStamped);
-				if((CypressAdapter.EventRetCodes) e.RetCode == CypressAdapter.EventRetCodes.Success)
+				if((CypressAdapter.EventRetCodes) e.RetCode == CypressAdapter.EventRetCodes.Allowed)
 				{
 					if(OnStampActivate != null)
 						OnStampActivate(this, e);

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Xml;
 using Sage.Xml;
-using AxCypress.Server.Imaging;
 using Sage.DocumentManagement.Common;
 
 namespace Sage.DocumentManagement.Business

@@ -3,18 +3,12 @@ using System.Data;
 using System.Xml;
 using System.Xml.XPath;
 
-using Sage.Business.CRE.DataAccessLayer;
 using Sage.Business.CRE.Entities;
 using Sage.Business.CRE.Entities.PayableInvoices;
-using Sage.Business.CRE.Exceptions;
 using Sage.Configuration;
 using Sage.Data.CRE;
-using Sage.Data.CRE.Interfaces;
 using Sage.ServiceHost;
-using Sage.ServiceHost.Interfaces;
-using Sage.Localization;
 using Sage.AOF;
-using Sage.Database.CRE.Helpers;
 
 using Sage.Messaging;
 

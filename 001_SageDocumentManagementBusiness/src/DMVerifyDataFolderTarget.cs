@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using System.Xml.XPath;
 
-using Sage.Localization;
 
 using Sage.Messaging;
 

@@ -58,7 +58,7 @@ namespace Sage.DocumentManagement.Business
                         String query = DmXmlQueryExprHelper.DocLinkedToVendorAndInvoice(vendorIdToUse, invoiceIdToUse, dataFolderId);
 
                         // query linked docs
-                        DMQueryResults queryResults = adapter.DoQuery( query, CypressDocType.DvaDoc, configMed.IndexList );
+                        DMQueryResults queryResults = adapter.DoQuery( query, CypressDocType.Document, configMed.IndexList );
 
                         if ( queryResults.Count > 0 )
                         {

@@ -1,11 +1,8 @@
 using System;
 
 using Sage.Configuration;
-using Sage.Database.CRE;
 using Sage.Diagnostics;
-using Sage.DataServices.CRE.Interfaces;
 using Sage.Data.CRE;
-using Sage.DocumentManagement.Business.Data;
 
 using Sage.Messaging;
 

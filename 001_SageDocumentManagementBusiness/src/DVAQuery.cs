@@ -1,8 +1,6 @@
 using System;
 
 using Sage.Configuration;
-using Sage.Data.CRE.Interfaces;
-using Sage.Localization;
 
 using Sage.Diagnostics;
 using Sage.Messaging;
@@ -25,7 +23,7 @@ namespace Sage.DocumentManagement.Business
             }
 
             // If docType is specified use this to determine the searchType, otherwise search for documents only.
-            CypressDocType searchType = CypressDocType.DvaDoc;   // default search type
+            CypressDocType searchType = CypressDocType.Document;   // default search type
             if (docType != "")
             {
                 searchType = CypressDocId.TypeFromString(docType);

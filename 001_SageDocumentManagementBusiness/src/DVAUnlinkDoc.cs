@@ -2,9 +2,6 @@ using System;
 using System.Collections;
 
 using Sage.Configuration;
-using Sage.Data.CRE.Interfaces;
-using Sage.DocumentManagement.Data.Properties;
-using Sage.Localization;
 
 using Sage.Messaging;
 
@@ -59,7 +56,7 @@ namespace Sage.DocumentManagement.Business
                 String query = DmXmlQueryExprHelper.DocLinkedToVendorAndInvoiceExclDataFolder( vendorParam, invoiceParam );
 
                 // query linked docs
-                DMQueryResults queryResults = adapter.DoQuery( query, CypressDocType.DvaDoc, configMed.IndexList );
+                DMQueryResults queryResults = adapter.DoQuery( query, CypressDocType.Document, configMed.IndexList );
                 if ( queryResults == null || queryResults.Count < 1)
                 {
                     String msg = String.Format( "DVAUpdate target, {0} method could not find linked document(s) in the DocuVault for vendorId = {1}, invoiceId = {2}.", methodName, vendor, invoice );

@@ -207,7 +207,7 @@ namespace Sage.DocumentManagement.Business
 		{
             string qry = DmXmlQueryExprHelper.DocLinkedToVendorAndInvoiceExclDataFolder(vendorId, invoiceId);
                         
-            return adapter.DoQuery(qry, CypressDocType.IMAGE, idxList);
+            return adapter.DoQuery(qry, CypressDocType.Document, idxList);
 
 		}
 

@@ -1,9 +1,7 @@
 namespace Sage.DocumentManagement.Business
 { 
 	using System;
-	using AxCypress;
 	using System.Windows.Forms;
-	using Sage.DocumentManagement.Integration;
 
 	public class DmCypressAdapterException :  System.ApplicationException 
 	{

@@ -1,11 +1,9 @@
 using System;
 using System.Windows.Forms;
 
-using Sage.Collaboration;
 using Sage.DocumentManagement;
 using Sage.DocumentManagement.Common;
 using Sage.DocumentManagement.Data;
-using Sage.DocumentManagement.Data.Cypress;
 
 namespace Sage.DocumentManagement.Business
 {
@@ -38,8 +36,8 @@ namespace Sage.DocumentManagement.Business
         }
         public void DeActivateStamps(string DocuVaultName, int DocID)
         {
-            SetStampActive(DocuVaultName, DocID, StampTypes.Coding, StampActiveVals.NoActivate);
-            SetStampActive(DocuVaultName, DocID, StampTypes.Received, StampActiveVals.NoActivate);
+            SetStampActive(DocuVaultName, DocID, StampTypes.Coding, StampActiveVals.Inactive);
+            SetStampActive(DocuVaultName, DocID, StampTypes.Received, StampActiveVals.Inactive);
         }
         protected void ApplyStamp(StampGenerator stampGenerator, string DocuVaultName, int DocID, string StampID, StampTypes StampType,
 			                            bool ClearStampFirst)
@@ -175,7 +173,7 @@ namespace Sage.DocumentManagement.Business
 				if(StampId.Length > 0)
 				{
                     ApplyStamp(stampGenerator, DocuVaultName, DocID, StampId, StampType, ClearStampFirst);
-                    StampActiveVals ShouldBeActiveVal = (StampType == StampTypes.Coding) ? StampActiveVals.Activate : StampActiveVals.NoActivate;
+                    StampActiveVals ShouldBeActiveVal = (StampType == StampTypes.Coding) ? StampActiveVals.Active : StampActiveVals.Inactive;
                     SetStampActive(DocuVaultName, DocID, StampType, ShouldBeActiveVal);
 				}
 				else

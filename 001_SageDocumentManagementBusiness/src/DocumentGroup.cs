@@ -1,19 +1,10 @@
 using System;
 using System.Collections;
 
-using Cypress.Framework;
 
 using Sage.DocumentManagement.Common;
 using Sage.DocumentManagement.Interfaces;
 
-using Sage.DocumentManagement.Search.Common;
-using Sage.DocumentManagement.Documents.Common;
-using Sage.DocumentManagement.Security.Common;
-using Sage.DocumentManagement.Archive.Interfaces;
-using Sage.DocumentManagement.Inbox.Common;
-using Sage.DocumentManagement.Folders.Common;
-using Sage.DocumentManagement.Viewer.Common;
-using Sage.DocumentManagement.Modules.Common.Options;
 
 namespace Sage.DocumentManagement.Business
 {

@@ -2,11 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Specialized;
 using Sage.DocumentManagement.Common;
-using Sage.DocumentManagement.Common.Streams;
-using Sage.DocumentManagement.Documents.Common;
-using Sage.DocumentManagement.Security.Common;
-using Sage.DocumentManagement.Server.Management.ManagementUtility;
-using Sage.DocumentManagement.Server.Management.ManagementServices;
 
 
 namespace Sage.DocumentManagement.Business

@@ -3,9 +3,7 @@ using System.IO;
 using System.Xml;
 using System.Xml.XPath;
 
-using AxCypress.Server;
 using Sage.DocumentManagement.Common;
-using AxCypress.Server.Imaging;
 using Sage.Xml;
 using Sage.Messaging;
 

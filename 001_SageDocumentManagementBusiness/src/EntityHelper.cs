@@ -5,7 +5,6 @@ using Sage.DocumentManagement.Common;
 
 using Sage.Business.AOF;
 using Sage.Business.CRE.Entities;
-using Sage.Presentation.CRE;
 using Sage.Data.CRE;
 using Sage.Data.CRE.Transactional;
 

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Sage.DocumentManagement;
 using Sage.DocumentManagement.Common;
 using Sage.DocumentManagement.Data;
-using Sage.DocumentManagement.Data.Cypress;
 
 namespace Sage.DocumentManagement.Business
 {
@@ -136,9 +135,9 @@ namespace Sage.DocumentManagement.Business
         #region public Stamp methods
         public void ActivateStamps(string DocuVaultName, int DocID, bool IsReceivedStamped)
         {
-            SetStampActive(DocuVaultName, DocID, StampTypes.Coding, StampActiveVals.Activate);
+            SetStampActive(DocuVaultName, DocID, StampTypes.Coding, StampActiveVals.Active);
             if (IsReceivedStamped == false)
-                SetStampActive(DocuVaultName, DocID, StampTypes.Received, StampActiveVals.Activate);
+                SetStampActive(DocuVaultName, DocID, StampTypes.Received, StampActiveVals.Active);
         }
         public CypressAdapter.EventRetCodes StampActivate(StampTypes StampType, bool IsReceivedStamped)
         {
@@ -225,7 +224,7 @@ namespace Sage.DocumentManagement.Business
         }
         public void AcquireLock(string DBName, int DocID)
         {
-            _CypressAdapter.AcquireDocLock(CypressAdapter.DocumentLockModes.ModeExclusive);
+            _CypressAdapter.AcquireDocLock(0);
         }
         public void ReleaseLock(string DBName, int DocID)
         {
@@ -244,7 +243,7 @@ namespace Sage.DocumentManagement.Business
         {
             CypressAdapter ocx = GetCypressAdapter();
 
-            CypressAdapter.InboxCtrlType InboxType = ocx.GetControlType();
+            CypressAdapter.CypressControlTypes InboxType = ocx.GetControlType();
 
             //indesign events that we need to handle..
             BaseSetupEventHandlers(AddEvents);

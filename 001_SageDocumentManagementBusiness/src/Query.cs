@@ -24,7 +24,7 @@ namespace Sage.DocumentManagement.Business
 
 
         /* All documents in DM are either an image, incoming email, or transaction history */
-        private CypressDocType             _queryTarget = CypressDocType.NONE;
+        private CypressDocType             _queryTarget = CypressDocType.Document;
 
         private QueryConditionCollection   _conditions;
         private IndexList                  _indexList;
@@ -121,7 +121,7 @@ namespace Sage.DocumentManagement.Business
 
         public void AddDocIDCondition(string docID)
         {
-            AddCondition("Document ID", ComparisonOperatorEnum.EQUALS, docID);
+            AddCondition("Document ID", ComparisonOperatorEnum.Is, docID);
         }
 
         public void AddCondition(QueryCondition qc)
@@ -133,12 +133,12 @@ namespace Sage.DocumentManagement.Business
 
         public void AddCondition(string comparisonIndex, ComparisonOperatorEnum comparisonOperator, string comparisonValue)
         {
-            AddCondition(JoinOperatorEnum.AND, 0, comparisonIndex, comparisonOperator, comparisonValue, 0);
+            AddCondition(JoinOperatorEnum.And, 0, comparisonIndex, comparisonOperator, comparisonValue, 0);
         }
 
         public void AddCondition(short numLeftParends, string comparisonIndex, ComparisonOperatorEnum comparisonOperator, string comparisonValue, short numRightParends)
         {
-            AddCondition(JoinOperatorEnum.AND, numLeftParends, comparisonIndex, comparisonOperator, comparisonValue, numRightParends);
+            AddCondition(JoinOperatorEnum.And, numLeftParends, comparisonIndex, comparisonOperator, comparisonValue, numRightParends);
         }
 
         public void AddCondition(JoinOperatorEnum joinOperator, string comparisonIndex, ComparisonOperatorEnum comparisonOperator, string comparisonValue)
@@ -158,9 +158,9 @@ namespace Sage.DocumentManagement.Business
         {
             _conditions.RemoveAt(index);
 
-            if (index == 0 && NumConditions() > 0 && _conditions[0].JoinOperator != JoinOperatorEnum.AND)
+            if (index == 0 && NumConditions() > 0 && _conditions[0].JoinOperator != JoinOperatorEnum.And)
             {
-                _conditions[0].JoinOperator = JoinOperatorEnum.AND;
+                _conditions[0].JoinOperator = JoinOperatorEnum.And;
             }
 
             _modified = true;

@@ -3,15 +3,11 @@
 using System.Windows.Forms;
 using Sage.Configuration;
 using Sage.Data.CRE;
-using Sage.Data.CRE.Marshal;
 using Sage.Diagnostics;
-using MD = Sage.Inbox.MailDirectory;
 
 using Sage.DocumentManagement.Common;
 using Sage.DocumentManagement.Data;
 using Sage.DocumentManagement.Interfaces;
-using Sage.Patterns;
-using Sage.Presentation.CRE;
 using Sage.Security;
 using Sage.Xml;
 using Sage.Messaging;

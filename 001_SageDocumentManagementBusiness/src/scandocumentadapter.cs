@@ -168,8 +168,8 @@ namespace Sage.DocumentManagement.Business {
         /// <param name="IsReceivedStamped">Not used; both stamps are always activated.</param>
         public void ActivateStamps(string DocuVaultName, int DocID, Boolean IsReceivedStamped)
         {
-            SetStampActive(DocuVaultName, DocID, StampTypes.Received, StampActiveVals.StampON);
-            SetStampActive(DocuVaultName, DocID, StampTypes.Coding, StampActiveVals.StampON);
+            SetStampActive(DocuVaultName, DocID, StampTypes.Received, StampActiveVals.Active);
+            SetStampActive(DocuVaultName, DocID, StampTypes.Coding, StampActiveVals.Active);
         }
 
         /// <summary>
