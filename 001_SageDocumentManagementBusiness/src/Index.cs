@@ -10,7 +10,7 @@ namespace Sage.DocumentManagement.Business
 	{
 		public const int MaxNumLength = 12;
 		internal const string DocTypeToken = "[DocType]";
-        public enum IndexDisplayType { Alpha, Integer, Double, Date, Checkbox, SimpleList, DataList, DataListNoEdit, Stamp };
+        public enum IndexDisplayType { Alpha, Integer, Double, Date, Checkbox, SimpleList, DataList, DataListNoEdit, Stamp, DocumentId };
         public const int overrideLengthDefault = -1;
 
 		public Index(string id) : this(id, null)

@@ -4,7 +4,7 @@ using Sage.DocumentManagement.Common;
 
 namespace Sage.DocumentManagement.Business
 {
-	public class Operator : IComparable
+	public class Operator : IComparable, Interfaces.IOperator
     {
 		public Operator(string logonId)
 		{

@@ -398,7 +398,7 @@ namespace Sage.DocumentManagement.UI
             ctrl.AccessibleName = APCustomCodingPaneControl.CONTROL_TYPE;
             ctrl.Size = this.GetSizeForIndexCtrl(idxType, ctrl, bReadOnly);
 
-            if (idxType == Index.IndexDisplayType.ReadOnlyString)
+            if (idxType == Index.IndexDisplayType.Checkbox)
             {
                 YPos += 3;
                 ctrl.BackColor = Color.Transparent;
@@ -448,17 +448,17 @@ namespace Sage.DocumentManagement.UI
             {
                 switch (idxType)
                 {
-                    case Index.IndexDisplayType.ComboBox:
+                    case Index.IndexDisplayType.DataList:
                         ctrlSize = new Size(this._DEF_CTRL_WIDTH - 
                             this._X_OFFSET, this._COMBO_CTRL_HT);
                         break;
                     
-                    case Index.IndexDisplayType.List:
+                    case Index.IndexDisplayType.DataListNoEdit:
                         ctrlSize = new Size(this._DEF_CTRL_WIDTH - 
                             this._X_OFFSET, this._COMBO_CTRL_HT);
                         break;
 
-                    case Index.IndexDisplayType.LookupCombo:
+                    case Index.IndexDisplayType.SimpleList:
                         string style = GetLongestStringInList(ctrl);
                         ctrlSize = new Size(this.CalculateControlWidthForString( style, ctrl) + 
                             this._DROP_DOWN_WIDTH - this._X_OFFSET, this._CTRL_HEIGHT);

@@ -39,7 +39,7 @@ namespace Sage.DocumentManagement.UI
 
 			if (readOnly)
 			{
-				if (index.DisplayType == Index.IndexDisplayType.IDTBoolean)
+				if (index.DisplayType == Index.IndexDisplayType.Checkbox)
 				{
 					// need to do a bool check because its a checkbox and we need to do the true/false thing
 					control = new BooleanIndexControl(index, _docManager);
@@ -81,31 +81,31 @@ namespace Sage.DocumentManagement.UI
 					switch (eDisplayType)
 					{
 						// If we created a late bound control then skip the following step
-						case Index.IndexDisplayType.IDTText:	
+						case Index.IndexDisplayType.Alpha:	
 							control = new TextIndexControl(index, _docManager, docType);
 							break;
-						case Index.IndexDisplayType.IDTInteger:	
+						case Index.IndexDisplayType.Integer:	
 							control = new IntegerIndexControl(index, _docManager);
 							break;
-						case Index.IndexDisplayType.IDTDouble:	
+						case Index.IndexDisplayType.Double:	
 							control = new DoubleIndexControl(index, _docManager);
 							break;
-						case Index.IndexDisplayType.IDTBoolean:	
+						case Index.IndexDisplayType.Checkbox:	
 							control = new BooleanIndexControl(index, _docManager);
 							break;
-						case Index.IndexDisplayType.IDTDate:	
+						case Index.IndexDisplayType.Date:	
 							control = new DateIndexControl(index, _docManager);
 							break;
-						case Index.IndexDisplayType.IDTList:	
+						case Index.IndexDisplayType.SimpleList:	
 							control = new ListIndexControl(index, _docManager);
 							break;
-						case Index.IndexDisplayType.IDTDataCombo:	
+						case Index.IndexDisplayType.DataList:	
 							control = new DataComboIndexControl(index, _docManager);
 							break;
-						case Index.IndexDisplayType.IDTDataComboNoEdit:	
+						case Index.IndexDisplayType.DataListNoEdit:	
 							control = new DataComboNoEditIndexControl(index, _docManager);
 							break;
-						case Index.IndexDisplayType.IDTStamp:	
+						case Index.IndexDisplayType.Stamp:	
 							control = new StampIndexControl(index, _docManager);
 							break;
 					}

@@ -1,9 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Sage.DocumentManagement.Business;
-using Sage.DocumentManagement.DataProvider;
 using Sage.DocumentManagement.Common;
-using Sage.DocumentManagement.Common.CypressAOF;
 using Sage.DocumentManagement.UI.Utils;
 
 namespace Sage.DocumentManagement.UI

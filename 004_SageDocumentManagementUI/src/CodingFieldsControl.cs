@@ -483,7 +483,7 @@ namespace Sage.DocumentManagement.UI
             if (_fldBuilder != null && cmbType.Text != String.Empty)
             {
                 Index.IndexDisplayType disType = (Index.IndexDisplayType)Enum.Parse(typeof(Index.IndexDisplayType), _fldBuilder.GetValueFromDisplay(cmbType.Text), false);
-                if (disType == Index.IndexDisplayType.SelectList)
+                if (disType == Index.IndexDisplayType.SimpleList)
                 {
                     bEnbleList = true;
                 }
@@ -921,7 +921,7 @@ namespace Sage.DocumentManagement.UI
             this.cmbType.Text = _fldBuilder.GetDisplayFromValue(classFld.GetDisplayType());
 
             //--Populate Items
-            if (classFld.DisplayType == Index.IndexDisplayType.SelectList)
+            if (classFld.DisplayType == Index.IndexDisplayType.SimpleList)
             {
                 foreach (DisplayItem listItem in classFld.SelectList)
                 {
@@ -947,7 +947,7 @@ namespace Sage.DocumentManagement.UI
                     classFld.Description = li.Text;
                     classFld.SetDisplayType(_fldBuilder.GetValueFromDisplay(cmbType.Text));
 
-                    if (classFld.DisplayType == Index.IndexDisplayType.SelectList)
+                    if (classFld.DisplayType == Index.IndexDisplayType.SimpleList)
                     {
                         classFld.ClearSelectList();            
 

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Sage.UI.WindowsAPI;
 using Sage.DocumentManagement.Business;
 using Sage.DocumentManagement.Common;
-using Sage.DocumentManagement.Diag;
 using Sage.DocumentManagement.UI.Utils;
 using Sage.Windows.Forms.Shared;
 
@@ -836,13 +835,13 @@ namespace Sage.DocumentManagement.UI
             System.Drawing.Size size;
             switch (idxType)
             {
-				case Index.IndexDisplayType.DateTime:
+				case Index.IndexDisplayType.Date:
 					size = new System.Drawing.Size(_DEF_DATE_CTRL_WIDTH, _COMBO_CTRL_HT);
 					break;
-				case Index.IndexDisplayType.Blob:
+				case Index.IndexDisplayType.DataList:
 				    size = new System.Drawing.Size(_DEF_CTRL_WIDTH, _COMBO_CTRL_HT);
 				    break;
-				case Index.IndexDisplayType.FixedList:
+				case Index.IndexDisplayType.SimpleList:
 					string strValue = GetLongestStringInList(ctrl);
 					size = new System.Drawing.Size(CalculateControlWidthForString(strValue,ctrl) + _DROP_DOWN_WIDTH, _CTRL_HEIGHT);
 					break;
@@ -880,7 +879,7 @@ namespace Sage.DocumentManagement.UI
             pnlControls.Controls.Add(ctrl);
             ctrl.AccessibleName = CONTROL_TYPE;
             ctrl.Size = GetSizeForIndexCtrl(idxType, ctrl);
-			if (idxType == Index.IndexDisplayType.CheckBox)
+			if (idxType == Index.IndexDisplayType.Checkbox)
 			{
 				YPos += 3;
 				ctrl.BackColor = System.Drawing.Color.Transparent;
@@ -1108,7 +1107,7 @@ namespace Sage.DocumentManagement.UI
                 ((idx.ReadOnlyAfterReceivedStamped == true && activeDoc.IsReceivedStamped == true) ||
                  (idx.Id == "TS_DM_Title"))))
             {
-				if (idx.DisplayType == Index.IndexDisplayType.Text)
+				if (idx.DisplayType == Index.IndexDisplayType.Alpha)
 				{
 				    TextBox txtCtrl = ctrl as TextBox;
 					txtCtrl.ReadOnly = true;

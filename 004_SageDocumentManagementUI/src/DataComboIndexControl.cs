@@ -8,9 +8,7 @@ using Syncfusion.Windows.Forms.Tools;
 using Syncfusion.Windows.Forms.Grid;
 
 using Sage.DocumentManagement.Business;
-using Sage.DocumentManagement.DataProvider;
 using Sage.DocumentManagement.Common;
-using Sage.DocumentManagement.Common.CypressAOF;
 using Sage.DocumentManagement.UI.Utils;
 
 

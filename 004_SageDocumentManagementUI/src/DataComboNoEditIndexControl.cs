@@ -6,7 +6,6 @@ using Syncfusion.Windows.Forms.Tools;
 using Syncfusion.Windows.Forms.Grid;
 
 using Sage.DocumentManagement.Business;
-using Sage.DocumentManagement.DataProvider;
 using Sage.DocumentManagement.Common;
 using Sage.DocumentManagement.UI.Utils;
 

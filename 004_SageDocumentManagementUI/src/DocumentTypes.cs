@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.IO;
 
 using Sage.DocumentManagement.Business;
-using Sage.DocumentManagement.UI.Controls;
 using Sage.DocumentManagement.UI.Utils;
 using Sage.UI.Help;
 

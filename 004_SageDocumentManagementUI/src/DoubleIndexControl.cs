@@ -2,9 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.ComponentModel;
 using Sage.DocumentManagement.Business;
-using Sage.DocumentManagement.DataProvider;
 using Sage.DocumentManagement.Common;
-using Sage.DocumentManagement.Common.CypressAOF;
 using Sage.DocumentManagement.UI.Utils;
 
 namespace Sage.DocumentManagement.UI

@@ -63,7 +63,7 @@ namespace Sage.DocumentManagement.UI
             IIndexControl ctl = null;
             if (readOnly)
             {
-                if (index.DisplayType == Index.IndexDisplayType.BooleanIndex)
+                if (index.DisplayType == Index.IndexDisplayType.Checkbox)
                 {
                     ctl = new BooleanIndexControl(index, _docManager);
                     ctl.InnerControl.Enabled = false;
@@ -79,31 +79,31 @@ namespace Sage.DocumentManagement.UI
                     // if we couldn't create late bound, go to default
                     switch (index.DisplayType)
                     {
-                        case Index.IndexDisplayType.TextIndex:
+                        case Index.IndexDisplayType.Alpha:
                             ctl = new TextIndexControl(index, _docManager, docType);
                             break;
-                        case Index.IndexDisplayType.IntegerIndex:
+                        case Index.IndexDisplayType.Integer:
                             ctl = new IntegerIndexControl(index, _docManager);
                             break;
-                        case Index.IndexDisplayType.DoubleIndex:
+                        case Index.IndexDisplayType.Double:
                             ctl = new DoubleIndexControl(index, _docManager);
                             break;
-                        case Index.IndexDisplayType.BooleanIndex:
+                        case Index.IndexDisplayType.Checkbox:
                             ctl = new BooleanIndexControl(index, _docManager);
                             break;
-                        case Index.IndexDisplayType.DateIndex:
+                        case Index.IndexDisplayType.Date:
                             ctl = new DateIndexControl(index, _docManager);
                             break;
-                        case Index.IndexDisplayType.ListIndex:
+                        case Index.IndexDisplayType.SimpleList:
                             ctl = new ListIndexControl(index, _docManager);
                             break;
-                        case Index.IndexDisplayType.DataComboIndex:
+                        case Index.IndexDisplayType.DataList:
                             ctl = new DataComboIndexControl(index, _docManager);
                             break;
-                        case Index.IndexDisplayType.DataComboNoEditIndex:
+                        case Index.IndexDisplayType.DataListNoEdit:
                             ctl = new DataComboNoEditIndexControl(index, _docManager);
                             break;
-                        case Index.IndexDisplayType.StampIndex:
+                        case Index.IndexDisplayType.Stamp:
                             ctl = new StampIndexControl(index, _docManager);
                             break;
                     }

@@ -35,7 +35,7 @@ namespace Sage.DocumentManagement.UI
 
 				switch(indexDisplayType)
 				{
-					case CypressIndex.IndexDisplayType.MMDDYYYY:
+					case CypressIndex.IndexDisplayType.Date:
 						if (value == "null")
 						{
 							InnerControl.Text = "";
@@ -73,7 +73,7 @@ namespace Sage.DocumentManagement.UI
 								InnerControl.Text = CypressTypeConverter.GetDateFromCypressDate(d).ToShortDateString();
 						}
 						break;
-					case CypressIndex.IndexDisplayType.Float:
+					case CypressIndex.IndexDisplayType.Double:
 						try
 						{
 							Double dFloat = Convert.ToDouble(value);
@@ -84,7 +84,7 @@ namespace Sage.DocumentManagement.UI
 							String strmesg = e.Message;
 						}
 						break;
-					case CypressIndex.IndexDisplayType.Number:
+					case CypressIndex.IndexDisplayType.Integer:
 						try
 						{
 							Double dNum1 = Convert.ToDouble(value);
@@ -113,15 +113,15 @@ namespace Sage.DocumentManagement.UI
 				
 				switch(indexDisplayType)
 				{
-					case CypressIndex.IndexDisplayType.MMDDYYYY:
+					case CypressIndex.IndexDisplayType.Date:
 						if (InnerControl.Text == "")
 							return null;
 
 						ret = CypressTypeConverter.GetCypressDate(Convert.ToDateTime(InnerControl.Text));
 						break;
 
-					case CypressIndex.IndexDisplayType.Float:
-					case CypressIndex.IndexDisplayType.Number:
+					case CypressIndex.IndexDisplayType.Double:
+					case CypressIndex.IndexDisplayType.Integer:
 						if (Value == null || Value.Length == 0)
 						{
 							ret = null;
@@ -139,7 +139,7 @@ namespace Sage.DocumentManagement.UI
 						}
 						break;
 
-					case CypressIndex.IndexDisplayType.YesNoField:
+					case CypressIndex.IndexDisplayType.Checkbox:
 						ret = CypressTypeConverter.GetCypressBoolean(Value);
 						break;
 

@@ -484,7 +484,7 @@ namespace Sage.DocumentManagement.UI
             if (ActiveDocument != null && ActiveDocument.DocType != null)
                 DocTypeDescription = ActiveDocument.DocType.Description;
             IList lst = new ArrayList();
-			ConfigurationSettings settings  = DocumentManager.Settings;
+			ConfigurationMediator settings  = DocumentManager.Settings;
             foreach (DocumentType dt in settings.DocumentTypeList)
                 if ((dt.IsActive && dt.Visible && dt.DisplayConditionsMet) || (dt.Description == DocTypeDescription))
                 {
@@ -587,7 +587,7 @@ namespace Sage.DocumentManagement.UI
         private IList CreateOperatorList()
         {
 		    IList lst = new ArrayList();
-			ConfigurationSettings settings  = DocumentManager.Settings;
+			ConfigurationMediator settings  = DocumentManager.Settings;
             foreach (Operator oper in settings.OperatorList)
                 lst.Add(new DisplayItem(oper.LogonId));
 			return lst;

@@ -403,7 +403,7 @@ namespace Sage.DocumentManagement.UI
 				this.linkLabelValue.AssociatedDynamicControl = this.indexControlValue.InnerControl;
 
 				// Hide controls which don't need to be set to anything, i.e. CheckBox
-				if (_queryCondition.ComparisonIndex.DisplayType == Business.Index.IndexDisplayType.CheckBox)
+				if (_queryCondition.ComparisonIndex.DisplayType == Business.Index.IndexDisplayType.Checkbox)
 				{
 					this.indexControlValue.InnerControl.Hide();
 				}
@@ -502,7 +502,7 @@ namespace Sage.DocumentManagement.UI
 		{
 			comboBoxComparison.Items.Clear();
 
-			if(this._queryCondition.ComparisonIndex.DisplayType == Business.Index.IndexDisplayType.CheckBox)
+			if(this._queryCondition.ComparisonIndex.DisplayType == Business.Index.IndexDisplayType.Checkbox)
 			{
 				comboBoxComparison.Items.Add("is checked");
 				return;
@@ -550,7 +550,7 @@ namespace Sage.DocumentManagement.UI
                 comboBoxJoin.SelectedIndex = (int)_queryCondition.JoinOperator - 1;
 				comboBoxIndex.SelectedItem = _queryCondition.ComparisonIndex;
 
-				if( _queryCondition.ComparisonIndex.DisplayType == Business.Index.IndexDisplayType.CheckBox)
+				if( _queryCondition.ComparisonIndex.DisplayType == Business.Index.IndexDisplayType.Checkbox)
 				{
 					comboBoxComparison.SelectedItem = "is checked";				
 					indexControlValue.Value = "true";
@@ -596,7 +596,7 @@ namespace Sage.DocumentManagement.UI
 					comboBoxComparison.Show();
 
 					// Hide control depending on the type called for by the index
-					if (_queryCondition.ComparisonIndex.DisplayType != Business.Index.IndexDisplayType.CheckBox)
+					if (_queryCondition.ComparisonIndex.DisplayType != Business.Index.IndexDisplayType.Checkbox)
 						indexControlValue.InnerControl.Show();
 					break;
 				default:
@@ -763,7 +763,7 @@ namespace Sage.DocumentManagement.UI
 
 		private string ComparisonValueText()
 		{
-			if(_queryCondition.ComparisonIndex.DisplayType == Business.Index.IndexDisplayType.CheckBox)
+			if(_queryCondition.ComparisonIndex.DisplayType == Business.Index.IndexDisplayType.Checkbox)
 			{
 				return "checked";
 			}
@@ -872,7 +872,7 @@ namespace Sage.DocumentManagement.UI
 
 		private void ValidateComparison()
 		{
-			if(_queryCondition.ComparisonIndex.DisplayType == Business.Index.IndexDisplayType.CheckBox)
+			if(_queryCondition.ComparisonIndex.DisplayType == Business.Index.IndexDisplayType.Checkbox)
 			{
 				_queryCondition.ComparisonOperator = ComparisonOperatorEnum.EqualTo;
 				_queryCondition.ComparisonValue = "true";
@@ -910,7 +910,7 @@ namespace Sage.DocumentManagement.UI
 				this.indexControlValue.Value = QueryCondition.ParseIntoCypressKeywords(this.indexControlValue.Value);
 			}
 
-			if(_queryCondition.ComparisonIndex.DisplayType == Business.Index.IndexDisplayType.CheckBox)
+			if(_queryCondition.ComparisonIndex.DisplayType == Business.Index.IndexDisplayType.Checkbox)
 			{
 				_queryCondition.ComparisonValue = "true";
 			}

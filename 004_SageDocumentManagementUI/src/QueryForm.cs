@@ -6,7 +6,7 @@ using System.Resources;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Sage.DocumentManagement.Business;
-using Sage.DocumentManagement.Business.CypressAdapter;
+using static Sage.DocumentManagement.Business.CypressAdapter;
 using Sage.DocumentManagement.UI;
 using Sage.DocumentManagement.UI.Utils;
 using Sage.Messaging;

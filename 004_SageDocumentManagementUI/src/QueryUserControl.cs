@@ -5,7 +5,7 @@ using System.Resources;
 using System.Windows.Forms;
 using AxCYPRESSWEBUILib;
 using Sage.DocumentManagement.Business;
-using Sage.DocumentManagement.Business.Query;
+using static Sage.DocumentManagement.Business.Query;
 
 namespace Sage.DocumentManagement.UI
 {

@@ -24,7 +24,7 @@ namespace Sage.DocumentManagement.UI
 	/// <summary>
 	/// Dialog for entering the index values of a document stamp.
 	/// </summary>
-    public class StampDialog : Sage.DocumentManagement.UI.Utils.WindowStatePersistForm
+    public class StampDialog : Sage.DocumentManagement.UI.WindowStatePersistForm
 	{
 
         /// <summary>
