@@ -86,7 +86,8 @@ namespace Sage.DocumentManagement.Business
 			Inbox,
 			Query,
 			Scan,
-			None
+			None,
+			tlbrCtlType
 		}
 
 
@@ -118,7 +119,10 @@ namespace Sage.DocumentManagement.Business
 			DocumentProperties = 0, // < Document Properties dialog for Cypress Query and Inbox
 			InboxProperties,        // < Inbox Properties dialog for Cypress Inbox
 			DTICProperties,         // < DTIC Properties dialog for Cypress Inbox
-			StickyNoteProperties    // < Sticky Note
+			StickyNoteProperties,   // < Sticky Note
+			Classification,
+			Query,
+			Email
 		}
 
 		/// <summary>
@@ -291,6 +295,17 @@ namespace Sage.DocumentManagement.Business
 			Help = 36,
 
 			DeleteDocument = 37,
+
+			// buttons the UI hides or toggles; not mapped to viewer buttons
+			Link,
+			Unlink,
+			CutPages,
+			CopyPages,
+			Undo,
+			Highlight,
+			Route,
+			TOGGLERANNOTATION,
+			EDIT,
 		}
 		#endregion // Enums Defined in Cypress
 

@@ -27,7 +27,8 @@ namespace Sage.DocumentManagement.Business
             InvalidSaveMode,
             CannotAcquireLock,
             CannotSaveDocInvalid,
-            CannotSaveDocUnlinked
+            CannotSaveDocUnlinked,
+            noSaveTriedToStampIgnoredPage
         }
 
         #region Constructor related

@@ -39,7 +39,10 @@ namespace Sage.DocumentManagement.Business
         {
             SystemQuery = 1,
             UserQuery = 2,
-            ProgrammaticQuery = 3
+            ProgrammaticQuery = 3,
+            QBE = 4,
+            Standalone = 5,
+            EditorPane = 6
         };
 
         /* ------------------------------------------------- */

@@ -1376,7 +1376,7 @@ namespace Sage.DocumentManagement.UI
                 // If we have a 'Posted' 'Approved' or 'Paid' invoice, we display
                 // a different message that indicates we cannot delete it but
                 // remove the association between it and the DocuVault document.
-                string sDocType     = (controlType == Sage.DocumentManagement.Business.CypressAdapter.CypressControlTypes.Batch ? "Batch" : "Document");
+                string sDocType     = (controlType == Sage.DocumentManagement.Business.CypressAdapter.CypressControlTypes.Scan ? "Batch" : "Document");
 
                 string sDisplayMessage = String.Format("This {0} is linked to an Accounts Payable (AP) invoice. Do you want to unlink this document?", sDocType.ToLower());
 

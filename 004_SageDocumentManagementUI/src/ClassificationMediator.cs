@@ -78,12 +78,12 @@ namespace Sage.DocumentManagement.UI
 					CodingPane.Focus();
 					CodingPane.Select();
 					CodingPane.UpdateUI();
-					_cypressAdapter.SetButtonState(CypressAdapter.ToolbarButtonVals.Classify, CypressAdapter.ToolbarBtnState.ButtonDown);
+					_cypressAdapter.SetButtonState(CypressAdapter.ToolbarButtonVals.CodingPane, CypressAdapter.ToolbarBtnState.Active);
 				}
 				else
 				{
 					_classifyDocker.Hide();
-					_cypressAdapter.SetButtonState(CypressAdapter.ToolbarButtonVals.Classify, CypressAdapter.ToolbarBtnState.ButtonUp);
+					_cypressAdapter.SetButtonState(CypressAdapter.ToolbarButtonVals.CodingPane, CypressAdapter.ToolbarBtnState.Normal);
 				}
 			}
 			catch (DmCypressAdapterException err)
@@ -95,7 +95,7 @@ namespace Sage.DocumentManagement.UI
 		/// <summary>
 		/// Save the current document by writing out to database.
 		/// </summary>
-		/// <returns>CypressAdapter.CypressReturnCodes.None if saved, CypressAdapter.CypressReturnCodes.Cancel if didn't save</returns>
+		/// <returns>CypressAdapter.CypressReturnCodes.Success if saved, CypressAdapter.CypressReturnCodes.Canceled if didn't save</returns>
 		public CypressAdapter.CypressReturnCodes SaveClassification()
 		{
 			try
@@ -119,7 +119,7 @@ namespace Sage.DocumentManagement.UI
 							{
 								CodingPane.Focus();
 								CodingPane.Select();
-								return CypressAdapter.CypressReturnCodes.Cancel;
+								return CypressAdapter.CypressReturnCodes.Canceled;
 							}
 						}
 						else
@@ -142,11 +142,11 @@ namespace Sage.DocumentManagement.UI
 							{
 								_classifyDocker.UserControlOCX.Cursor = Cursors.Default;
 							}
-							return CypressAdapter.CypressReturnCodes.None;
+							return CypressAdapter.CypressReturnCodes.Success;
 						}
 						doc.Cancel();
 						CodingPane.RefreshIndexControls(false, true);
-						return CypressAdapter.CypressReturnCodes.EventNotProcessed;
+						return CypressAdapter.CypressReturnCodes.Success;
 					}
 					else if (doc.IsStampingAllowed == false)
 					{
@@ -155,7 +155,7 @@ namespace Sage.DocumentManagement.UI
 							"Classification",
 							MessageBoxButtons.OK,
 							MessageBoxIcon.Error);
-						return CypressAdapter.CypressReturnCodes.Cancel;
+						return CypressAdapter.CypressReturnCodes.Canceled;
 					}
 				}
 			}
@@ -163,7 +163,7 @@ namespace Sage.DocumentManagement.UI
 			{
 				CommonUIFunctions.ShowMessageOnCypressAdapterException(CodingPane, err.Message);
 			}
-			return CypressAdapter.CypressReturnCodes.None;
+			return CypressAdapter.CypressReturnCodes.Success;
 		}
 
 		#endregion Public Methods
@@ -235,16 +235,16 @@ namespace Sage.DocumentManagement.UI
 		private void InitializeToolBarButtons()
 		{
 			//Show the listed buttons.
-			_cypressAdapter.ShowButton(CypressAdapter.ToolbarButtonVals.Classify, CypressAdapter.ShowButtonVals.Show);
-			_cypressAdapter.ShowButton(CypressAdapter.ToolbarButtonVals.Delete, CypressAdapter.ShowButtonVals.Show);
+			_cypressAdapter.ShowButton(CypressAdapter.ToolbarButtonVals.CodingPane, CypressAdapter.ShowButtonVals.Show);
+			_cypressAdapter.ShowButton(CypressAdapter.ToolbarButtonVals.DeleteDocument, CypressAdapter.ShowButtonVals.Show);
 
 			//Never show the listed buttons.
-			_cypressAdapter.ShowButton(CypressAdapter.ToolbarButtonVals.Link, CypressAdapter.ShowButtonVals.Unavailable);
-			_cypressAdapter.ShowButton(CypressAdapter.ToolbarButtonVals.Unlink, CypressAdapter.ShowButtonVals.Unavailable);
-			_cypressAdapter.ShowButton(CypressAdapter.ToolbarButtonVals.CutPages, CypressAdapter.ShowButtonVals.Unavailable);
-			_cypressAdapter.ShowButton(CypressAdapter.ToolbarButtonVals.CopyPages, CypressAdapter.ShowButtonVals.Unavailable);
-			_cypressAdapter.ShowButton(CypressAdapter.ToolbarButtonVals.Undo, CypressAdapter.ShowButtonVals.Unavailable);
-			_cypressAdapter.ShowButton(CypressAdapter.ToolbarButtonVals.Highlight, CypressAdapter.ShowButtonVals.Unavailable);
+			_cypressAdapter.ShowButton(CypressAdapter.ToolbarButtonVals.Link, CypressAdapter.ShowButtonVals.Hide);
+			_cypressAdapter.ShowButton(CypressAdapter.ToolbarButtonVals.Unlink, CypressAdapter.ShowButtonVals.Hide);
+			_cypressAdapter.ShowButton(CypressAdapter.ToolbarButtonVals.CutPages, CypressAdapter.ShowButtonVals.Hide);
+			_cypressAdapter.ShowButton(CypressAdapter.ToolbarButtonVals.CopyPages, CypressAdapter.ShowButtonVals.Hide);
+			_cypressAdapter.ShowButton(CypressAdapter.ToolbarButtonVals.Undo, CypressAdapter.ShowButtonVals.Hide);
+			_cypressAdapter.ShowButton(CypressAdapter.ToolbarButtonVals.Highlight, CypressAdapter.ShowButtonVals.Hide);
 		}
 		#region Documents Properties
 
@@ -266,15 +266,15 @@ namespace Sage.DocumentManagement.UI
 		private void InitHidePropertyTabs()
 		{
 			//Hide some Classification tabs.
-			_cypressAdapter.PropertyTabsDisplay(CypressAdapter.DialogTypes.Classification, 4, CypressAdapter.DisplayDialogVals.HiddenAndDisabled);
-			_cypressAdapter.PropertyTabsDisplay(CypressAdapter.DialogTypes.Classification, 3, CypressAdapter.DisplayDialogVals.HiddenAndDisabled);
-			_cypressAdapter.PropertyTabsDisplay(CypressAdapter.DialogTypes.Classification, 2, CypressAdapter.DisplayDialogVals.HiddenAndDisabled);
+			_cypressAdapter.PropertyTabsDisplay(CypressAdapter.DialogTypes.Classification, 4, CypressAdapter.DisplayDialogVals.Hide);
+			_cypressAdapter.PropertyTabsDisplay(CypressAdapter.DialogTypes.Classification, 3, CypressAdapter.DisplayDialogVals.Hide);
+			_cypressAdapter.PropertyTabsDisplay(CypressAdapter.DialogTypes.Classification, 2, CypressAdapter.DisplayDialogVals.Hide);
 
 			// Hide some Query Tabs.
-			_cypressAdapter.PropertyTabsDisplay(CypressAdapter.DialogTypes.Query, 1, CypressAdapter.DisplayDialogVals.HiddenAndDisabled);
-			_cypressAdapter.PropertyTabsDisplay(CypressAdapter.DialogTypes.Query, 2, CypressAdapter.DisplayDialogVals.HiddenAndDisabled);
+			_cypressAdapter.PropertyTabsDisplay(CypressAdapter.DialogTypes.Query, 1, CypressAdapter.DisplayDialogVals.Hide);
+			_cypressAdapter.PropertyTabsDisplay(CypressAdapter.DialogTypes.Query, 2, CypressAdapter.DisplayDialogVals.Hide);
 
-			_cypressAdapter.PropertyTabsDisplay(CypressAdapter.DialogTypes.Email, 2, CypressAdapter.DisplayDialogVals.HiddenAndDisabled);
+			_cypressAdapter.PropertyTabsDisplay(CypressAdapter.DialogTypes.Email, 2, CypressAdapter.DisplayDialogVals.Hide);
 		}
 
 		/// <summary>
@@ -286,7 +286,7 @@ namespace Sage.DocumentManagement.UI
 			string docViewerIconPath = Sage.Configuration.Paths.ResolveUrl("tsPath://Accounting.System/DM.ico");
 			Icon docViewerIcon = new Icon(docViewerIconPath);
 
-			_cypressAdapter.SetApplicationIcon(docViewerIcon.Handle.ToInt32(), IconSizes.SmallIconSize);
+			_cypressAdapter.SetApplicationIcon(docViewerIcon.Handle.ToInt32(), IconSizes.SixteenX);
 		}
 
 		/// <summary>
@@ -347,11 +347,11 @@ namespace Sage.DocumentManagement.UI
 				{
 					CodingPane.Cursor = Cursors.WaitCursor;
 
-					if (e.tlbrButton == CypressAdapter.ToolbarButtonVals.Classify)
+					if (e.tlbrButton == CypressAdapter.ToolbarButtonVals.CodingPane)
 					{
 						_classifyDocker.SetVisibility();
 					}
-					else if (e.tlbrButton == CypressAdapter.ToolbarButtonVals.Delete)
+					else if (e.tlbrButton == CypressAdapter.ToolbarButtonVals.DeleteDocument)
 					{
 						DialogResult response = MessageBox.Show(CodingPane.ParentForm, "This action deletes all selected documents from the DocuVault.\nYou will no longer be able to access them. \n\nAre you sure you want to delete them?", "Classification",
 							MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
@@ -569,9 +569,9 @@ namespace Sage.DocumentManagement.UI
 			}
 			catch (DmCypressAdapterException err)
 			{
-				if (err.ErrCode != CypressAdapter.CypressReturnCodes.Cancel &&
-					err.ErrCode != CypressAdapter.CypressReturnCodes.InvalidArgument &&
-					err.ErrCode != CypressAdapter.CypressReturnCodes.Fail)
+				if (err.ErrCode != CypressAdapter.CypressReturnCodes.Canceled &&
+					err.ErrCode != CypressAdapter.CypressReturnCodes.InvalidParam &&
+					err.ErrCode != CypressAdapter.CypressReturnCodes.NotAllowed)
 				{
 					CommonUIFunctions.ShowMessageOnCypressAdapterException(CodingPane, err.Message);
 				}
@@ -612,7 +612,7 @@ namespace Sage.DocumentManagement.UI
 		/// </summary>
 		private void SaveDocumentsIndex()
 		{
-			DMDocuments.MultiDocClassifyMode multiDocMode = DMDocuments.MultiDocClassifyMode.MultiDocClassifyModeNone;
+			DMDocuments.MultiDocClassifyMode multiDocMode = DMDocuments.MultiDocClassifyMode.ActiveDocOnly;
 			bool bRefreshOCXControls = false;
 
 			// Tell the active document to update itself.
@@ -633,13 +633,13 @@ namespace Sage.DocumentManagement.UI
 					DMDocument.SaveReturnVals saveResult = DocumentsReference.Save(CodingPane.CurrentdocumentType, multiDocMode);
 
 					// Only refresh controls if an error and no save occured   
-					if (saveResult == DMDocument.SaveReturnVals.noSaveDocTypeNotFound ||
-						saveResult == DMDocument.SaveReturnVals.noSaveNoValuesChanged ||
-						saveResult == DMDocument.SaveReturnVals.noSaveRequiredValuesNotEntered)
+					if (saveResult == DMDocument.SaveReturnVals.CannotSave ||
+						saveResult == DMDocument.SaveReturnVals.CannotSave ||
+						saveResult == DMDocument.SaveReturnVals.CannotSaveDocInvalid)
 					{
 						bRefreshOCXControls = true;
 					}
-					else if (saveResult == DMDocument.SaveReturnVals.noSaveBatchReleasedAndLocked)
+					else if (saveResult == DMDocument.SaveReturnVals.CannotAcquireLock)
 					{
 						MessageBox.Show(CodingPane, "Cannot classify batch - another user has modified this batch or released it to the DocuVault.", "Classification", MessageBoxButtons.OK, MessageBoxIcon.Error);
 					}
@@ -648,7 +648,7 @@ namespace Sage.DocumentManagement.UI
 						MessageBox.Show(CodingPane, "Cannot modify document - the document may have been deleted.", "Classification", MessageBoxButtons.OK, MessageBoxIcon.Error);
 						bRefreshOCXControls = true;
 					}
-					else if (saveResult == DMDocument.SaveReturnVals.noSaveDocUnlinkedByOtherUser)
+					else if (saveResult == DMDocument.SaveReturnVals.CannotSaveDocUnlinked)
 					{
 						MessageBox.Show(CodingPane, "Cannot save document - this document has been unlinked by another user.", "Classification", MessageBoxButtons.OK, MessageBoxIcon.Error);
 						bRefreshOCXControls = true;
@@ -697,7 +697,7 @@ namespace Sage.DocumentManagement.UI
                     {
 						if ((activeDoc.DocType.CustomDisplaySpecificationName != string.Empty && !activeDoc.Linked) || !_documents.CanRoute())
 						{
-							buttonShow = CypressAdapter.ShowButtonVals.Unavailable;
+							buttonShow = CypressAdapter.ShowButtonVals.Hide;
 						}
 					}
 				}
@@ -721,11 +721,11 @@ namespace Sage.DocumentManagement.UI
 				{
 					if (_docMngr.Documents.Count != 1 || !activeDoc.Linked)
 					{
-						buttonState = CypressAdapter.ToolbarBtnState.ButtonUp;
+						buttonState = CypressAdapter.ToolbarBtnState.Normal;
 					}
 				}
 
-				_cypressAdapter.SetButtonState(CypressAdapter.ToolbarButtonVals.Delete, buttonState);
+				_cypressAdapter.SetButtonState(CypressAdapter.ToolbarButtonVals.DeleteDocument, buttonState);
 			}
 		}
 		#endregion Toolbar button updating
@@ -740,7 +740,7 @@ namespace Sage.DocumentManagement.UI
 			{
 				if (_cancelBeforeDocChange)
 				{
-					e.RetCode = CypressAdapter.CypressReturnCodes.Cancel;
+					e.RetCode = CypressAdapter.CypressReturnCodes.Canceled;
 				}
 				else
 				{
@@ -839,7 +839,7 @@ namespace Sage.DocumentManagement.UI
 
 							if (dlgResult == DialogResult.OK)
 							{
-								if (doc.Save(true) == DMDocument.SaveReturnVals.saveOk)
+								if (doc.Save(true) == DMDocument.SaveReturnVals.Succeeded)
 								{
 									// Refresh the controls.
 									CodingPane.RefreshIndexControls(false, true);
@@ -959,7 +959,7 @@ namespace Sage.DocumentManagement.UI
 			try
 			{
 				CodingPane.SaveCurrentControlsValues();
-				if (SaveClassification() == CypressAdapter.CypressReturnCodes.Cancel)
+				if (SaveClassification() == CypressAdapter.CypressReturnCodes.Canceled)
 				{
 					_cancelBeforeDocChange = true;
 				}

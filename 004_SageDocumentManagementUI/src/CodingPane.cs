@@ -474,15 +474,15 @@ namespace Sage.DocumentManagement.UI
                     Sage.DocumentManagement.Business.CypressAdapter adapter = activeDoc.DocAdapter.GetCypressAdapter();
                     if (null != adapter)
                     {
-                        CypressAdapter.ShowButtonVals btnVal = CypressAdapter.ShowButtonVals.ShowButtonOn;
+                        CypressAdapter.ShowButtonVals btnVal = CypressAdapter.ShowButtonVals.Show;
                         if (!cmdRoute.Enabled) 
-                            btnVal = CypressAdapter.ShowButtonVals.ShowButtonOff;
+                            btnVal = CypressAdapter.ShowButtonVals.Hide;
 
-                        adapter.ShowButton(CypressAdapter.ToolbarButtonVals.ROUTE, btnVal);
+                        adapter.ShowButton(CypressAdapter.ToolbarButtonVals.Route, btnVal);
                         adapter.ShowButton(CypressAdapter.ToolbarButtonVals.TOGGLERANNOTATION, btnVal);
-                        adapter.ShowButton(CypressAdapter.ToolbarButtonVals.ANNOHILITE, btnVal);
+                        adapter.ShowButton(CypressAdapter.ToolbarButtonVals.Highlight, btnVal);
                         adapter.ShowButton(CypressAdapter.ToolbarButtonVals.EDIT, btnVal);
-                        adapter.ShowButton(CypressAdapter.ToolbarButtonVals.TEXTFIND, btnVal);
+                        adapter.ShowButton(CypressAdapter.ToolbarButtonVals.FindText, btnVal);
                     }
                 }
             }

@@ -128,7 +128,7 @@ namespace Sage.DocumentManagement.UI
             }
     
             // Every return code other than OperationCancelled lets the form close.
-            if (_classificationMediator.SaveClassification() == Business.CypressAdapter.CypressReturnCodes.OperationCancelled)
+            if (_classificationMediator.SaveClassification() == Business.CypressAdapter.CypressReturnCodes.Canceled)
             {
                 // Focus is returned to the form so the user can keep working on the unsaved
                 // classification.

@@ -736,17 +736,17 @@ namespace Sage.DocumentManagement.UI
 		{	
 			switch (co)
 			{
-				case ComparisonOperatorEnum.EqualTo : 
+				case ComparisonOperatorEnum.Is : 
 					return "is";
-				case ComparisonOperatorEnum.NotEqualTo :
+				case ComparisonOperatorEnum.IsNot :
 					return "is not";
-				case ComparisonOperatorEnum.GreaterThan :
+				case ComparisonOperatorEnum.IsGreaterThan :
 					return "is greater than";
-				case ComparisonOperatorEnum.GreaterOrEqual:
+				case ComparisonOperatorEnum.IsGreaterThanOrEqualTo:
 					return "is greater than or equal to";
-				case ComparisonOperatorEnum.LessThan :
+				case ComparisonOperatorEnum.IsLessThan :
 					return "is less than";
-				case ComparisonOperatorEnum.LessOrEqual :
+				case ComparisonOperatorEnum.IsLessThanOrEqualTo :
 					return "is less than or equal to";
 				case ComparisonOperatorEnum.IsBefore :
 					return "is before";
@@ -874,7 +874,7 @@ namespace Sage.DocumentManagement.UI
 		{
 			if(_queryCondition.ComparisonIndex.DisplayType == Business.Index.IndexDisplayType.Checkbox)
 			{
-				_queryCondition.ComparisonOperator = ComparisonOperatorEnum.EqualTo;
+				_queryCondition.ComparisonOperator = ComparisonOperatorEnum.Is;
 				_queryCondition.ComparisonValue = "true";
 			}
 			else

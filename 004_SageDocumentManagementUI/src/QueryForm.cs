@@ -124,7 +124,7 @@ namespace Sage.DocumentManagement.UI
 
 			// First see if the classification is unsaveable... it won't close if it's
 			// bad (missing classes, which can't be validated from within the panel)
-			if (_classificationMediator.SaveClassification() == CypressReturnCodes.ReturnCodeFailedSave)
+			if (_classificationMediator.SaveClassification() == CypressReturnCodes.Canceled)
 			{
 				Focus();
 				return false;
@@ -164,7 +164,7 @@ namespace Sage.DocumentManagement.UI
 
 		public bool CanHide()
 		{
-			if (_classificationMediator.SaveClassification() == CypressReturnCodes.ReturnCodeFailedSave)
+			if (_classificationMediator.SaveClassification() == CypressReturnCodes.Canceled)
 			{
 				Focus();
 				return false;
@@ -831,7 +831,7 @@ namespace Sage.DocumentManagement.UI
 		private void ShowDesign()
 		{
 			// See if classification is saveable...
-			if (_classificationMediator.SaveClassification() == CypressReturnCodes.ReturnCodeFailedSave)
+			if (_classificationMediator.SaveClassification() == CypressReturnCodes.Canceled)
 			{
 				Focus();
 				return;
