@@ -71,7 +71,41 @@ namespace Sage.Messaging
 
 		public IMessageSink CreateMessageSink(string url, object remoteChannelData, out string objectURI)
 		{
-			return _inner.CreateMessageSink(ToIpcUrl(url), remoteChannelData, out objectURI);
+			IMessageSink sink = _inner.CreateMessageSink(ToIpcUrl(url), remoteChannelData, out objectURI);
+			return sink == null ? null : new IpcUriSink(sink);
+		}
+
+		/// <summary>
+		/// Sends each call to the ipc URI of the pipe URI the proxy was made for.
+		/// </summary>
+		private sealed class IpcUriSink : IMessageSink
+		{
+			public IpcUriSink(IMessageSink next)
+			{
+				_next = next;
+			}
+
+			public IMessageSink NextSink { get { return _next; } }
+
+			public IMessage SyncProcessMessage(IMessage msg)
+			{
+				return _next.SyncProcessMessage(ToIpc(msg));
+			}
+
+			public IMessageCtrl AsyncProcessMessage(IMessage msg, IMessageSink replySink)
+			{
+				return _next.AsyncProcessMessage(ToIpc(msg), replySink);
+			}
+
+			private static IMessage ToIpc(IMessage msg)
+			{
+				IMethodMessage call = msg as IMethodMessage;
+				if (call != null && call.Uri != null && call.Uri.StartsWith("pipe://", StringComparison.OrdinalIgnoreCase))
+					msg.Properties["__Uri"] = ToIpcUrl(call.Uri);
+				return msg;
+			}
+
+			private readonly IMessageSink _next;
 		}
 
 		private readonly IpcClientChannel _inner = new IpcClientChannel();
