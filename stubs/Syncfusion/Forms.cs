@@ -86,8 +86,11 @@ namespace Syncfusion.Windows.Forms
 			_dropDown.Close();
 		}
 
-		/// <summary>Shows the content under the owner; false when cancelled or already showing.</summary>
-		internal bool ShowPopup(Control owner, Control content, Size size)
+		/// <summary>
+		/// Shows the content under the owner at the size asked for once BeforePopup has run; false when
+		/// cancelled or already showing.
+		/// </summary>
+		internal bool ShowPopup(Control owner, Control content, Func<Size> popupSize, bool alignRight)
 		{
 			CancelEventArgs args = new CancelEventArgs();
 			if (BeforePopup != null)
@@ -112,12 +115,13 @@ namespace Syncfusion.Windows.Forms
 				_host.Padding = Padding.Empty;
 				_dropDown.Items.Add(_host);
 			}
+			Size size = popupSize();
 			_host.Size = size;
 			content.Size = size;
 			content.Visible = true;
 
 			_closeType = PopupCloseType.Canceled;
-			_dropDown.Show(owner, new Point(0, owner.Height));
+			_dropDown.Show(owner, new Point(alignRight ? owner.Width - size.Width : 0, owner.Height));
 			return true;
 		}
 
