@@ -130,7 +130,11 @@ namespace Sage.DocumentManagement.Common
         /// <summary>
         /// Multi Page Mode
         /// </summary>
-        MultiPage
+        MultiPage,
+        /// <summary>
+        /// Internal indexes only, no page indexing
+        /// </summary>
+        InternalOnly
     }
 
     /// <summary>

@@ -107,6 +107,18 @@ namespace Sage.DocumentManagement.Tools.DMIndexUpdater
 		}
 
 		/// <summary>
+		/// Re-indexes through the given connected adapter, with the settings' index list; the end date is now
+		/// until EndDate sets another.
+		/// </summary>
+		public IndexUpdater(CypressDVAAdapterDocuments dva, ConfigurationMediatorLight configMed, bool allowCancel)
+		{
+			_dva			= dva;
+			_configMed		= configMed;
+			_allowCancel	= allowCancel;
+			_endDate		= DateTime.Now;
+		}
+
+		/// <summary>
 		/// Implementation of Dispose pattern
 		/// </summary>
 		public void Dispose()
@@ -406,7 +418,7 @@ namespace Sage.DocumentManagement.Tools.DMIndexUpdater
 		{
 			// Fetches every batch in one query using the AllDocs expression, restricted to the
 			// CYBATCH type, with the configured index list.
-			DMQueryResults results = _dva.DoQuery(DmXmlQueryExprHelper.AllDocs(), CypressDocType.CYBATCH, _configMed.IndexList);
+			DMQueryResults results = _dva.DoQuery(DmXmlQueryExprHelper.AllDocs(), CypressDocType.Batch, _configMed.IndexList);
 
 			// reset the indexes on documents from the set
 			ResetIndexes(results);
@@ -449,7 +461,7 @@ namespace Sage.DocumentManagement.Tools.DMIndexUpdater
 
 				// Only batches advance the meter here; documents are counted once per day by
 				// ReIndex.
-				if (cypressId.Type == CypressDocType.CYBATCH)
+				if (cypressId.Type == CypressDocType.Batch)
 				{
 					IncrementProgressMeter(1);
 					UpdateProgress(String.Format(Thread.CurrentThread.CurrentCulture, "Updating indexes on batch {0}...", cypressId.Id.ToString(CultureInfo.InvariantCulture)));

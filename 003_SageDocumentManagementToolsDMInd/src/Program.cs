@@ -97,7 +97,7 @@ namespace Sage.DocumentManagement.Tools.DMIndexUpdater
                 // Raised before connecting; the finally block sets it back to
                 // _defaultMaxDvQueryHits.
                 CypressDVAAdapterResources.ChangeMaxDVHits(_maxDvQueryHits);
-				dvAdapter.PageIndexingMode		= PageIndexingMode.pimInternalOnly;
+				dvAdapter.PageIndexingMode		= PageIndexingMode.InternalOnly;
 				dvAdapter.Connect();
 				// Marks that the finally block must reset the hit limit and disconnect; a failed
 				// Connect leaves this false.
