@@ -18,7 +18,7 @@ namespace Sage.DocumentManagement.UI
 	using Sage.UI.Help;
 	using Sage.DocumentManagement.Business;
 	using Sage.DocumentManagement.Common;
-	using Sage.Configuration.Paths;
+	using static Sage.Configuration.Paths;
 
 	public class ConfigFrame : System.Windows.Forms.Form, Sage.UI.AppShell.INeedAppShell
 	{

@@ -18,7 +18,7 @@ using System.Windows.Forms;
 using Sage.DocumentManagement.Business;
 using Sage.DocumentManagement.Common;
 using Sage.DocumentManagement.UI;
-using Sage.Configuration.Paths;
+using static Sage.Configuration.Paths;
 using Sage.UI.Help;
 
 namespace Sage.DocumentManagement.UI

@@ -13,7 +13,7 @@ using Sage.Messaging;
 using Sage.UI.AppShell;
 using Sage.UI.Help;
 using Sage.UI.WindowsAPI;
-using Sage.Configuration.Paths;
+using static Sage.Configuration.Paths;
 
 namespace Sage.DocumentManagement.UI
 {
