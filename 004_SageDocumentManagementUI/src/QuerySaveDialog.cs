@@ -9,7 +9,7 @@ using Sage.DocumentManagement.Business;
 namespace Sage.DocumentManagement.UI
 {
 	/// <summary>
-	/// Saves a query under a name, either for the current user or shared with every operator.
+	/// Saves a query under a name, among the user queries or the system queries.
 	/// OK gives the query the typed name and chosen type and writes its file; when a file of that
 	/// name exists or was changed since the query was read, the user is asked before it is
 	/// replaced. The dialog closes with OK only after the file is written.
@@ -115,7 +115,7 @@ namespace Sage.DocumentManagement.UI
 			this.rbUserQuery.Name = "rbUserQuery";
 			this.rbUserQuery.Size = new System.Drawing.Size(276, 20);
 			this.rbUserQuery.TabIndex = 0;
-			this.rbUserQuery.Text = "&My queries";
+			this.rbUserQuery.Text = "&User queries";
 			// 
 			// rbSystemQuery
 			// 
@@ -123,7 +123,7 @@ namespace Sage.DocumentManagement.UI
 			this.rbSystemQuery.Name = "rbSystemQuery";
 			this.rbSystemQuery.Size = new System.Drawing.Size(276, 20);
 			this.rbSystemQuery.TabIndex = 1;
-			this.rbSystemQuery.Text = "&Shared queries (available to all operators)";
+			this.rbSystemQuery.Text = "&System queries";
 			// 
 			// btnOK
 			// 
