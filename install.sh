@@ -11,3 +11,5 @@ install -D -m 644 006_SageServiceHost/data/ServerMode/RemoteHost.xml /usr/share/
 install -D -m 644 006_SageServiceHost/data/WorkstationMode/RemoteHost.xml /usr/share/Sage/ServiceHost/WorkstationMode/RemoteHost.xml
 install -D -m 644 006_SageServiceHost/data/RoutingCatalogs/ServerMode/ServiceHost.xml /usr/share/Sage/Messaging/RoutingCatalogs/Sage.ServiceHost.Host/ServerMode/ServiceHost.xml
 install -D -m 644 006_SageServiceHost/data/RoutingCatalogs/WorkstationMode/ServiceHost.xml /usr/share/Sage/Messaging/RoutingCatalogs/Sage.ServiceHost.Host/WorkstationMode/ServiceHost.xml
+# UI (004): the document viewer's application icon that ClassificationMediator loads (a blank placeholder)
+install -D -m 644 004_SageDocumentManagementUI/data/DM.ico /usr/share/Sage/Accounting/Accounting.System/DM.ico
