@@ -211,9 +211,13 @@ namespace Syncfusion.Windows.Forms.Grid
 		/// <summary>The grid column made for this bound column, once the grid has built it.</summary>
 		internal DataGridViewColumn Column { get; set; }
 
+		internal bool TogglesCheckBox { get; private set; }
+
 		internal DataGridViewColumn CreateColumn(bool sortable)
 		{
 			DataGridViewColumn column;
+			bool readOnly = ReadOnly || StyleInfo.ReadOnly || !StyleInfo.Enabled;
+			TogglesCheckBox = StyleInfo.CellType == "CheckBox" && !readOnly;
 			if (StyleInfo.CellType == "CheckBox")
 				column = new DataGridViewCheckBoxColumn();
 			else
@@ -226,7 +230,8 @@ namespace Syncfusion.Windows.Forms.Grid
 			column.Name = MappingName;
 			column.DataPropertyName = MappingName;
 			column.HeaderText = HeaderText != null ? HeaderText : MappingName;
-			column.ReadOnly = ReadOnly || StyleInfo.ReadOnly || !StyleInfo.Enabled;
+			// A check box column is toggled by the grid itself (see GridDataBoundGrid).
+			column.ReadOnly = readOnly || TogglesCheckBox;
 			column.SortMode = sortable ? DataGridViewColumnSortMode.Automatic : DataGridViewColumnSortMode.NotSortable;
 			if (StyleInfo.HorizontalAlignment == GridHorizontalAlignment.Center)
 				column.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
@@ -541,7 +546,6 @@ namespace Syncfusion.Windows.Forms.Grid
 		private readonly GridBoundColumnsCollection _boundColumns;
 		private readonly GridBaseStylesMap _baseStylesMap;
 		private bool _initializing;
-		private bool _changingAsked;
 		private GridSortBehavior _sortBehavior = GridSortBehavior.None;
 		private GridControllerOptions _controllerOptions;
 		private GridCellActivateAction _activateBehavior;
@@ -683,48 +687,54 @@ namespace Syncfusion.Windows.Forms.Grid
 		{
 			base.OnCellBeginEdit(e);
 			if (!e.Cancel)
-			{
 				e.Cancel = AskCurrentCellChanging();
-				_changingAsked = !e.Cancel;
-			}
 		}
 
-		protected override void OnCellEndEdit(DataGridViewCellEventArgs e)
-		{
-			_changingAsked = false;
-			base.OnCellEndEdit(e);
-		}
-
-		/// <summary>A check box changes without an edit: ask first, and undo or commit at once.</summary>
-		protected override void OnCurrentCellDirtyStateChanged(EventArgs e)
-		{
-			base.OnCurrentCellDirtyStateChanged(e);
-			if (!IsCurrentCellDirty || !(((DataGridView)this).CurrentCell is DataGridViewCheckBoxCell))
-				return;
-			if (!_changingAsked && AskCurrentCellChanging())
-			{
-				CancelEdit();
-				RefreshEdit();
-			}
-			else
-				CommitEdit(DataGridViewDataErrorContexts.Commit);
-			_changingAsked = false;
-		}
-
+		/// <summary>An edit is accepted when the cell is left with a text other than its value.</summary>
 		protected override void OnCellValidating(DataGridViewCellValidatingEventArgs e)
 		{
 			base.OnCellValidating(e);
-			if (e.Cancel || !IsCurrentCellDirty || CurrentCellAcceptedChanges == null)
+			if (e.Cancel || CurrentCellAcceptedChanges == null || e.RowIndex < 0 || e.ColumnIndex < 0)
+				return;
+			DataGridViewCell cell = Rows[e.RowIndex].Cells[e.ColumnIndex];
+			if (Convert.ToString(e.FormattedValue) == Convert.ToString(cell.FormattedValue))
 				return;
 			CancelEventArgs args = new CancelEventArgs();
 			CurrentCellAcceptedChanges(this, args);
 			e.Cancel = args.Cancel;
 		}
 
+		protected override void OnCellContentClick(DataGridViewCellEventArgs e)
+		{
+			base.OnCellContentClick(e);
+			ToggleCheckBox(e.RowIndex, e.ColumnIndex);
+		}
+
+		/// <summary>
+		/// Check boxes are toggled here, not by the cell, so that CurrentCellChanging can refuse the
+		/// change before it is made; the new value goes straight to the bound row.
+		/// </summary>
+		private void ToggleCheckBox(int rowIndex, int columnIndex)
+		{
+			if (rowIndex < 0 || columnIndex < 0)
+				return;
+			GridBoundColumn bound = _boundColumns.Find(Columns[columnIndex]);
+			if (bound == null || !bound.TogglesCheckBox || AskCurrentCellChanging())
+				return;
+			DataGridViewCell cell = Rows[rowIndex].Cells[columnIndex];
+			cell.Value = !(cell.Value is bool && (bool)cell.Value);
+		}
+
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
-			if (CurrentCellKeyDown != null && ((DataGridView)this).CurrentCell != null)
+			DataGridViewCell cell = ((DataGridView)this).CurrentCell;
+			if (CurrentCellKeyDown != null && cell != null)
 				CurrentCellKeyDown(this, e);
+			if (!e.Handled && cell != null && e.KeyData == Keys.Space && cell is DataGridViewCheckBoxCell)
+			{
+				ToggleCheckBox(cell.RowIndex, cell.ColumnIndex);
+				e.Handled = true;
+			}
 			if (!e.Handled)
 				base.OnKeyDown(e);
 		}
@@ -893,6 +903,15 @@ namespace Syncfusion.Windows.Forms.Grid
 		{
 			ShowColumns();
 			base.OnDisplayMemberChanged(e);
+		}
+
+		/// <summary>
+		/// The list keeps its own selection: the binding position must not select a row (a list with
+		/// no selection would otherwise show its first row selected).
+		/// </summary>
+		protected override bool AllowSelection
+		{
+			get { return false; }
 		}
 
 		protected override void RefreshItem(int index)
