@@ -912,7 +912,9 @@ namespace Syncfusion.Windows.Forms.Tools
 	{
 		private readonly System.Collections.Generic.Dictionary<Control, DockPanel> _panels = new System.Collections.Generic.Dictionary<Control, DockPanel>();
 
+#pragma warning disable 67 // nothing floats or drags here, so nothing asks DragAllow
 		public event DragAllowEventHandler DragAllow;
+#pragma warning restore 67
 		public event DockStateChangeEventHandler DockStateChanged;
 		public event DockActivationChangedEventHandler DockControlActivated;
 		public event DockVisibilityChangedEventHandler DockVisibilityChanged;
