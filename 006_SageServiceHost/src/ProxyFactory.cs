@@ -124,6 +124,8 @@ namespace Sage.ServiceHost
 				serverProvider.TypeFilterLevel = TypeFilterLevel.Full;
 				_channel = new IpcServerChannel(properties, serverProvider);
 				ChannelServices.RegisterChannel(_channel, false);
+				AppDomain.CurrentDomain.DomainUnload += delegate { _channel.StopListening(null); };
+				AppDomain.CurrentDomain.ProcessExit += delegate { _channel.StopListening(null); };
 			}
 		}
 
