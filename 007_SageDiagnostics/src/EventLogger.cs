@@ -17,6 +17,7 @@ namespace Sage.Diagnostics
     /// <summary>
     /// Writes entries to the Application event log under the given source; also traces them.
     /// </summary>
+    [TraceListenerIgnoreType]
     public sealed class EventLogger : IEventLogger
     {
         public static void WriteMessage(string source, string message, MessageType messageType)
