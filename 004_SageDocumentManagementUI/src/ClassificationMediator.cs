@@ -95,7 +95,7 @@ namespace Sage.DocumentManagement.UI
 		/// <summary>
 		/// Save the current document by writing out to database.
 		/// </summary>
-		/// <returns>CypressAdapter.CypressReturnCodes.Success if saved, CypressAdapter.CypressReturnCodes.Canceled if didn't save</returns>
+		/// <returns>CypressAdapter.CypressReturnCodes.None if saved, CypressAdapter.CypressReturnCodes.Cancel if didn't save</returns>
 		public CypressAdapter.CypressReturnCodes SaveClassification()
 		{
 			try
