@@ -26,7 +26,8 @@ namespace Sage.DocumentManagement.Business
             InvalidSaveMode,
             CannotAcquireLock,
             CannotSaveDocInvalid,
-            CannotSaveDocUnlinked
+            CannotSaveDocUnlinked,
+            noSaveTriedToStampIgnoredPage
         }
 
         #region Constructor related

@@ -6,14 +6,14 @@ using System.Resources;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Sage.DocumentManagement.Business;
-using Sage.DocumentManagement.Business.CypressAdapter;
+using static Sage.DocumentManagement.Business.CypressAdapter;
 using Sage.DocumentManagement.UI;
 using Sage.DocumentManagement.UI.Utils;
 using Sage.Messaging;
 using Sage.UI.AppShell;
 using Sage.UI.Help;
 using Sage.UI.WindowsAPI;
-using Sage.Configuration.Paths;
+using static Sage.Configuration.Paths;
 
 namespace Sage.DocumentManagement.UI
 {
@@ -124,7 +124,7 @@ namespace Sage.DocumentManagement.UI
 
 			// First see if the classification is unsaveable... it won't close if it's
 			// bad (missing classes, which can't be validated from within the panel)
-			if (_classificationMediator.SaveClassification() == CypressReturnCodes.ReturnCodeFailedSave)
+			if (_classificationMediator.SaveClassification() == CypressReturnCodes.Canceled)
 			{
 				Focus();
 				return false;
@@ -164,7 +164,7 @@ namespace Sage.DocumentManagement.UI
 
 		public bool CanHide()
 		{
-			if (_classificationMediator.SaveClassification() == CypressReturnCodes.ReturnCodeFailedSave)
+			if (_classificationMediator.SaveClassification() == CypressReturnCodes.Canceled)
 			{
 				Focus();
 				return false;
@@ -831,7 +831,7 @@ namespace Sage.DocumentManagement.UI
 		private void ShowDesign()
 		{
 			// See if classification is saveable...
-			if (_classificationMediator.SaveClassification() == CypressReturnCodes.ReturnCodeFailedSave)
+			if (_classificationMediator.SaveClassification() == CypressReturnCodes.Canceled)
 			{
 				Focus();
 				return;
