@@ -13,3 +13,13 @@ install -D -m 644 006_SageServiceHost/data/RoutingCatalogs/ServerMode/ServiceHos
 install -D -m 644 006_SageServiceHost/data/RoutingCatalogs/WorkstationMode/ServiceHost.xml /usr/share/Sage/Messaging/RoutingCatalogs/Sage.ServiceHost.Host/WorkstationMode/ServiceHost.xml
 # UI (004): the document viewer's application icon that ClassificationMediator loads (a blank placeholder)
 install -D -m 644 004_SageDocumentManagementUI/data/DM.ico /usr/share/Sage/Accounting/Accounting.System/DM.ico
+# Business (001): the DM server's folders (ServerLocator) with the default settings and stamp layouts, the DM client's
+# folder (ClientLocator) with the server name and the client routing catalog, and the DM server's file target in the
+# service host's server-mode routing catalogs
+dm="/usr/share/Sage/DocumentManagement/Version 1.0"
+install -d "$dm/DMServer/Settings/Default" "$dm/DMServer/Queries/System" "$dm/DMServer/Queries/User" "$dm/DMServer/Temp" "$dm/DMServer/LogFiles" "$dm/DMClient"
+install -m 644 001_SageDocumentManagementBusiness/data/Settings/Default/DocumentManagement.xml "$dm/DMServer/Settings/Default/DocumentManagement.xml"
+install -m 644 001_SageDocumentManagementBusiness/data/Settings/Default/Stamps.xml "$dm/DMServer/Settings/Default/Stamps.xml"
+install -m 644 001_SageDocumentManagementBusiness/data/DMClient/DMServerName.xml "$dm/DMClient/DMServerName.xml"
+install -m 644 001_SageDocumentManagementBusiness/data/DMClient/DMClientCatalog.xml "$dm/DMClient/DMClientCatalog.xml"
+install -D -m 644 001_SageDocumentManagementBusiness/data/RoutingCatalogs/ServerMode/DMServerFiles.xml /usr/share/Sage/Messaging/RoutingCatalogs/Sage.ServiceHost.Host/ServerMode/DMServerFiles.xml
