@@ -11,3 +11,7 @@ install -D -m 644 006_SageServiceHost/data/ServerMode/RemoteHost.xml /usr/share/
 install -D -m 644 006_SageServiceHost/data/WorkstationMode/RemoteHost.xml /usr/share/Sage/ServiceHost/WorkstationMode/RemoteHost.xml
 install -D -m 644 006_SageServiceHost/data/RoutingCatalogs/ServerMode/ServiceHost.xml /usr/share/Sage/Messaging/RoutingCatalogs/Sage.ServiceHost.Host/ServerMode/ServiceHost.xml
 install -D -m 644 006_SageServiceHost/data/RoutingCatalogs/WorkstationMode/ServiceHost.xml /usr/share/Sage/Messaging/RoutingCatalogs/Sage.ServiceHost.Host/WorkstationMode/ServiceHost.xml
+# Common (002): the client's server name and routing catalog; the server folder (its Temp folder is made on use)
+install -D -m 644 002_SageDocumentManagementCommon/data/DMClient/DMServerName.xml "/usr/share/Sage/DocumentManagement/Version 1.0/DMClient/DMServerName.xml"
+install -D -m 644 002_SageDocumentManagementCommon/data/DMClient/DMClientCatalog.xml "/usr/share/Sage/DocumentManagement/Version 1.0/DMClient/DMClientCatalog.xml"
+install -d "/usr/share/Sage/DocumentManagement/Version 1.0/DMServer"

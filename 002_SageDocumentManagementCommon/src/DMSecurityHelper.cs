@@ -38,7 +38,7 @@ namespace Sage.DocumentManagement.Common
         public static string GetCurrentDomain() 
         {
             string userName = WindowsIdentity.GetCurrent().Name;
-            return userName.Substring(0, (userName.IndexOf("\\")));
+            return userName.IndexOf("\\") < 0 ? Environment.MachineName : userName.Substring(0, (userName.IndexOf("\\")));
         }
         
         /// <summary>

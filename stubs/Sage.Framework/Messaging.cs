@@ -2,11 +2,11 @@
 // and message type descriptors (the XML that names a message and carries its parameters).
 //
 // Descriptor XML (this stand-in's format):
-//   <msg msgId="MESSAGE_ID" Param1="value" Param2="value">...extended xml...</msg>
+//   <MessageTypeDescriptor msgId="MESSAGE_ID" Param1="value" Param2="value">...extended xml...</MessageTypeDescriptor>
 // The root element's msgId attribute is the message id; every other attribute is a named parameter
 // (names that are no XML names are stored through XmlConvert.EncodeLocalName); the root's inner XML is
-// the extended XML, which may itself hold a whole inner descriptor (envelopes). The root element's name
-// is free: a reader takes any element name.
+// the extended XML, which may itself hold a whole inner descriptor (envelopes). A builder names the root
+// MessageTypeDescriptor (callers find it by that name); a reader takes any element name.
 using System;
 using System.Xml;
 
@@ -63,7 +63,7 @@ namespace Sage.Messaging
 		public MessageTypeDescriptor()
 		{
 			_document = new XmlDocument();
-			_document.AppendChild(_document.CreateElement("msg"));
+			_document.AppendChild(_document.CreateElement("MessageTypeDescriptor"));
 		}
 
 		public MessageTypeDescriptor(string messageId) : this()
