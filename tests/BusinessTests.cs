@@ -35,7 +35,7 @@ namespace DocumentManagement.Tests
                 Assert.True(settings.ConfigurationSettings.SetupMode);
                 Assert.Equal("AP Invoice", settings.DocumentTypeList.DocTypeCollection["TS_APInvoice"].Description);
                 settings.EmailSettings.Server = "mail.localhost";
-                settings.DocumentTypeList.FindFromDescription("General Document").IsActive = false;
+                settings.DocumentTypeList.FindFromDescription("General Document").Description = "Correspondence";
                 Assert.True(settings.IsDirty());
 
                 settings.Save();
@@ -43,7 +43,7 @@ namespace DocumentManagement.Tests
                 Assert.True(File.Exists(ServerSettingsFile));
                 ConfigurationMediator reread = new ConfigurationMediator(new ServiceManager(false));
                 Assert.Equal("mail.localhost", reread.EmailSettings.Server);
-                Assert.False(reread.DocumentTypeList.DocTypeCollection["TS_General"].IsActive);
+                Assert.Equal("Correspondence", reread.DocumentTypeList.DocTypeCollection["TS_General"].Description);
                 Assert.Equal(settings.DocumentTypeList.Count, reread.DocumentTypeList.Count);
                 Assert.False(reread.IsDirty());
             }
