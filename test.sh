@@ -11,6 +11,8 @@ fi
 dotnet build DocumentManagement.sln -c Release -nologo -v q -clp:ErrorsOnly
 bash install.sh
 export MONO_IOMAP=all
+# a temp folder of its own, so that the pipes and marker files of concurrent runs do not meet
+export TMPDIR=$(mktemp -d)
 log=$(mktemp)
 set +e
 xvfb-run -a mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe \

@@ -13,7 +13,8 @@ namespace DocumentManagement.Tests
     /// The settings model, its stores and the stamps of folder 001, over the installed DM server folders
     /// (install.sh) and, for the client's store, the service host's server-mode board published in this process.
     /// </summary>
-    public class BusinessTests : IClassFixture<ServiceHostFixture>
+    [Collection("ServiceHost")]
+    public class BusinessTests
     {
         private static string ServerSettingsFile
         {

@@ -76,7 +76,13 @@ namespace DocumentManagement.Tests
         private readonly RemoteHost _workstation;
     }
 
-    public class ServiceHostTests : IClassFixture<ServiceHostFixture>
+    [CollectionDefinition("ServiceHost")]
+    public class ServiceHostCollection : ICollectionFixture<ServiceHostFixture>
+    {
+    }
+
+    [Collection("ServiceHost")]
+    public class ServiceHostTests
     {
         private static IMessageChannel ServerPipe(string objectUri)
         {
