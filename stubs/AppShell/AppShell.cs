@@ -1,0 +1,142 @@
+// Stand-in for the accounting suite's desktop shell, which hosts the document-management screens (004): it creates
+// the real DocumentManager (settings from the DM server folders through the service host, the DocuVault named in
+// DMServerName.xml), hands each screen an IAppShell (its main window's handle and a local message board over
+// AppShellCatalog.xml) and opens, by a command-line word, the setup wizard (setup), the query window (query), the
+// inbox (inbox) or the scan view (scan). Tasks the screens ask the shell to run (EXECUTE_TASK, e.g. the AP invoice
+// task of the AP coding pane) belong to the suite: TaskTarget only logs each request.
+using System;
+using System.Collections;
+using System.IO;
+using System.Windows.Forms;
+using Sage.DocumentManagement.Business;
+using Sage.DocumentManagement.UI;
+using Sage.Messaging;
+
+namespace Sage.UI.AppShell.StandIn
+{
+	public class Shell : Form, IAppShell
+	{
+		public const string CatalogFile = "AppShellCatalog.xml";
+
+		private readonly DocumentManager _dm;
+		private readonly IMessageBoard _board;
+		private readonly Form _screen;
+
+		public Shell(string word, DocumentManager dm)
+		{
+			_dm = dm;
+			_board = MessageBoardFactory.CreateMessageBoardFromCatalogFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, CatalogFile));
+			Text = "Desktop - " + word;
+			ClientSize = new System.Drawing.Size(1000, 740);
+			CreateHandle();
+			switch (word)
+			{
+				case "setup":
+					ConfigFrame wizard = new ConfigFrame(dm);
+					wizard.FormClosing += delegate(object s, FormClosingEventArgs e) { e.Cancel = !wizard.CanClose(); };
+					_screen = wizard;
+					break;
+				case "query":
+					_screen = new QueryForm(dm, QueryForm.QueryWindowStyle.StandaloneWindow);
+					break;
+				case "inbox":
+					_screen = new InboxForm(dm);
+					break;
+				case "scan":
+					_screen = new ScanForm(dm, this);
+					break;
+				default:
+					throw new ArgumentException("Open one of: setup, query, inbox, scan", "word");
+			}
+			INeedAppShell needsShell = _screen as INeedAppShell;
+			if (needsShell != null)
+				needsShell.AppShell = this;
+			if (_screen is InboxForm || _screen is ScanForm)
+			{
+				// content windows live inside the desktop
+				_screen.TopLevel = false;
+				_screen.FormBorderStyle = FormBorderStyle.None;
+				_screen.Dock = DockStyle.Fill;
+				Controls.Add(_screen);
+				_screen.Show();
+			}
+			else
+			{
+				_screen.Owner = this;
+				_screen.FormClosed += delegate { Close(); };
+				Shown += delegate { _screen.Show(); };
+			}
+		}
+
+		/// <summary>The screen the shell opened.</summary>
+		public Form Screen
+		{
+			get { return _screen; }
+		}
+
+		public int WindowHandle
+		{
+			get { return unchecked((int)Handle.ToInt64()); }
+		}
+
+		public IMessageBoard LocalMessageBoard
+		{
+			get { return _board; }
+		}
+
+		protected override void OnFormClosing(FormClosingEventArgs e)
+		{
+			InboxForm inbox = _screen as InboxForm;
+			if (inbox != null && !inbox.CanClose())
+				e.Cancel = true;
+			base.OnFormClosing(e);
+		}
+
+		[STAThread]
+		public static int Main(string[] args)
+		{
+			if (args.Length != 1)
+			{
+				Console.Error.WriteLine("usage: AppShell.exe setup|query|inbox|scan");
+				return 1;
+			}
+			Application.EnableVisualStyles();
+			Application.Run(new Shell(args[0], new DocumentManager()));
+			return 0;
+		}
+	}
+
+	/// <summary>
+	/// The scan view as the shell shows it: the scan viewer with the coding pane docked beside it.
+	/// </summary>
+	public class ScanForm : Form
+	{
+		public ScanForm(DocumentManager dm, IAppShell appShell)
+		{
+			Text = "Scan";
+			ClientSize = new System.Drawing.Size(964, 724);
+			ScanControl = new ScanUserControl();
+			Mediator = new ClassificationMediator(ScanControl.CypressAdapter,
+				new DMClassifyDocking(this, ScanControl, new CodingPane(appShell)), dm);
+			Load += delegate { Mediator.MakeClassificationAvailable(true); };
+		}
+
+		public ScanUserControl ScanControl { get; private set; }
+
+		public ClassificationMediator Mediator { get; private set; }
+	}
+
+	/// <summary>
+	/// Receives the tasks the screens ask the shell to run; the tasks are the suite's, so each request is only logged.
+	/// </summary>
+	public class TaskTarget : IMessageTarget
+	{
+		public static readonly ArrayList Requests = ArrayList.Synchronized(new ArrayList());
+
+		public void ReceiveMessage(string xmlTypeDescriptor, object argument)
+		{
+			Requests.Add(xmlTypeDescriptor);
+			Console.WriteLine("AppShell: task request " + xmlTypeDescriptor);
+		}
+	}
+}
