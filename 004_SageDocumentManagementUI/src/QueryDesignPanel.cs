@@ -282,9 +282,9 @@ namespace Sage.DocumentManagement.UI
                     AddConditionLines();
                     SetAcceptButton(buttonFindNow);
 
-                    // For non-QBE queries Delete is hidden and Help moves into Delete's slot at
+                    // For QBE queries Delete is hidden and Help moves into Delete's slot at
                     // (10, 66), so the button column has no gap.
-                    if (_parentForm.Query.Type != Query.QueryType.QBE)
+                    if (_parentForm.Query.Type == Query.QueryType.QBE)
                     {
                         buttonDelete.Hide();
                         buttonHelp.Location = buttonDelete.Location;

@@ -77,9 +77,8 @@ namespace Sage.DocumentManagement.UI
         internal void ShowDialog()
         {
             Thread t = new Thread(new ThreadStart(DoWorkThreadFn));
-            t.Start();
-
             _form = new WaitProgressForm(_label);
+            _form.Load += delegate { t.Start(); };
             if (_owner == null)
             {
                 _form.ShowDialog();
@@ -111,7 +110,7 @@ namespace Sage.DocumentManagement.UI
                 }
                 finally
                 {
-                    _form.Close();
+                    _form.BeginInvoke(new MethodInvoker(_form.Close));
                 }
             }
         }

@@ -22,10 +22,18 @@ namespace Sage.UI.AppShell.StandIn
 		private readonly IMessageBoard _board;
 		private readonly Form _screen;
 
-		public Shell(string word, DocumentManager dm)
+		public Shell(string word, DocumentManager dm) : this(word, null, dm)
+		{
+		}
+
+		/// <summary>
+		/// Opens the screen named by <paramref name="word"/>; for the query window, the saved query
+		/// <paramref name="queryName"/> (a user query, else the system query of that name) or a new query.
+		/// </summary>
+		public Shell(string word, string queryName, DocumentManager dm)
 		{
 			_dm = dm;
-			_board = MessageBoardFactory.CreateMessageBoardFromCatalogFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, CatalogFile));
+			_board = MessageBoardFactory.CreateMessageBoardFromCatalogFile(Path.Combine(Path.GetDirectoryName(typeof(Shell).Assembly.Location), CatalogFile));
 			Text = "Desktop - " + word;
 			ClientSize = new System.Drawing.Size(1000, 740);
 			CreateHandle();
@@ -37,7 +45,7 @@ namespace Sage.UI.AppShell.StandIn
 					_screen = wizard;
 					break;
 				case "query":
-					_screen = new QueryForm(dm, QueryForm.QueryWindowStyle.StandaloneWindow);
+					_screen = OpenQuery(queryName, dm);
 					break;
 				case "inbox":
 					_screen = new InboxForm(dm);
@@ -68,6 +76,22 @@ namespace Sage.UI.AppShell.StandIn
 			}
 		}
 
+		private static QueryForm OpenQuery(string queryName, DocumentManager dm)
+		{
+			QueryFolderReader folders = new QueryFolderReader();
+			Console.WriteLine("System queries: " + string.Join(", ", folders.SystemQueryNames));
+			Console.WriteLine("User queries: " + string.Join(", ", folders.UserQueryNames));
+			if (queryName == null)
+			{
+				Query query = new Query();
+				query.QueryName = "New Query";
+				query.Type = Query.QueryType.Standalone;
+				return new QueryForm(query, dm, QueryForm.QueryWindowStyle.StandaloneWindow);
+			}
+			Query.QueryType type = Array.IndexOf(folders.UserQueryNames, queryName) >= 0 ? Query.QueryType.UserQuery : Query.QueryType.SystemQuery;
+			return new QueryForm(queryName, type, dm, QueryForm.QueryWindowStyle.StandaloneWindow);
+		}
+
 		/// <summary>The screen the shell opened.</summary>
 		public Form Screen
 		{
@@ -95,13 +119,13 @@ namespace Sage.UI.AppShell.StandIn
 		[STAThread]
 		public static int Main(string[] args)
 		{
-			if (args.Length != 1)
+			if (args.Length < 1 || args.Length > 2)
 			{
-				Console.Error.WriteLine("usage: AppShell.exe setup|query|inbox|scan");
+				Console.Error.WriteLine("usage: AppShell.exe setup|query [query name]|inbox|scan");
 				return 1;
 			}
 			Application.EnableVisualStyles();
-			Application.Run(new Shell(args[0], new DocumentManager()));
+			Application.Run(new Shell(args[0], args.Length > 1 ? args[1] : null, new DocumentManager()));
 			return 0;
 		}
 	}

@@ -157,7 +157,24 @@ namespace Cypress.Viewers
 		public short ShowStickyNote { get; set; }
 		public string ToolbarButtons { get; set; }
 		public string InitOutputRecipCrit { get; set; }
-		public string DocumentTitle { get; set; }
+
+		/// <summary>The title of the document shown.</summary>
+		public string DocumentTitle
+		{
+			get
+			{
+				string title = "";
+				if (ActiveId != 0)
+					Read(null, ActiveId, item => title = item == null ? "" : item.GetAttribute("title"));
+				return title;
+			}
+			set
+			{
+				if (ActiveId != 0)
+					Change(null, ActiveId, (item, settings) => { item.SetAttribute("title", value ?? ""); return Success; });
+			}
+		}
+
 		public int EnableDocLevelMetaData { get; set; }
 
 		/// <summary>0 toolbar at the top, otherwise at the bottom.</summary>
