@@ -74,6 +74,66 @@ namespace DocumentManagement.Tests
             Pump();
         }
 
+        /// <summary>
+        /// Settings past setup: the general document type without stamps (stamps go through gdi32) and with a
+        /// list field, Department.
+        /// </summary>
+        private static void SeedSettings()
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.Load(Path.Combine(ServerLocator.ServerSettingsDefaultFolderPath.Replace('\\', '/'), ConfigurationMediator.CONFIG_FILENAME));
+            ((XmlElement)doc.SelectSingleNode("//Settings")).SetAttribute("SetupMode", "false");
+            XmlElement general = (XmlElement)doc.SelectSingleNode("//DocumentTypes/Document[@DocumentID='TS_General']");
+            general.SetAttribute("ReceivedStampID", "");
+            XmlElement use = doc.CreateElement("Index");
+            use.SetAttribute("IndexID", "TS_DM_Department");
+            use.SetAttribute("InUse", "true");
+            general.InsertBefore(use, general.SelectSingleNode("DocGroup"));
+            XmlDocumentFragment definition = doc.CreateDocumentFragment();
+            definition.InnerXml = "<Index IndexID=\"TS_DM_Department\"><DisplaySpecification Type=\"SimpleList\"><Description Value=\"Department\"/>" +
+                "<Length Value=\"20\"/></DisplaySpecification><DataSpecification><SimpleList><ListItem Display=\"Sales\" Value=\"SALES\"/>" +
+                "<ListItem Display=\"Purchasing\" Value=\"PURCH\"/></SimpleList></DataSpecification></Index>";
+            doc.SelectSingleNode("//IndexDefinitions").AppendChild(definition);
+            doc.Save(ServerSettingsFile);
+        }
+
+        private string VaultItems
+        {
+            get { return Path.Combine(_vaultRoot, "DocuVault", "documents.xml"); }
+        }
+
+        private void SeedVault(string items)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(VaultItems));
+            File.WriteAllText(VaultItems, "<vault>" + items + "</vault>");
+        }
+
+        private XmlElement VaultItem(string kind, int id)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.Load(VaultItems);
+            return (XmlElement)doc.SelectSingleNode("/vault/" + kind + "[@id='" + id + "']");
+        }
+
+        private static IIndexControl IndexControl(CodingPane pane, string indexId)
+        {
+            return Field<System.Collections.ArrayList>(pane, "_dynamicControls").OfType<IIndexControl>().First(c => c.IndexRef.Id == indexId);
+        }
+
+        private static void Type(IIndexControl field, string text)
+        {
+            field.InnerControl.Text = text;
+            Raise(field.InnerControl, "OnLostFocus");
+        }
+
+        private static void Choose(ComboBox combo, string item)
+        {
+            Raise(combo, "OnDropDown");
+            combo.SelectedIndex = combo.FindStringExact(item);
+            Raise(combo, "OnSelectionChangeCommitted");
+            Raise(combo, "OnValidated");
+        }
+
         private static T Find<T>(Control root, Func<T, bool> match) where T : Control
         {
             foreach (Control child in root.Controls)
@@ -109,6 +169,72 @@ namespace DocumentManagement.Tests
                 Assert.False(bool.Parse(saved.SelectSingleNode("//DocGroup[@GroupID='General']/Active/@Value").Value));
                 Assert.True(bool.Parse(saved.SelectSingleNode("//DocGroup[@GroupID='AP']/Active/@Value").Value));
                 Assert.True(bool.Parse(saved.SelectSingleNode("//Settings/@SetupMode").Value));
+            }
+            finally
+            {
+                shell.Dispose();
+            }
+        }
+    
+
+        [Fact]
+        public void InboxSavesTheIndexesFilledInTheCodingPane()
+        {
+            SeedSettings();
+            SeedVault("<document id=\"1\" title=\"Letter from the bank\" created=\"2026-12-01T10:15:00\" pages=\"1\"/>");
+            Shell shell = Open("inbox");
+            try
+            {
+                Find<ListView>(shell.Screen, list => true).Items[0].Selected = true;
+                Pump();
+                CodingPane pane = Find<CodingPane>(shell.Screen, p => true);
+                Choose(Field<ClassificationDocTypeListIndexControl>(pane, "cboDocumentTypes").InnerControl as ComboBox, "General Document");
+                Type(IndexControl(pane, "CP_DM_TEXT"), "Paid in full");
+                DateTimePickerExt2 received = (DateTimePickerExt2)IndexControl(pane, "TS_DM_DateReceived").InnerControl;
+                received.Value = new DateTime(2026, 12, 3);
+                Raise(received, "OnLostFocus");
+                Choose((ComboBox)IndexControl(pane, "TS_DM_Department").InnerControl, "Purchasing");
+
+                Field<Button>(pane, "cmdSave").PerformClick();
+                Pump();
+
+                XmlElement saved = VaultItem("document", 1);
+                Assert.Equal("General Document", saved.SelectSingleNode("index[@name='CP_DM_TYPE']").InnerText);
+                Assert.Equal("Paid in full", saved.SelectSingleNode("index[@name='CP_DM_TEXT']").InnerText);
+                Assert.Equal("PURCH", saved.SelectSingleNode("index[@name='TS_DM_Department']").InnerText);
+                Assert.Equal(new DateTime(2026, 12, 3).ToOADate().ToString(System.Globalization.CultureInfo.InvariantCulture),
+                    saved.SelectSingleNode("index[@name='TS_DM_DateReceived']").InnerText);
+            }
+            finally
+            {
+                shell.Dispose();
+            }
+        }
+    
+
+        [Fact]
+        public void ScanViewListsTheBatchesAndSetsABatchsIndexes()
+        {
+            SeedSettings();
+            SeedVault("<batch id=\"1\" name=\"Morning scan\" pages=\"3\"/><batch id=\"2\" name=\"Afternoon scan\" pages=\"2\"/>");
+            Shell shell = Open("scan");
+            try
+            {
+                ListView batches = Find<ListView>(shell.Screen, list => true);
+                Assert.Equal(new[] { "Morning scan", "Afternoon scan" }, batches.Items.Cast<ListViewItem>().Select(row => row.SubItems[1].Text));
+                batches.Items[1].Selected = true;
+                Pump();
+                CodingPane pane = Find<CodingPane>(shell.Screen, p => true);
+                Choose(Field<ClassificationDocTypeListIndexControl>(pane, "cboDocumentTypes").InnerControl as ComboBox, "General Document");
+                Type(IndexControl(pane, "CP_DM_TEXT"), "Second run");
+
+                Field<Button>(pane, "cmdSave").PerformClick();
+                Pump();
+
+                XmlElement saved = VaultItem("batch", 2);
+                Assert.Equal("General Document", saved.SelectSingleNode("index[@name='CP_DM_TYPE']").InnerText);
+                Assert.Equal("Second run", saved.SelectSingleNode("index[@name='CP_DM_TEXT']").InnerText);
+                Assert.Null(VaultItem("batch", 1).SelectSingleNode("index"));
             }
             finally
             {

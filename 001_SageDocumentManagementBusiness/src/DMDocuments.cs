@@ -254,7 +254,7 @@ namespace Sage.DocumentManagement.Business
 		/// </summary>
 		private void _SetupEventHandlers(bool AddEvents)
 		{
-			_DocAdapter.SetupEventHandlers(true);
+			_DocAdapter.SetupEventHandlers(AddEvents);
 			if(AddEvents)
 			{
 				_DocAdapter.BeforeDocumentChange += new BeforeDocumentChangeEventHandler(this.Docs_BeforeDocumentChange);

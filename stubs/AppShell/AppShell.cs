@@ -2,12 +2,15 @@
 // the real DocumentManager (settings from the DM server folders through the service host, the DocuVault named in
 // DMServerName.xml), hands each screen an IAppShell (its main window's handle and a local message board over
 // AppShellCatalog.xml) and opens, by a command-line word, the setup wizard (setup), the query window (query), the
-// inbox (inbox) or the scan view (scan). Tasks the screens ask the shell to run (EXECUTE_TASK, e.g. the AP invoice
+// inbox (inbox) or the scan view (scan). The accounting data folder open on the desktop is $ACCOUNTING_DATA_FOLDER
+// (default <CommonApplicationData>/Sage/Accounting/Data/Sample Company): the shell sets it as the current accounting
+// connection and its path as the DataFolderID of the service state. Tasks the screens ask the shell to run (EXECUTE_TASK, e.g. the AP invoice
 // task of the AP coding pane) belong to the suite: TaskTarget only logs each request.
 using System;
 using System.Collections;
 using System.IO;
 using System.Windows.Forms;
+using Sage.Data.CRE;
 using Sage.DocumentManagement.Business;
 using Sage.DocumentManagement.UI;
 using Sage.Messaging;
@@ -17,6 +20,7 @@ namespace Sage.UI.AppShell.StandIn
 	public class Shell : Form, IAppShell
 	{
 		public const string CatalogFile = "AppShellCatalog.xml";
+		private const string DataFolderIdKey = "DataFolderID";
 
 		private readonly DocumentManager _dm;
 		private readonly IMessageBoard _board;
@@ -33,6 +37,12 @@ namespace Sage.UI.AppShell.StandIn
 		public Shell(string word, string queryName, DocumentManager dm)
 		{
 			_dm = dm;
+			// the accounting data folder open on the desktop, and its id for the documents coded on it
+			string dataFolder = Environment.GetEnvironmentVariable("ACCOUNTING_DATA_FOLDER")
+				?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Sage", "Accounting", "Data", "Sample Company");
+			CurrentConnectionInfo.SetAccountingInfo(new AccountingConnectionInfo(dataFolder, Environment.UserName, ""));
+			dm.ServiceManager.ServiceState.AddOrUpdateValue(DataFolderIdKey, dataFolder, ServiceStateScope.Global);
+			dm.ServiceManager.ServiceState.AddOrUpdateValue(DataFolderIdKey, dataFolder, ServiceStateScope.Account);
 			_board = MessageBoardFactory.CreateMessageBoardFromCatalogFile(Path.Combine(Path.GetDirectoryName(typeof(Shell).Assembly.Location), CatalogFile));
 			Text = "Desktop - " + word;
 			ClientSize = new System.Drawing.Size(1000, 740);

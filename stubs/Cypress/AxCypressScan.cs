@@ -1,5 +1,5 @@
 // Stand-in for the DocuVault scan viewer control (AxCYPRESSSCANLib.AxCypressScan): lists the vault's scan batches
-// (see VaultStore.cs), raises BeforeBatchChange / OnSelChanged / AfterBatchChange as the selection moves, and
+// (see VaultStore.cs), raises BeforeBatchChange / AfterBatchChange / OnSelChanged as the selection moves, and
 // ReleaseBatch turns the active batch into a document of the vault. Events are in AxCypressScanEvents.cs.
 using System;
 using System.Collections.Generic;
@@ -200,11 +200,12 @@ namespace AxCYPRESSSCANLib
 
 		protected override void RaiseAfterChange(string vault, int id)
 		{
-			// tree item: -1 none, 2 a batch
-			if (OnSelChanged != null)
-				OnSelChanged(this, new _DCypressScanEvents_OnSelChangedEvent(id == 0 ? -1 : 2));
+			// the batch first, then the tree item (-1 none, 2 a batch): a host reading the active batch on the
+			// tree event has then already been told of the change
 			if (AfterBatchChange != null)
 				AfterBatchChange(this, new _DCypressScanEvents_AfterBatchChangeEvent(vault, id));
+			if (OnSelChanged != null)
+				OnSelChanged(this, new _DCypressScanEvents_OnSelChangedEvent(id == 0 ? -1 : 2));
 		}
 
 		protected override void RaiseAfterPageChange(string vault, int id, int page)
