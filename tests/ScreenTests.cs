@@ -47,9 +47,9 @@ namespace DocumentManagement.Tests
             return doc;
         }
 
-        private static Shell Open(string word)
+        private static Shell Open(string word, string queryName = null)
         {
-            Shell shell = new Shell(word, new DocumentManager(new ConfigurationMediator(new ServiceManager(false))));
+            Shell shell = new Shell(word, queryName, new DocumentManager(new ConfigurationMediator(new ServiceManager(false))));
             shell.Show();
             shell.Screen.Show();
             Pump();
@@ -239,6 +239,39 @@ namespace DocumentManagement.Tests
             finally
             {
                 shell.Dispose();
+            }
+        }
+    
+
+        [Fact]
+        public void QueryWindowFindNowListsTheMatchingDocuments()
+        {
+            SeedSettings();
+            SeedVault("<document id=\"1\" title=\"Invoice 1001\"><index name=\"CP_DM_TYPE\">AP Invoice</index></document>" +
+                "<document id=\"2\" title=\"Bank letter\"><index name=\"CP_DM_TYPE\">General Document</index></document>" +
+                "<document id=\"3\" title=\"Invoice 2002\"><index name=\"CP_DM_TYPE\">AP Invoice</index></document>");
+            Query query = new Query();
+            query.IndexListReference = new ConfigurationMediator(new ServiceManager(false)).IndexList.QueryIndexes;
+            query.QueryName = "ScreenTests invoices";
+            query.Type = Query.QueryType.UserQuery;
+            query.AddCondition("CP_DM_TYPE", ComparisonOperatorEnum.Is, "AP Invoice");
+            QueryFileWriter file = new QueryFileWriter(query);
+            file.ForceSave();
+            Shell shell = Open("query", "ScreenTests invoices");
+            try
+            {
+                QueryForm window = (QueryForm)shell.Screen;
+                Assert.Equal(1, window.Query.NumConditions());
+                Field<Button>(Field<QueryDesignPanel>(window, "_queryDesignPanel"), "buttonFindNow").PerformClick();
+                Pump();
+
+                ListView results = Find<ListView>(Field<QueryUserControl>(window, "ucQuery"), list => true);
+                Assert.Equal(new[] { "Invoice 1001", "Invoice 2002" }, results.Items.Cast<ListViewItem>().Select(row => row.SubItems[1].Text));
+            }
+            finally
+            {
+                shell.Dispose();
+                file.Delete();
             }
         }
     }

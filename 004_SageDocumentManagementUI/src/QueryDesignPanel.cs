@@ -37,7 +37,7 @@ namespace Sage.DocumentManagement.UI
             InitializeContextHelp();
             // Turns on scroll bars for the user control itself; panelConditions scrolls on its own
             // through AutoScroll.
-            this.HScroll = true;//Add this code to enable horizontal scroll for Query dialog
+            this.HScroll = Type.GetType("Mono.Runtime") == null;//Add this code to enable horizontal scroll for Query dialog (Mono cannot range a forced bar: Hide throws)
             this.VScroll = true;
         }
         #endregion Constructor

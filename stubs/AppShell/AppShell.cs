@@ -96,6 +96,7 @@ namespace Sage.UI.AppShell.StandIn
 				Query query = new Query();
 				query.QueryName = "New Query";
 				query.Type = Query.QueryType.Standalone;
+				query.IndexListReference = dm.Settings.IndexList.QueryIndexes;
 				return new QueryForm(query, dm, QueryForm.QueryWindowStyle.StandaloneWindow);
 			}
 			Query.QueryType type = Array.IndexOf(folders.UserQueryNames, queryName) >= 0 ? Query.QueryType.UserQuery : Query.QueryType.SystemQuery;
