@@ -560,12 +560,12 @@ namespace Sage.DocumentManagement.UI
 			}
 
 			ucQuery = new QueryUserControl();
-			ucQuery.Top = this.panelHSpacer.Bottom;
 
 			// Create the coding pane with the app shell, so that
 			// when the coding pane is created a manager will be present...
 			codingPane = new CodingPane(AppShell);
 			_classifyDock = new DMClassifyDocking(this, ucQuery, codingPane);
+			ucQuery.Top = this.panelHSpacer.Bottom;
 			_classificationMediator = new ClassificationMediator(ucQuery.CypressAdapter, _classifyDock, _dmCache);
 
 			ShowDesign();
