@@ -13,3 +13,6 @@ install -D -m 644 006_SageServiceHost/data/RoutingCatalogs/ServerMode/ServiceHos
 install -D -m 644 006_SageServiceHost/data/RoutingCatalogs/WorkstationMode/ServiceHost.xml /usr/share/Sage/Messaging/RoutingCatalogs/Sage.ServiceHost.Host/WorkstationMode/ServiceHost.xml
 # UI (004): the document viewer's application icon that ClassificationMediator loads (a blank placeholder)
 install -D -m 644 004_SageDocumentManagementUI/data/DM.ico /usr/share/Sage/Accounting/Accounting.System/DM.ico
+# DM server targets (001) on the service host's server-mode board; the client's catalog routes the DocuVault messages there
+install -D -m 644 006_SageServiceHost/data/RoutingCatalogs/ServerMode/DocumentManagement.xml /usr/share/Sage/Messaging/RoutingCatalogs/Sage.ServiceHost.Host/ServerMode/DocumentManagement.xml
+install -D -m 644 002_SageDocumentManagementCommon/data/DMClient/DMClientCatalog.xml "/usr/share/Sage/DocumentManagement/Version 1.0/DMClient/DMClientCatalog.xml"
