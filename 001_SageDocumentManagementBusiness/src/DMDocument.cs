@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using Sage.DocumentManagement.Business;
 using Sage.Data.CRE;
-using Sage.DocumentManagement.Common.Languages;
 
 namespace Sage.DocumentManagement.Business
 {
@@ -174,7 +173,7 @@ namespace Sage.DocumentManagement.Business
         {
             get
             {
-                return (_DocAdapter.GetCypressAdapter().GetControlType() == CypressAdapter.CypressControlTypes.Scan) ? CypressDocType.Scan : CypressDocType.File;
+                return (_DocAdapter.GetCypressAdapter().GetControlType() == CypressAdapter.CypressControlTypes.Scan) ? CypressDocType.Batch : CypressDocType.Document;
             }
         }
 
@@ -191,7 +190,7 @@ namespace Sage.DocumentManagement.Business
             if (_UnderlyingDataHasChanged())
             { 
                 _IsClassified = true;
-                if (StampExists(StampTypes.ReceivedStamp))
+                if (StampExists(StampTypes.Received))
                     _IsReceivedStamped = true;
             }
             
@@ -284,9 +283,9 @@ namespace Sage.DocumentManagement.Business
         {
             string StampId = "";
             if (_IsClassified)
-                StampId = (StampType == StampTypes.CodingStamp) ? _CodingStampId : _ReceivedStampId;
+                StampId = (StampType == StampTypes.Coding) ? _CodingStampId : _ReceivedStampId;
             else if (_DocType != null)
-                StampId = (StampType == StampTypes.CodingStamp) ? _DocType.CodingStampId : _DocType.ReceivedStampId;
+                StampId = (StampType == StampTypes.Coding) ? _DocType.CodingStampId : _DocType.ReceivedStampId;
             return StampId;
         }
 
@@ -410,7 +409,7 @@ namespace Sage.DocumentManagement.Business
 
                         _IsClassified = true;
 
-                        if (StampExists(StampTypes.ReceivedStamp))
+                        if (StampExists(StampTypes.Received))
                             _IsReceivedStamped = true;
 
                         DialogResult res = _ResolveUnderlyingDataChangeConflict();
@@ -438,7 +437,7 @@ namespace Sage.DocumentManagement.Business
 
                     _LastSavedDocType = _DocType;
                     _IsClassified = true;
-                    if (StampExists(StampTypes.ReceivedStamp))
+                    if (StampExists(StampTypes.Received))
                         _IsReceivedStamped = true;
                 }
             }
@@ -634,8 +633,8 @@ namespace Sage.DocumentManagement.Business
             else
                 _IdxsCurrUI = (DMIndexes)_IdxsLastSaved.Clone();
             _DocType = _LastSavedDocType;
-            _CodingStampId = DMDocumentHelper.GetStampIdFromIndexes(StampTypes.CodingStamp, _IdxsCurrUI);
-            _ReceivedStampId = DMDocumentHelper.GetStampIdFromIndexes(StampTypes.ReceivedStamp, _IdxsCurrUI);
+            _CodingStampId = DMDocumentHelper.GetStampIdFromIndexes(StampTypes.Coding, _IdxsCurrUI);
+            _ReceivedStampId = DMDocumentHelper.GetStampIdFromIndexes(StampTypes.Received, _IdxsCurrUI);
         }
 
         private void _SetInUseFlags()
@@ -663,7 +662,7 @@ namespace Sage.DocumentManagement.Business
         private string _GetStampIdForNewDocType(StampTypes StampType)
         {
             string StampId = "";
-            if (StampType == StampTypes.CodingStamp)
+            if (StampType == StampTypes.Coding)
                 StampId = _DocType.CodingStampId;
             else
                 StampId = _DocAdapter.GetReceivedStampId(_IsReceivedStamped, _ReceivedStampId, _DocType.ReceivedStampId);
@@ -681,8 +680,8 @@ namespace Sage.DocumentManagement.Business
 
         private void _SetStampsData()
         {
-            _CodingStampId = _SetStampIndex(_IdxsCurrUI, StampTypes.CodingStamp);
-            _ReceivedStampId = _SetStampIndex(_IdxsCurrUI, StampTypes.ReceivedStamp);
+            _CodingStampId = _SetStampIndex(_IdxsCurrUI, StampTypes.Coding);
+            _ReceivedStampId = _SetStampIndex(_IdxsCurrUI, StampTypes.Received);
         }
 
         private bool _CanSave()
@@ -692,8 +691,8 @@ namespace Sage.DocumentManagement.Business
 
         private void _SetCachedStampIds(DMIndexes Idxs)
         {
-            _CodingStampId = DMDocumentHelper.GetStampIdFromIndexes(StampTypes.CodingStamp, Idxs);
-            _ReceivedStampId = DMDocumentHelper.GetStampIdFromIndexes(StampTypes.ReceivedStamp, Idxs);
+            _CodingStampId = DMDocumentHelper.GetStampIdFromIndexes(StampTypes.Coding, Idxs);
+            _ReceivedStampId = DMDocumentHelper.GetStampIdFromIndexes(StampTypes.Received, Idxs);
         }
 
         private bool _SetCurrentIndexesOnDocument(DMIndexes Idxs)
@@ -710,7 +709,7 @@ namespace Sage.DocumentManagement.Business
 
             _SetCachedStampIds(Idxs);
             _IsClassified = true;
-            if (StampExists(StampTypes.ReceivedStamp))
+            if (StampExists(StampTypes.Received))
                 _IsReceivedStamped = true;
 
             return true;
