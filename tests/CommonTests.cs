@@ -278,6 +278,12 @@ namespace DocumentManagement.Tests
         private static MessageTypeDescriptorReader Send(string messageId, CommonCapturingTarget target, Action send)
         {
             ITargetCache cache = ClientLocator.CreateClientMessageBoard().TargetCache;
+            IRoutingCatalogMessages routes = ClientLocator.CreateClientMessageBoard().RoutingCatalog.RoutingCatalogMessages;
+            IRoutingCatalogMessage route = routes.Find(messageId);
+            if (route != null)
+            {
+                routes.Remove(messageId);   // only the capturing target, not the DM server the catalog names
+            }
             cache.AddRunningTarget(messageId, target);
             try
             {
@@ -287,6 +293,10 @@ namespace DocumentManagement.Tests
             finally
             {
                 cache.RemoveRunningTarget(messageId, target);
+                if (route != null)
+                {
+                    routes.Add(route);
+                }
             }
             MessageTypeDescriptorReader reader = new MessageTypeDescriptorReader(target.Descriptor);
             Assert.Equal(messageId, reader.MessageId);

@@ -56,9 +56,21 @@ namespace DocumentManagement.Tests
                     "</Message></RoutingCatalog>");
             }
             _workstation = new RemoteHost(HostNavigatorFactory.CreateFromFolderPath(Config.WorkstationModeAppDataFolder));
-            _workstation.ConfigureRemoting();
+            Configure(_workstation);
             _server = new RemoteHost(HostNavigatorFactory.CreateFromFolderPath(Config.ServerModeAppDataFolder));
-            _server.ConfigureRemoting();
+            Configure(_server);
+        }
+
+        private static void Configure(RemoteHost host)
+        {
+            try
+            {
+                host.ConfigureRemoting();
+            }
+            catch (RemotingException)
+            {
+                // a fixture of an earlier test class registered the host's objects in this process; its pipe is open again
+            }
         }
 
         public void Dispose()

@@ -29,7 +29,7 @@ namespace Sage.DocumentManagement.Business
             String userId = reader["UserID"] != null ? reader["UserID"] : "";
             String indexesXml = reader["IndexesXml"] != null ? reader["IndexesXml"] : "";
 
-            DMIndexes indexes = new DMIndexes(indexesXml);
+            DMIndexes indexes = new DMIndexes(XmlStringEscape.UnEscape(indexesXml));
 
             ConfigurationMediatorLight configMed = new ConfigurationMediatorLight();
 
