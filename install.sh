@@ -13,3 +13,8 @@ install -D -m 644 006_SageServiceHost/data/RoutingCatalogs/ServerMode/ServiceHos
 install -D -m 644 006_SageServiceHost/data/RoutingCatalogs/WorkstationMode/ServiceHost.xml /usr/share/Sage/Messaging/RoutingCatalogs/Sage.ServiceHost.Host/WorkstationMode/ServiceHost.xml
 # UI (004): the document viewer's application icon that ClassificationMediator loads (a blank placeholder)
 install -D -m 644 004_SageDocumentManagementUI/data/DM.ico /usr/share/Sage/Accounting/Accounting.System/DM.ico
+# Services (005): the client's service catalog (message id -> lookup target); the accounting stored procedures
+# (AccountingSP, in the Business assembly) where SpNameResolver loads them; the SM communication centre's catalog (stand-in)
+install -D -m 644 005_SageDocumentManagementServices/data/DMClient/ServiceCatalog.xml "/usr/share/Sage/DocumentManagement/Version 1.0/DMClient/ServiceCatalog.xml"
+install -D -m 644 out/Sage.DocumentManagement.Business.dll /usr/share/Sage/Accounting/Shared/DM.StoredProcedures.Accounting.dll
+install -D -m 644 stubs/Sage.Framework/SMCommCenterCatalog.xml /usr/share/Sage/Accounting/Config/RoutingCatalogs/SM/SMCommCenterCatalog.xml

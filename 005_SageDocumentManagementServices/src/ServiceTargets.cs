@@ -4,7 +4,6 @@ namespace Sage.DocumentManagement.Services
     using System.Xml;
     using Sage.Configuration;
     using Sage.AOF;
-    using Sage.Data.AOF;
     using Sage.Data.CRE;
     using Sage.DocumentManagement.Business;
     using Sage.DocumentManagement.Common;

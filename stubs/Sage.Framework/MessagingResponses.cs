@@ -3,6 +3,7 @@
 //
 // Response XML (this stand-in's format):
 //   success:    <success targetId="ID"><param name="NAME" type="xsd:string">value</param>...</success>
+//               (a param of type xsd:anyType holds XML: its value is the element's content)
 //   error:      <error targetId="ID" source="SOURCE"><message>text</message><details>exception text</details></error>
 //   collection: <responses>...success and error elements, in order...</responses>
 // A collection reads a single success or error element as a collection of one, and an empty string as
@@ -126,6 +127,9 @@ namespace Sage.Messaging
 
 	public class ReturnParam : IReturnParam
 	{
+		/// <summary>The type of a value that is XML: it is carried as the param element's content.</summary>
+		public const string XmlType = "xsd:anyType";
+
 		public ReturnParam(string name, string value, string xsdType)
 		{
 			_name = name;
@@ -146,7 +150,10 @@ namespace Sage.Messaging
 			XmlElement element = document.CreateElement("param");
 			element.SetAttribute("name", _name);
 			element.SetAttribute("type", _xsdType);
-			element.InnerText = _value == null ? string.Empty : _value;
+			if (_xsdType == XmlType)
+				element.InnerXml = _value == null ? string.Empty : _value;
+			else
+				element.InnerText = _value == null ? string.Empty : _value;
 			return element;
 		}
 
@@ -205,7 +212,10 @@ namespace Sage.Messaging
 		{
 			TargetId = element.GetAttribute("targetId");
 			foreach (XmlElement param in element.SelectNodes("param"))
-				_returnParams.Add(new ReturnParam(param.GetAttribute("name"), param.InnerText, param.GetAttribute("type")));
+			{
+				string type = param.GetAttribute("type");
+				_returnParams.Add(new ReturnParam(param.GetAttribute("name"), type == ReturnParam.XmlType ? param.InnerXml : param.InnerText, type));
+			}
 		}
 
 		public ReturnParams ReturnParams
