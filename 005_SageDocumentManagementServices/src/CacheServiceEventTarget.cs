@@ -1,6 +1,7 @@
 namespace Sage.DocumentManagement.Services
 {
     using System.Diagnostics;
+    using Sage.Diagnostics;
     using Sage.Data.CRE;
     using Sage.DocumentManagement.Business;
     using Sage.Messaging;
