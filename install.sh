@@ -13,6 +13,10 @@ install -D -m 644 006_SageServiceHost/data/RoutingCatalogs/ServerMode/ServiceHos
 install -D -m 644 006_SageServiceHost/data/RoutingCatalogs/WorkstationMode/ServiceHost.xml /usr/share/Sage/Messaging/RoutingCatalogs/Sage.ServiceHost.Host/WorkstationMode/ServiceHost.xml
 # UI (004): the document viewer's application icon that ClassificationMediator loads (a blank placeholder)
 install -D -m 644 004_SageDocumentManagementUI/data/DM.ico /usr/share/Sage/Accounting/Accounting.System/DM.ico
+# Common (002): the client's server name and routing catalog; the server folder (its Temp folder is made on use)
+install -D -m 644 002_SageDocumentManagementCommon/data/DMClient/DMServerName.xml "/usr/share/Sage/DocumentManagement/Version 1.0/DMClient/DMServerName.xml"
+install -D -m 644 002_SageDocumentManagementCommon/data/DMClient/DMClientCatalog.xml "/usr/share/Sage/DocumentManagement/Version 1.0/DMClient/DMClientCatalog.xml"
+install -d "/usr/share/Sage/DocumentManagement/Version 1.0/DMServer"
 # Services (005): the client's service catalog (message id -> lookup target); the accounting stored procedures
 # (AccountingSP, in the Business assembly) where SpNameResolver loads them; the SM communication centre's catalog (stand-in)
 install -D -m 644 005_SageDocumentManagementServices/data/DMClient/ServiceCatalog.xml "/usr/share/Sage/DocumentManagement/Version 1.0/DMClient/ServiceCatalog.xml"
