@@ -159,6 +159,21 @@ namespace Sage.DocumentManagement.Business
         private void InitializeMessageBoard()
         {
             _mb = ClientLocator.CreateExtendedServiceMessageBoard();
+            AnnounceAccountingConnection();
+        }
+
+        /// <summary>
+        /// The service targets keep what they read from the accounting connection (formatting service, SM board,
+        /// RM connection); they are told when the process's connection is not the one they were last told of.
+        /// </summary>
+        private void AnnounceAccountingConnection()
+        {
+            Sage.Data.CRE.IConnectionInfo connection = Sage.Data.CRE.CurrentConnectionInfo.GetAccountingInfo();
+            if (connection != null && connection != s_announcedConnection)
+            {
+                SendServiceEvent(ServiceEvents.UpdatedAccountingConnection);
+                s_announcedConnection = connection;
+            }
         }
 
         // Private Methods
@@ -316,6 +331,7 @@ namespace Sage.DocumentManagement.Business
         private const string ServiceIdStr = "ServiceID";
 
         private IMessageBoard _mb = null;			// key object
+        private static Sage.Data.CRE.IConnectionInfo s_announcedConnection;
         private readonly ServiceState _serviceState = new ServiceState();
     }
     #endregion
