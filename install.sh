@@ -17,6 +17,13 @@ install -D -m 644 004_SageDocumentManagementUI/data/DM.ico /usr/share/Sage/Accou
 install -D -m 644 002_SageDocumentManagementCommon/data/DMClient/DMServerName.xml "/usr/share/Sage/DocumentManagement/Version 1.0/DMClient/DMServerName.xml"
 install -D -m 644 002_SageDocumentManagementCommon/data/DMClient/DMClientCatalog.xml "/usr/share/Sage/DocumentManagement/Version 1.0/DMClient/DMClientCatalog.xml"
 install -d "/usr/share/Sage/DocumentManagement/Version 1.0/DMServer"
+# Business (001): the DM server's folders (ServerLocator) with the default settings and stamp layouts, and the DM
+# server's file target in the service host's server-mode routing catalogs
+dm="/usr/share/Sage/DocumentManagement/Version 1.0"
+install -d "$dm/DMServer/Settings/Default" "$dm/DMServer/Queries/System" "$dm/DMServer/Queries/User" "$dm/DMServer/Temp" "$dm/DMServer/LogFiles"
+install -m 644 001_SageDocumentManagementBusiness/data/Settings/Default/DocumentManagement.xml "$dm/DMServer/Settings/Default/DocumentManagement.xml"
+install -m 644 001_SageDocumentManagementBusiness/data/Settings/Default/Stamps.xml "$dm/DMServer/Settings/Default/Stamps.xml"
+install -D -m 644 001_SageDocumentManagementBusiness/data/RoutingCatalogs/ServerMode/DMServerFiles.xml /usr/share/Sage/Messaging/RoutingCatalogs/Sage.ServiceHost.Host/ServerMode/DMServerFiles.xml
 # Services (005): the client's service catalog (message id -> lookup target); the accounting stored procedures
 # (AccountingSP, in the Business assembly) where SpNameResolver loads them; the SM communication centre's catalog (stand-in)
 install -D -m 644 005_SageDocumentManagementServices/data/DMClient/ServiceCatalog.xml "/usr/share/Sage/DocumentManagement/Version 1.0/DMClient/ServiceCatalog.xml"
