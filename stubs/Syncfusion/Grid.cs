@@ -393,7 +393,8 @@ namespace Syncfusion.Windows.Forms.Grid
 			try
 			{
 				((DataGridView)_grid).CurrentCell = cell;
-				return true;
+				// Mono keeps the old cell without throwing when the cell being left refuses its change.
+				return ((DataGridView)_grid).CurrentCell == cell;
 			}
 			catch (InvalidOperationException)
 			{
