@@ -24,5 +24,10 @@ install -d "$dm/DMServer/Settings/Default" "$dm/DMServer/Queries/System" "$dm/DM
 install -m 644 001_SageDocumentManagementBusiness/data/Settings/Default/DocumentManagement.xml "$dm/DMServer/Settings/Default/DocumentManagement.xml"
 install -m 644 001_SageDocumentManagementBusiness/data/Settings/Default/Stamps.xml "$dm/DMServer/Settings/Default/Stamps.xml"
 install -D -m 644 001_SageDocumentManagementBusiness/data/RoutingCatalogs/ServerMode/DMServerFiles.xml /usr/share/Sage/Messaging/RoutingCatalogs/Sage.ServiceHost.Host/ServerMode/DMServerFiles.xml
+# Services (005): the client's service catalog (message id -> lookup target); the accounting stored procedures
+# (AccountingSP, in the Business assembly) where SpNameResolver loads them; the SM communication centre's catalog (stand-in)
+install -D -m 644 005_SageDocumentManagementServices/data/DMClient/ServiceCatalog.xml "/usr/share/Sage/DocumentManagement/Version 1.0/DMClient/ServiceCatalog.xml"
+install -D -m 644 out/Sage.DocumentManagement.Business.dll /usr/share/Sage/Accounting/Shared/DM.StoredProcedures.Accounting.dll
+install -D -m 644 stubs/Sage.Framework/SMCommCenterCatalog.xml /usr/share/Sage/Accounting/Config/RoutingCatalogs/SM/SMCommCenterCatalog.xml
 # DM server targets (001) on the service host's server-mode board
 install -D -m 644 006_SageServiceHost/data/RoutingCatalogs/ServerMode/DocumentManagement.xml /usr/share/Sage/Messaging/RoutingCatalogs/Sage.ServiceHost.Host/ServerMode/DocumentManagement.xml
