@@ -201,7 +201,7 @@ namespace DocumentManagement.Tests
             properties["portName"] = SharedConstants.WorkstationPipeName;
             System.Runtime.Remoting.Channels.BinaryServerFormatterSinkProvider server = new System.Runtime.Remoting.Channels.BinaryServerFormatterSinkProvider();
             server.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Full;
-            _workstation = new System.Runtime.Remoting.Channels.Ipc.IpcServerChannel(properties, server);
+            _workstation = new System.Runtime.Remoting.Channels.Ipc.IpcChannel(properties, new System.Runtime.Remoting.Channels.BinaryClientFormatterSinkProvider(), server);
             System.Runtime.Remoting.Channels.ChannelServices.RegisterChannel(_workstation, false);
             try
             {
@@ -245,7 +245,7 @@ namespace DocumentManagement.Tests
         }
 
         private Process _service;
-        private readonly System.Runtime.Remoting.Channels.Ipc.IpcServerChannel _workstation;
+        private readonly System.Runtime.Remoting.Channels.Ipc.IpcChannel _workstation;
         private readonly WorkstationModeServerMessageBoardProxy _serverMessageBoard = new WorkstationModeServerMessageBoardProxy();
     }
 
