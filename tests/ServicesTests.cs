@@ -4,6 +4,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Xml;
+using AxCYPRESSWEBUILib;
 using Mono.Data.Sqlite;
 using Sage.Data.CRE;
 using Sage.DocumentManagement.Business;
@@ -69,14 +70,17 @@ namespace DocumentManagement.Tests
     /// The lookup targets (005) as the settings reach them: an index or document type element names a message id in
     /// its ServiceID, ServiceManager sends it through the client's service catalog, the target answers in the state.
     /// </summary>
-    public class ServicesTests : IClassFixture<ServicesFixture>
+    [Collection("ServiceHost")]
+    public class ServicesTests : IClassFixture<ServicesFixture>, IClassFixture<CommonVaultFixture>
     {
         private readonly ServicesFixture _data;
+        private readonly CommonVaultFixture _vaults;
         private readonly ConfigurationMediator _settings = new ConfigurationMediator(new ServiceManager());
 
-        public ServicesTests(ServicesFixture data)
+        public ServicesTests(ServicesFixture data, CommonVaultFixture vaults)
         {
             _data = data;
+            _vaults = vaults;
         }
 
         /// <summary>An index of the settings, loaded as the settings load their index definitions.</summary>
@@ -283,6 +287,76 @@ namespace DocumentManagement.Tests
                 _data.Execute("UPDATE CUSTOM_FIELD SET DESCRIPTION = 'Region' WHERE FIELD_CODE = 12 AND SECTION = 0");
                 _settings.ServiceManager.SendServiceEvent(ServiceEvents.UpdatedCustomDescriptions);
             }
+        }
+
+        /// <summary>
+        /// The coding pane's document manager over the query viewer, with one unclassified vault document active.
+        /// </summary>
+        private void WithActiveDocument(Action<DocumentManager, DMDocument> code)
+        {
+            string vault = "Services" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Directory.CreateDirectory(Path.Combine(_vaults.Root, vault));
+            File.WriteAllText(Path.Combine(_vaults.Root, vault, "documents.xml"), "<vault><document id=\"1\" title=\"Scan\"/></vault>");
+            string defaultVault = ClientLocator.DocuVaultName;
+            ClientLocator.DocuVaultName = vault;
+            try
+            {
+                using (AxCypressWebUI viewer = new AxCypressWebUI())
+                {
+                    DocumentManager dm = new DocumentManager(_settings);
+                    CypressAdapter adapter = new CypressAdapter(viewer);
+                    dm.Documents = new DMDocuments(adapter, dm.Settings);
+                    dm.Documents.StampGeneratorRef = new StampGenerator(dm);
+                    Assert.True(adapter.AddDocument(vault, 1));
+                    code(dm, dm.ActiveDocument);
+                }
+            }
+            finally
+            {
+                ClientLocator.DocuVaultName = defaultVault;
+            }
+        }
+
+        [Fact]
+        public void TheShippedJobDocumentListsTheJobsAndTheCostCodesOfTheDocumentsJob()
+        {
+            WithActiveDocument((dm, document) =>
+            {
+                DocumentType jobDocument = dm.Settings.DocumentTypeList.FindFromDescription("Job Document");
+                Assert.True(document.OnDocumentTypeChange(jobDocument));
+                Index job = dm.Settings.IndexList["TS_JC_Job"];
+                Index costCode = dm.Settings.IndexList["TS_JC_CostCode"];
+                Assert.Equal(new[] { "TS_JC_Job", "TS_JC_CostCode" },
+                    jobDocument.CodingIndexesInUse.Cast<ActiveIndex>().Select(i => i.IndexId).Where(id => id.StartsWith("TS_JC_")).ToArray());
+
+                IndexDataReader jobs = new IndexDataReader(job, dm.ServiceManager, document);
+                Assert.Equal(new[] { "J100", "J200" }, Column((DataTable)jobs.GetListData(), jobs.GetListDataValueMember()));
+
+                document.SetIndexValue("TS_JC_Job", "J100", false);
+                IndexDataReader costCodes = new IndexDataReader(costCode, dm.ServiceManager, document);
+                Assert.True(costCodes.IsNoCache());
+                Assert.Equal(new[] { "900" }, Column((DataTable)costCodes.GetListData(), costCodes.GetListDataDisplayMember()));
+            });
+        }
+
+        [Fact]
+        public void AConfidentialDefaultIsTrueWhenTheDocumentsTypeCodesTheIndexNamed()
+        {
+            WithActiveDocument((dm, document) =>
+            {
+                Index index = LoadIndex(
+                    "<Index IndexID=\"TS_Confidential\"><DisplaySpecification Type=\"Checkbox\"><Description Value=\"Confidential\"/>" +
+                    "<DefaultValue ServiceID=\"TS_ConfidentialDisplayTarget\"><Params>TS_DM_Confidential1</Params></DefaultValue></DisplaySpecification></Index>");
+                Func<string> confidential = () => new IndexDataReader(index, dm.ServiceManager, document).GetDefaultIndexValue();
+
+                Assert.True(document.OnDocumentTypeChange(dm.Settings.DocumentTypeList.DocTypeCollection["TS_APInvoice"]));
+                // a data-list field of the coding pane asks first, on the same service manager
+                Assert.NotNull(new IndexDataReader(dm.Settings.IndexList["TS_JC_Job"], dm.ServiceManager, document).GetListData());
+                Assert.Equal("true", confidential());
+
+                Assert.True(document.OnDocumentTypeChange(dm.Settings.DocumentTypeList.DocTypeCollection["TS_General"]));
+                Assert.Equal("false", confidential());
+            });
         }
 
         [Fact]

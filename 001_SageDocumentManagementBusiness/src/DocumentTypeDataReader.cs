@@ -319,6 +319,9 @@ namespace Sage.DocumentManagement.Business
 
                 MessageTypeDescriptor mtd = new MessageTypeDescriptor(msgId);
 
+                // the previous request's answer, in whichever scope its target left it, is not this one's
+                _serviceState.RemoveValue("ReturnValue", ServiceStateScope.Local);
+                _serviceState.RemoveValue("ReturnValue", ServiceStateScope.RequestScope);
                 string msgResponse = _mb.SendMessage(mtd.Xml, _serviceState);
                 MessageResponseCollection msgCol = new MessageResponseCollection(msgResponse);
                 msgCol.ThrowExceptionIfErrorExists();
