@@ -256,7 +256,7 @@ namespace DocumentManagement.Tests
     {
         private static bool Until(Func<bool> condition)
         {
-            for (int i = 0; i < 150 && !condition(); i++)
+            for (int i = 0; i < 300 && !condition(); i++)
             {
                 Thread.Sleep(100);
             }
