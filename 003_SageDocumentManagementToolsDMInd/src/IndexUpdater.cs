@@ -107,7 +107,8 @@ namespace Sage.DocumentManagement.Tools.DMIndexUpdater
 		}
 
 		/// <summary>
-		/// Re-indexes through the given connected adapter, with the settings' index list; the end date is now
+		/// Re-indexes through the given connected adapter, with the settings' index list; the end date is the
+		/// end of today (so that -t, whose start Program sets 24 hours before its own now, still reaches today)
 		/// until EndDate sets another.
 		/// </summary>
 		public IndexUpdater(CypressDVAAdapterDocuments dva, ConfigurationMediatorLight configMed, bool allowCancel)
@@ -115,7 +116,7 @@ namespace Sage.DocumentManagement.Tools.DMIndexUpdater
 			_dva			= dva;
 			_configMed		= configMed;
 			_allowCancel	= allowCancel;
-			_endDate		= DateTime.Now;
+			_endDate		= DateTime.Today.AddDays(1).AddTicks(-1);
 		}
 
 		/// <summary>
