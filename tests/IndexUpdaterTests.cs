@@ -236,9 +236,8 @@ namespace DocumentManagement.Tests
                     "batch 1 2024-03-01T08:00:00 TS_APInvoice", "batch 2 2024-03-01T08:00:00 TS_APInvoice",
                     "document 1 2024-03-01T09:10:00 TS_APInvoice", "document 2 2024-03-02T09:20:00 TS_General"));
 
-                XmlDocument items = Vault(root);
-                Assert.Equal("date", DateReceivedType(items, "document", 1));
-                Assert.Equal("date", DateReceivedType(items, "document", 2));
+                // the cancel is answered between two steps: the second day's document is never reached
+                Assert.Equal("date", DateReceivedType(Vault(root), "document", 2));
             }
             finally
             {
