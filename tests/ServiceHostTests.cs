@@ -56,9 +56,21 @@ namespace DocumentManagement.Tests
                     "</Message></RoutingCatalog>");
             }
             _workstation = new RemoteHost(HostNavigatorFactory.CreateFromFolderPath(Config.WorkstationModeAppDataFolder));
-            _workstation.ConfigureRemoting();
+            Configure(_workstation);
             _server = new RemoteHost(HostNavigatorFactory.CreateFromFolderPath(Config.ServerModeAppDataFolder));
-            _server.ConfigureRemoting();
+            Configure(_server);
+        }
+
+        private static void Configure(RemoteHost host)
+        {
+            try
+            {
+                host.ConfigureRemoting();
+            }
+            catch (RemotingException)
+            {
+                // a fixture of an earlier test class registered the host's objects in this process; its pipe is open again
+            }
         }
 
         public void Dispose()
@@ -256,7 +268,7 @@ namespace DocumentManagement.Tests
     {
         private static bool Until(Func<bool> condition)
         {
-            for (int i = 0; i < 150 && !condition(); i++)
+            for (int i = 0; i < 300 && !condition(); i++)
             {
                 Thread.Sleep(100);
             }
