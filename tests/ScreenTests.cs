@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
+using Mono.Data.Sqlite;
 using Sage.DocumentManagement.Business;
 using Sage.DocumentManagement.Common;
 using Sage.DocumentManagement.UI;
@@ -31,6 +32,7 @@ namespace DocumentManagement.Tests
         {
             File.Delete(ServerSettingsFile);
             Environment.SetEnvironmentVariable("DOCUVAULT_ROOT", null);
+            Environment.SetEnvironmentVariable("ACCOUNTING_DATA_FOLDER", null);
             if (Directory.Exists(_vaultRoot))
                 Directory.Delete(_vaultRoot, true);
         }
@@ -272,6 +274,58 @@ namespace DocumentManagement.Tests
             {
                 shell.Dispose();
                 file.Delete();
+            }
+        }
+    
+
+        [Fact]
+        public void APInvoiceDetailsSendsItsTaskRequestToTheShell()
+        {
+            SeedSettings();
+            XmlDocument settings = SavedSettings();
+            XmlElement apInvoice = (XmlElement)settings.SelectSingleNode("//DocumentTypes/Document[@DocumentID='TS_APInvoice']");
+            apInvoice.SetAttribute("ReceivedStampID", "");
+            apInvoice.SetAttribute("CodingStampID", "");
+            foreach (string linked in new[] { "TS_AP_Vendor", "TS_DM_InvoiceNumber" })
+                ((XmlElement)apInvoice.SelectSingleNode("Index[@IndexID='" + linked + "']")).SetAttribute("CustomDisplaySpecification", "APLink");
+            XmlDocumentFragment pane = settings.CreateDocumentFragment();
+            pane.InnerXml = "<CustomDisplaySpecification Name=\"APInvoice\"><Type TypeLookup=\"CustomCodingPaneControl\" " +
+                "Assembly=\"Sage.DocumentManagement.UI.dll\" TypeName=\"Sage.DocumentManagement.UI.APCustomCodingPaneControl\"/></CustomDisplaySpecification>";
+            apInvoice.InsertBefore(pane, apInvoice.SelectSingleNode("DocGroup"));
+            settings.Save(ServerSettingsFile);
+            SeedVault("<document id=\"3\" title=\"Invoice 2002\"><index name=\"CP_DM_TYPE\">AP Invoice</index>" +
+                "<index name=\"TS_DM_DocID\">screen-tests-3</index><index name=\"TS_AP_Vendor\">WIDGETS</index><index name=\"TS_DM_InvoiceNumber\">2002</index></document>");
+            TaskTarget.Requests.Clear();
+            string dataFolder = Directory.CreateDirectory(Path.Combine(_vaultRoot, "Data")).FullName;
+            using (SqliteConnection connection = new SqliteConnection("Data Source=" + Path.Combine(dataFolder, "AccountingData.sqlite")))
+            {
+                connection.Open();
+                using (Stream schema = typeof(Sage.Data.CRE.DataAccessor).Assembly.GetManifestResourceStream("AccountingSchema.sql"))
+                using (SqliteCommand command = connection.CreateCommand())
+                {
+                    command.CommandText = new StreamReader(schema).ReadToEnd() +
+                        "INSERT INTO AP_INVOICE (VENDOR, INVOICE, STATE, AMOUNT, DESCRIPTION) VALUES ('WIDGETS', '2002', 1, 80, 'Widgets');";
+                    command.ExecuteNonQuery();
+                }
+            }
+            Environment.SetEnvironmentVariable("ACCOUNTING_DATA_FOLDER", dataFolder);
+            Shell shell = Open("inbox");
+            try
+            {
+                Find<ListView>(shell.Screen, list => true).Items[0].Selected = true;
+                Pump();
+                APCustomUserControl box = Find<APCustomUserControl>(shell.Screen, c => true);
+                Assert.True(box.CmdInvoiceDetails.Enabled);
+                box.CmdInvoiceDetails.PerformClick();
+                Pump();
+
+                string request = (string)Assert.Single(TaskTarget.Requests);
+                Assert.Contains("EXECUTE_TASK", request);
+                Assert.Contains("AP_VENDOR=&quot;WIDGETS&quot;", request);
+            }
+            finally
+            {
+                shell.Dispose();
             }
         }
     }
