@@ -9,6 +9,8 @@ using Sage.DocumentManagement.Business;
 using Sage.DocumentManagement.Common;
 using Sage.DocumentManagement.UI;
 using Sage.UI.AppShell.StandIn;
+using Syncfusion.Windows.Forms;
+using Syncfusion.Windows.Forms.Grid;
 using Xunit;
 
 namespace DocumentManagement.Tests
@@ -33,6 +35,7 @@ namespace DocumentManagement.Tests
             File.Delete(ServerSettingsFile);
             Environment.SetEnvironmentVariable("DOCUVAULT_ROOT", null);
             Environment.SetEnvironmentVariable("ACCOUNTING_DATA_FOLDER", null);
+            Sage.Data.CRE.CurrentConnectionInfo.SetAccountingInfo(null);
             if (Directory.Exists(_vaultRoot))
                 Directory.Delete(_vaultRoot, true);
         }
@@ -51,7 +54,7 @@ namespace DocumentManagement.Tests
 
         private static Shell Open(string word, string queryName = null)
         {
-            Shell shell = new Shell(word, queryName, new DocumentManager(new ConfigurationMediator(new ServiceManager(false))));
+            Shell shell = new Shell(word, queryName, new DocumentManager());
             shell.Show();
             shell.Screen.Show();
             Pump();
@@ -77,24 +80,30 @@ namespace DocumentManagement.Tests
         }
 
         /// <summary>
-        /// Settings past setup: the general document type without stamps (stamps go through gdi32) and with a
-        /// list field, Department.
+        /// Settings past setup: the general and the job document types without stamps (stamps go through gdi32)
+        /// and with a list field, Department, and an integer field, Copies.
         /// </summary>
         private static void SeedSettings()
         {
             XmlDocument doc = new XmlDocument();
             doc.Load(Path.Combine(ServerLocator.ServerSettingsDefaultFolderPath.Replace('\\', '/'), ConfigurationMediator.CONFIG_FILENAME));
             ((XmlElement)doc.SelectSingleNode("//Settings")).SetAttribute("SetupMode", "false");
-            XmlElement general = (XmlElement)doc.SelectSingleNode("//DocumentTypes/Document[@DocumentID='TS_General']");
-            general.SetAttribute("ReceivedStampID", "");
-            XmlElement use = doc.CreateElement("Index");
-            use.SetAttribute("IndexID", "TS_DM_Department");
-            use.SetAttribute("InUse", "true");
-            general.InsertBefore(use, general.SelectSingleNode("DocGroup"));
+            foreach (XmlElement type in doc.SelectNodes("//DocumentTypes/Document[@DocumentID='TS_General' or @DocumentID='TS_JobDocument']"))
+            {
+                type.SetAttribute("ReceivedStampID", "");
+                foreach (string index in new[] { "TS_DM_Department", "TS_DM_Copies" })
+                {
+                    XmlElement use = doc.CreateElement("Index");
+                    use.SetAttribute("IndexID", index);
+                    use.SetAttribute("InUse", "true");
+                    type.InsertBefore(use, type.SelectSingleNode("DocGroup"));
+                }
+            }
             XmlDocumentFragment definition = doc.CreateDocumentFragment();
             definition.InnerXml = "<Index IndexID=\"TS_DM_Department\"><DisplaySpecification Type=\"SimpleList\"><Description Value=\"Department\"/>" +
                 "<Length Value=\"20\"/></DisplaySpecification><DataSpecification><SimpleList><ListItem Display=\"Sales\" Value=\"SALES\"/>" +
-                "<ListItem Display=\"Purchasing\" Value=\"PURCH\"/></SimpleList></DataSpecification></Index>";
+                "<ListItem Display=\"Purchasing\" Value=\"PURCH\"/></SimpleList></DataSpecification></Index>" +
+                "<Index IndexID=\"TS_DM_Copies\"><DisplaySpecification Type=\"Integer\"><Description Value=\"Copies\"/></DisplaySpecification></Index>";
             doc.SelectSingleNode("//IndexDefinitions").AppendChild(definition);
             doc.Save(ServerSettingsFile);
         }
@@ -108,6 +117,23 @@ namespace DocumentManagement.Tests
         {
             Directory.CreateDirectory(Path.GetDirectoryName(VaultItems));
             File.WriteAllText(VaultItems, "<vault>" + items + "</vault>");
+        }
+
+        /// <summary>The accounting data folder open on the shell's desktop, with the rows given.</summary>
+        private void SeedAccountingData(string inserts)
+        {
+            string dataFolder = Directory.CreateDirectory(Path.Combine(_vaultRoot, "Data")).FullName;
+            using (SqliteConnection connection = new SqliteConnection("Data Source=" + Path.Combine(dataFolder, "AccountingData.sqlite")))
+            {
+                connection.Open();
+                using (Stream schema = typeof(Sage.Data.CRE.DataAccessor).Assembly.GetManifestResourceStream("AccountingSchema.sql"))
+                using (SqliteCommand command = connection.CreateCommand())
+                {
+                    command.CommandText = new StreamReader(schema).ReadToEnd() + inserts;
+                    command.ExecuteNonQuery();
+                }
+            }
+            Environment.SetEnvironmentVariable("ACCOUNTING_DATA_FOLDER", dataFolder);
         }
 
         private XmlElement VaultItem(string kind, int id)
@@ -184,24 +210,39 @@ namespace DocumentManagement.Tests
         {
             SeedSettings();
             SeedVault("<document id=\"1\" title=\"Letter from the bank\" created=\"2026-12-01T10:15:00\" pages=\"1\"/>");
+            SeedAccountingData("INSERT INTO JC_JOB VALUES ('J100', 'Office build'), ('J200', 'Road works');");
             Shell shell = Open("inbox");
             try
             {
                 Find<ListView>(shell.Screen, list => true).Items[0].Selected = true;
                 Pump();
                 CodingPane pane = Find<CodingPane>(shell.Screen, p => true);
-                Choose(Field<ClassificationDocTypeListIndexControl>(pane, "cboDocumentTypes").InnerControl as ComboBox, "General Document");
+                Choose(Field<ClassificationDocTypeListIndexControl>(pane, "cboDocumentTypes").InnerControl as ComboBox, "Job Document");
                 Type(IndexControl(pane, "CP_DM_TEXT"), "Paid in full");
                 DateTimePickerExt2 received = (DateTimePickerExt2)IndexControl(pane, "TS_DM_DateReceived").InnerControl;
                 received.Value = new DateTime(2026, 12, 3);
                 Raise(received, "OnLostFocus");
                 Choose((ComboBox)IndexControl(pane, "TS_DM_Department").InnerControl, "Purchasing");
+                ComboBoxExt1 job = (ComboBoxExt1)IndexControl(pane, "TS_JC_Job").InnerControl;
+                job.DroppedDown = true;
+                Pump();
+                GridListControl jobs = (GridListControl)job.ListControl;
+                Assert.Equal(new[] { "J100", "J200" }, Enumerable.Range(0, jobs.Grid.Rows.Count).Select(row => jobs.Grid.Rows[row].Cells[0].Value));
+                jobs.SelectedIndex = jobs.FindString("J200");
+                job.PopupContainer.HidePopup(PopupCloseType.Done);
+                Raise(job, "OnValidated");
+                TextBox copies = (TextBox)IndexControl(pane, "TS_DM_Copies").InnerControl;
+                copies.Text = "2x";
+                Assert.Equal("2", copies.Text);
+                Raise(copies, "OnLostFocus");
 
                 Field<Button>(pane, "cmdSave").PerformClick();
                 Pump();
 
                 XmlElement saved = VaultItem("document", 1);
-                Assert.Equal("General Document", saved.SelectSingleNode("index[@name='CP_DM_TYPE']").InnerText);
+                Assert.Equal("Job Document", saved.SelectSingleNode("index[@name='CP_DM_TYPE']").InnerText);
+                Assert.Equal("J200", saved.SelectSingleNode("index[@name='TS_JC_Job']").InnerText);
+                Assert.Equal("2", saved.SelectSingleNode("index[@name='TS_DM_Copies']").InnerText);
                 Assert.Equal("Paid in full", saved.SelectSingleNode("index[@name='CP_DM_TEXT']").InnerText);
                 Assert.Equal("PURCH", saved.SelectSingleNode("index[@name='TS_DM_Department']").InnerText);
                 Assert.Equal(new DateTime(2026, 12, 3).ToOADate().ToString(System.Globalization.CultureInfo.InvariantCulture),
@@ -296,19 +337,7 @@ namespace DocumentManagement.Tests
             SeedVault("<document id=\"3\" title=\"Invoice 2002\"><index name=\"CP_DM_TYPE\">AP Invoice</index>" +
                 "<index name=\"TS_DM_DocID\">screen-tests-3</index><index name=\"TS_AP_Vendor\">WIDGETS</index><index name=\"TS_DM_InvoiceNumber\">2002</index></document>");
             TaskTarget.Requests.Clear();
-            string dataFolder = Directory.CreateDirectory(Path.Combine(_vaultRoot, "Data")).FullName;
-            using (SqliteConnection connection = new SqliteConnection("Data Source=" + Path.Combine(dataFolder, "AccountingData.sqlite")))
-            {
-                connection.Open();
-                using (Stream schema = typeof(Sage.Data.CRE.DataAccessor).Assembly.GetManifestResourceStream("AccountingSchema.sql"))
-                using (SqliteCommand command = connection.CreateCommand())
-                {
-                    command.CommandText = new StreamReader(schema).ReadToEnd() +
-                        "INSERT INTO AP_INVOICE (VENDOR, INVOICE, STATE, AMOUNT, DESCRIPTION) VALUES ('WIDGETS', '2002', 1, 80, 'Widgets');";
-                    command.ExecuteNonQuery();
-                }
-            }
-            Environment.SetEnvironmentVariable("ACCOUNTING_DATA_FOLDER", dataFolder);
+            SeedAccountingData("INSERT INTO AP_INVOICE (VENDOR, INVOICE, STATE, AMOUNT, DESCRIPTION) VALUES ('WIDGETS', '2002', 1, 80, 'Widgets');");
             Shell shell = Open("inbox");
             try
             {

@@ -51,6 +51,14 @@ namespace Cypress.Viewers
 			_refresh.Tick += delegate { Reload(); };
 		}
 
+		/// <summary>A disposed viewer re-reads nothing.</summary>
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing)
+				_refresh.Dispose();
+			base.Dispose(disposing);
+		}
+
 		/// <summary>AxHost.CreateHandle looks for the ActiveX control; this one is plain Windows Forms, so Control's runs.</summary>
 		protected override void CreateHandle()
 		{
