@@ -14,14 +14,18 @@ export MONO_IOMAP=all
 # a temp folder of its own, so that the pipes and marker files of concurrent runs do not meet
 export TMPDIR=$(mktemp -d)
 log=$(mktemp)
-set +e
-xvfb-run -a mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe \
-  out/DocumentManagement.Tests.dll -noshadow -parallel none 2>&1 | tee "$log"
-set -e
-total=$(grep -oP 'Total: \K[0-9]+' "$log" | tail -1); total=${total:-0}
-failed=$(grep -oP 'Failed: \K[0-9]+' "$log" | tail -1); failed=${failed:-0}
-errors=$(grep -oP 'Errors: \K[0-9]+' "$log" | tail -1); errors=${errors:-0}
-skipped=$(grep -oP 'Skipped: \K[0-9]+' "$log" | tail -1); skipped=${skipped:-0}
-failed=$((failed + errors))
-echo "$((total - failed - skipped)) passed, $failed failed"
-[ "$failed" -eq 0 ] && [ "$total" -gt 0 ]
+# After the last test the runner unloads the test domain; under Mono that can hang on Windows Forms finalizers
+# ("Finalization of domain ... timed out"), so once the run has finished the runner gets 60 s to exit.
+setsid xvfb-run -a mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe \
+  out/DocumentManagement.Tests.dll -noshadow -parallel none -verbose > "$log" 2>&1 &
+runner=$!
+while kill -0 "$runner" 2>/dev/null && ! grep -q '^  Finished:' "$log"; do sleep 1; done
+for _ in $(seq 60); do kill -0 "$runner" 2>/dev/null || break; sleep 1; done
+kill -- -"$runner" 2>/dev/null || true
+grep -v '\[STARTING\]\|\[FINISHED\]' "$log" || true
+finished=$(grep -c '\[FINISHED\]' "$log" || true)
+failed=$(grep -c '\[FAIL\]' "$log" || true)
+skipped=$(grep -c '\[SKIP\]' "$log" || true)
+grep -q '^  Finished:' "$log" || failed=$((failed + 1))
+echo "$((finished - failed - skipped)) passed, $failed failed"
+[ "$failed" -eq 0 ] && [ "$finished" -gt 0 ]

@@ -17,8 +17,13 @@ namespace DocumentManagement.Tests
     /// TS_DM_DateReceived value: seeded as a date, it reads back as the same OLE date, and only a clear and set
     /// stores it as a number.
     /// </summary>
-    public class IndexUpdaterTests
+    public class IndexUpdaterTests : IDisposable
     {
+        public void Dispose()
+        {
+            FormsCleanup.Run();
+        }
+
         private static string RunTool(string args)
         {
             ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + typeof(IndexUpdater).Assembly.Location + "\" " + args);

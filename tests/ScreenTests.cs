@@ -38,6 +38,7 @@ namespace DocumentManagement.Tests
             Sage.Data.CRE.CurrentConnectionInfo.SetAccountingInfo(null);
             if (Directory.Exists(_vaultRoot))
                 Directory.Delete(_vaultRoot, true);
+            FormsCleanup.Run();
         }
 
         private static string ServerSettingsFile

@@ -16,8 +16,13 @@ namespace DocumentManagement.Tests
     /// (under xvfb), over the settings model read from the installed default settings.
     /// </summary>
     [Collection("ServiceHost")]
-    public class UITests
+    public class UITests : IDisposable
     {
+        public void Dispose()
+        {
+            FormsCleanup.Run();
+        }
+
         private static DocumentManager NewDocumentManager()
         {
             return new DocumentManager(new ConfigurationMediator(new ServiceManager(false)));
