@@ -334,9 +334,13 @@ namespace DocumentManagement.Tests
             pane.InnerXml = "<CustomDisplaySpecification Name=\"APInvoice\"><Type TypeLookup=\"CustomCodingPaneControl\" " +
                 "Assembly=\"Sage.DocumentManagement.UI.dll\" TypeName=\"Sage.DocumentManagement.UI.APCustomCodingPaneControl\"/></CustomDisplaySpecification>";
             apInvoice.InsertBefore(pane, apInvoice.SelectSingleNode("DocGroup"));
+            XmlElement unlinked = (XmlElement)settings.SelectSingleNode("//DocumentTypes/Document[@DocumentID='TS_Unlinked']");
+            unlinked.SetAttribute("ReceivedStampID", "");
+            unlinked.SetAttribute("CodingStampID", "");
             settings.Save(ServerSettingsFile);
             SeedVault("<document id=\"3\" title=\"Invoice 2002\"><index name=\"CP_DM_TYPE\">AP Invoice</index>" +
-                "<index name=\"TS_DM_DocID\">screen-tests-3</index><index name=\"TS_AP_Vendor\">WIDGETS</index><index name=\"TS_DM_InvoiceNumber\">2002</index></document>");
+                "<index name=\"TS_DM_DocID\">screen-tests-3</index><index name=\"TS_AP_Vendor\">WIDGETS</index><index name=\"TS_DM_InvoiceNumber\">2002</index>" +
+                "<index name=\"TS_DM_Linked\" type=\"number\">1</index><index name=\"TS_DM_DataFolderId\">" + Path.Combine(_vaultRoot, "Data") + "</index></document>");
             TaskTarget.Requests.Clear();
             SeedAccountingData("INSERT INTO AP_INVOICE (VENDOR, INVOICE, STATE, AMOUNT, DESCRIPTION) VALUES ('WIDGETS', '2002', 1, 80, 'Widgets');");
             Shell shell = Open("inbox");
@@ -352,6 +356,23 @@ namespace DocumentManagement.Tests
                 string request = (string)Assert.Single(TaskTarget.Requests);
                 Assert.Contains("EXECUTE_TASK", request);
                 Assert.Contains("AP_VENDOR=&quot;WIDGETS&quot;", request);
+
+                // Unlink asks first (Yes), then retypes the document
+                Assert.True(box.CmdUnlink.Enabled);
+                using (Timer answer = new Timer())
+                {
+                    answer.Interval = 50;
+                    answer.Tick += delegate
+                    {
+                        Button yes = Application.OpenForms.Cast<Form>().Select(form => Find<Button>(form, button => button.Text == "&Yes")).FirstOrDefault(button => button != null);
+                        if (yes != null)
+                            yes.PerformClick();
+                    };
+                    answer.Start();
+                    box.CmdUnlink.PerformClick();
+                }
+                Pump();
+                Assert.Equal("Unlinked", VaultItem("document", 3).SelectSingleNode("index[@name='CP_DM_TYPE']").InnerText);
             }
             finally
             {
