@@ -204,6 +204,40 @@ namespace DocumentManagement.Tests
                 shell.Dispose();
             }
         }
+
+        [Fact]
+        public void SetupWizardInUpdateModeSavesANewDocumentTypeWithItsStamps()
+        {
+            SeedSettings();
+            Shell shell = Open("setup");
+            try
+            {
+                ConfigFrame wizard = (ConfigFrame)shell.Screen;
+                DocumentTypes types = Field<DocumentTypes>(wizard, "ucDocType");
+                Assert.True(types.Visible);
+                Field<Button>(types, "btnNewDocType").PerformClick();
+                Pump();
+                ListView list = Field<ListView>(types, "lstDocTypes");
+                typeof(ListView).GetMethod("OnAfterLabelEdit", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(list, new object[] { new LabelEditEventArgs(list.Items.Count - 1, "Contracts") });
+                Pump();
+                Field<StampIndexControl>(types, "cmbDateRecdStamp").Value = "Received";
+                Assert.Null(Field<PictureBox>(types, "pctStampHolder").Image);
+                Field<StampIndexControl>(types, "cmbCodingStamp").Value = "APCoding";
+                Assert.NotNull(Field<PictureBox>(types, "pctStampHolder").Image);
+
+                Field<Button>(wizard, "btnFinish").PerformClick();
+                Pump();
+
+                XmlElement saved = (XmlElement)SavedSettings().SelectSingleNode("//DocumentTypes/Document[@Description='Contracts']");
+                Assert.Equal("Received", saved.GetAttribute("ReceivedStampID"));
+                Assert.Equal("APCoding", saved.GetAttribute("CodingStampID"));
+            }
+            finally
+            {
+                shell.Dispose();
+            }
+        }
     
 
         [Fact]

@@ -136,7 +136,10 @@ namespace Sage.UI.AppShell.StandIn
 				return 1;
 			}
 			Application.EnableVisualStyles();
-			Application.Run(new Shell(args[0], args.Length > 1 ? args[1] : null, new DocumentManager()));
+			Shell shell = new Shell(args[0], args.Length > 1 ? args[1] : null, new DocumentManager());
+			// Mono can leave the loop running after the main form closed when a message box was shown from a focus change
+			shell.FormClosed += delegate { Application.ExitThread(); };
+			Application.Run(shell);
 			return 0;
 		}
 	}
