@@ -244,7 +244,8 @@ namespace DocumentManagement.Tests
         public void InboxSavesTheIndexesFilledInTheCodingPane()
         {
             SeedSettings();
-            SeedVault("<document id=\"1\" title=\"Letter from the bank\" created=\"2026-12-01T10:15:00\" pages=\"1\"/>");
+            SeedVault("<document id=\"1\" title=\"Letter from the bank\" created=\"2026-12-01T10:15:00\" pages=\"1\"/>" +
+                "<document id=\"2\" title=\"Lease\"><index name=\"CP_DM_TYPE\">General Document</index><index name=\"TS_DM_ReceivedStamp\">Received</index></document>");
             SeedAccountingData("INSERT INTO JC_JOB VALUES ('J100', 'Office build'), ('J200', 'Road works');");
             Shell shell = Open("inbox");
             try
@@ -282,6 +283,13 @@ namespace DocumentManagement.Tests
                 Assert.Equal("PURCH", saved.SelectSingleNode("index[@name='TS_DM_Department']").InnerText);
                 Assert.Equal(new DateTime(2026, 12, 3).ToOADate().ToString(System.Globalization.CultureInfo.InvariantCulture),
                     saved.SelectSingleNode("index[@name='TS_DM_DateReceived']").InnerText);
+
+                // a classified document's stored stamp shows in its stamp field
+                ListView documents = Find<ListView>(shell.Screen, list => true);
+                documents.Items[0].Selected = false;
+                documents.Items[1].Selected = true;
+                Pump();
+                Assert.Equal("Received", IndexControl(pane, "TS_DM_ReceivedStamp").Value);
             }
             finally
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Windows.Forms;
 using Sage.DocumentManagement.Business;
 
@@ -33,9 +34,12 @@ namespace Sage.DocumentManagement.UI
 		{
 			set
 			{
-				// the base constructor sets the value before the list is read
+				// the base constructor sets the document's value before it reads the list
 				if (_listItems == null)
-					return;
+				{
+					_listItems = ArrayList.Adapter(CreateListItems());
+					((ArrayList)_listItems).Sort();
+				}
 				FillDropDown();
 				int selected = -1;
 				for (int i = 0; i < _listItems.Count; i++)
