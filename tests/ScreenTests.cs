@@ -81,8 +81,8 @@ namespace DocumentManagement.Tests
         }
 
         /// <summary>
-        /// Settings past setup: the general and the job document types without stamps (stamps go through gdi32)
-        /// and with a list field, Department, and an integer field, Copies.
+        /// Settings past setup: the general and the job document types with a list field, Department, and an
+        /// integer field, Copies.
         /// </summary>
         private static void SeedSettings()
         {
@@ -91,7 +91,6 @@ namespace DocumentManagement.Tests
             ((XmlElement)doc.SelectSingleNode("//Settings")).SetAttribute("SetupMode", "false");
             foreach (XmlElement type in doc.SelectNodes("//DocumentTypes/Document[@DocumentID='TS_General' or @DocumentID='TS_JobDocument']"))
             {
-                type.SetAttribute("ReceivedStampID", "");
                 foreach (string index in new[] { "TS_DM_Department", "TS_DM_Copies" })
                 {
                     XmlElement use = doc.CreateElement("Index");
@@ -244,8 +243,7 @@ namespace DocumentManagement.Tests
         public void InboxSavesTheIndexesFilledInTheCodingPane()
         {
             SeedSettings();
-            SeedVault("<document id=\"1\" title=\"Letter from the bank\" created=\"2026-12-01T10:15:00\" pages=\"1\"/>" +
-                "<document id=\"2\" title=\"Lease\"><index name=\"CP_DM_TYPE\">General Document</index><index name=\"TS_DM_ReceivedStamp\">Received</index></document>");
+            SeedVault("<document id=\"1\" title=\"Letter from the bank\" created=\"2026-12-01T10:15:00\" pages=\"1\"/>");
             SeedAccountingData("INSERT INTO JC_JOB VALUES ('J100', 'Office build'), ('J200', 'Road works');");
             Shell shell = Open("inbox");
             try
@@ -283,13 +281,28 @@ namespace DocumentManagement.Tests
                 Assert.Equal("PURCH", saved.SelectSingleNode("index[@name='TS_DM_Department']").InnerText);
                 Assert.Equal(new DateTime(2026, 12, 3).ToOADate().ToString(System.Globalization.CultureInfo.InvariantCulture),
                     saved.SelectSingleNode("index[@name='TS_DM_DateReceived']").InnerText);
+                // the type's received stamp, drawn through gdi32 into a DIB of the stamp picture's size
+                byte[] dib = Convert.FromBase64String(saved.SelectSingleNode("stamp/bitmap").InnerText);
+                using (System.Drawing.Bitmap picture = new System.Drawing.Bitmap(new MemoryStream(new StampGenerator(Field<DocumentManager>(shell, "_dm")).GenerateStamp("Received", true))))
+                    Assert.Equal(new[] { picture.Width, picture.Height }, new[] { BitConverter.ToInt32(dib, 4), BitConverter.ToInt32(dib, 8) });
+            }
+            finally
+            {
+                shell.Dispose();
+            }
+        }
 
-                // a classified document's stored stamp shows in its stamp field
-                ListView documents = Find<ListView>(shell.Screen, list => true);
-                documents.Items[0].Selected = false;
-                documents.Items[1].Selected = true;
+        [Fact]
+        public void InboxShowsAClassifiedDocumentsStoredStamp()
+        {
+            SeedSettings();
+            SeedVault("<document id=\"2\" title=\"Lease\"><index name=\"CP_DM_TYPE\">General Document</index><index name=\"TS_DM_ReceivedStamp\">Received</index></document>");
+            Shell shell = Open("inbox");
+            try
+            {
+                Find<ListView>(shell.Screen, list => true).Items[0].Selected = true;
                 Pump();
-                Assert.Equal("Received", IndexControl(pane, "TS_DM_ReceivedStamp").Value);
+                Assert.Equal("Received", IndexControl(Find<CodingPane>(shell.Screen, p => true), "TS_DM_ReceivedStamp").Value);
             }
             finally
             {
@@ -362,34 +375,36 @@ namespace DocumentManagement.Tests
         }
     
 
-        [Fact]
-        public void APInvoiceDetailsSendsItsTaskRequestToTheShell()
+        /// <summary>The inbox over an AP invoice document linked to an invoice of the accounting data folder.</summary>
+        private Shell OpenLinkedAPInvoice()
         {
             SeedSettings();
             XmlDocument settings = SavedSettings();
             XmlElement apInvoice = (XmlElement)settings.SelectSingleNode("//DocumentTypes/Document[@DocumentID='TS_APInvoice']");
-            apInvoice.SetAttribute("ReceivedStampID", "");
-            apInvoice.SetAttribute("CodingStampID", "");
             foreach (string linked in new[] { "TS_AP_Vendor", "TS_DM_InvoiceNumber" })
                 ((XmlElement)apInvoice.SelectSingleNode("Index[@IndexID='" + linked + "']")).SetAttribute("CustomDisplaySpecification", "APLink");
             XmlDocumentFragment pane = settings.CreateDocumentFragment();
             pane.InnerXml = "<CustomDisplaySpecification Name=\"APInvoice\"><Type TypeLookup=\"CustomCodingPaneControl\" " +
                 "Assembly=\"Sage.DocumentManagement.UI.dll\" TypeName=\"Sage.DocumentManagement.UI.APCustomCodingPaneControl\"/></CustomDisplaySpecification>";
             apInvoice.InsertBefore(pane, apInvoice.SelectSingleNode("DocGroup"));
-            XmlElement unlinked = (XmlElement)settings.SelectSingleNode("//DocumentTypes/Document[@DocumentID='TS_Unlinked']");
-            unlinked.SetAttribute("ReceivedStampID", "");
-            unlinked.SetAttribute("CodingStampID", "");
             settings.Save(ServerSettingsFile);
             SeedVault("<document id=\"3\" title=\"Invoice 2002\"><index name=\"CP_DM_TYPE\">AP Invoice</index>" +
                 "<index name=\"TS_DM_DocID\">screen-tests-3</index><index name=\"TS_AP_Vendor\">WIDGETS</index><index name=\"TS_DM_InvoiceNumber\">2002</index>" +
                 "<index name=\"TS_DM_Linked\" type=\"number\">1</index><index name=\"TS_DM_DataFolderId\">" + Path.Combine(_vaultRoot, "Data") + "</index></document>");
-            TaskTarget.Requests.Clear();
             SeedAccountingData("INSERT INTO AP_INVOICE (VENDOR, INVOICE, STATE, AMOUNT, DESCRIPTION) VALUES ('WIDGETS', '2002', 1, 80, 'Widgets');");
             Shell shell = Open("inbox");
+            Find<ListView>(shell.Screen, list => true).Items[0].Selected = true;
+            Pump();
+            return shell;
+        }
+
+        [Fact]
+        public void APInvoiceDetailsSendsItsTaskRequestToTheShell()
+        {
+            TaskTarget.Requests.Clear();
+            Shell shell = OpenLinkedAPInvoice();
             try
             {
-                Find<ListView>(shell.Screen, list => true).Items[0].Selected = true;
-                Pump();
                 APCustomUserControl box = Find<APCustomUserControl>(shell.Screen, c => true);
                 Assert.True(box.CmdInvoiceDetails.Enabled);
                 box.CmdInvoiceDetails.PerformClick();
@@ -398,8 +413,20 @@ namespace DocumentManagement.Tests
                 string request = (string)Assert.Single(TaskTarget.Requests);
                 Assert.Contains("EXECUTE_TASK", request);
                 Assert.Contains("AP_VENDOR=&quot;WIDGETS&quot;", request);
+            }
+            finally
+            {
+                shell.Dispose();
+            }
+        }
 
-                // Unlink asks first (Yes), then retypes the document
+        [Fact]
+        public void APUnlinkAsksFirstThenRetypesTheLinkedDocument()
+        {
+            Shell shell = OpenLinkedAPInvoice();
+            try
+            {
+                APCustomUserControl box = Find<APCustomUserControl>(shell.Screen, c => true);
                 Assert.True(box.CmdUnlink.Enabled);
                 using (Timer answer = new Timer())
                 {

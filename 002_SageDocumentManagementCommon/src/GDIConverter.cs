@@ -92,7 +92,7 @@ namespace Sage.DocumentManagement.Common
 				// Start scan line
 				bi.biHeight,
 				// Number of scan lines
-				(System.IntPtr) (hdc.ToInt32() + bi.biSize),
+				(System.IntPtr) (hdc.ToInt64() + bi.biSize),
 				// Pointer array offset
 				hdc,
 				// The output buffer
