@@ -375,6 +375,29 @@ namespace DocumentManagement.Tests
         }
     
 
+        [Fact]
+        public void QueryWindowAddConditionLinkAddsAConditionWhenItsTextIsClicked()
+        {
+            SeedSettings();
+            Shell shell = Open("query");
+            try
+            {
+                QueryForm window = (QueryForm)shell.Screen;
+                LinkLabel link = Field<LinkLabel>(Field<QueryDesignPanel>(window, "_queryDesignPanel"), "linkLabelAddCondition");
+                MouseEventArgs click = new MouseEventArgs(MouseButtons.Left, 1, 5, link.Font.Height / 2, 0);
+                foreach (string onEvent in new[] { "OnMouseDown", "OnMouseUp" })
+                    typeof(LinkLabel).GetMethod(onEvent, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(link, new object[] { click });
+                Pump();
+
+                Assert.Equal(1, window.Query.NumConditions());
+                Assert.NotNull(Find<QueryConditionControl>(window, row => true));
+            }
+            finally
+            {
+                shell.Dispose();
+            }
+        }
+
         /// <summary>The inbox over an AP invoice document linked to an invoice of the accounting data folder.</summary>
         private Shell OpenLinkedAPInvoice()
         {

@@ -39,6 +39,10 @@ namespace Sage.DocumentManagement.UI
             // through AutoScroll.
             this.HScroll = Type.GetType("Mono.Runtime") == null;//Add this code to enable horizontal scroll for Query dialog (Mono cannot range a forced bar: Hide throws)
             this.VScroll = true;
+            // Mono aligns a link label's measured text a second time, so bottom-aligned link text lies below
+            // its box, neither drawn nor clickable: under Mono the link's text stands at the top of its box.
+            if (Type.GetType("Mono.Runtime") != null)
+                linkLabelAddCondition.TextAlign = ContentAlignment.TopLeft;
         }
         #endregion Constructor
 
