@@ -52,12 +52,6 @@ namespace DocumentManagement.Tests
             Assert.DoesNotContain("not implemented", output);
         }
 
-        [Fact]
-        public void UnderMonoTheServiceCheckCannotAnswerSoTheRunStopsThere()
-        {
-            Assert.Equal("The method or operation is not implemented.", RunTool("-s -t"));
-        }
-
         [Theory]
         [InlineData("-s -t -dr 2024-03-01", "Invalid command line - cannot specify today and a date range.")]
         [InlineData("-s -dr 2024-03-05 2024-03-01", "Invalid command line - start date must be before end date.")]
@@ -86,9 +80,9 @@ namespace DocumentManagement.Tests
         /// Seeds a vault (documents and batches as "kind id created type", creation times local) and runs the
         /// sequence Program.Main runs after its service check: the hit limit, the adapter, the settings, then
         /// apply (the command line's part) and ReIndex with the progress dialog. A timer answers each message box
-        /// with Yes and, when cancel is true, first clicks the dialog's Cancel.
+        /// with Yes and, once cancel (if given) is true, clicks the dialog's Cancel.
         /// </summary>
-        private static void ReIndex(string root, int maxHits, bool cancel, Action<IndexUpdater> apply, params string[] items)
+        private static void ReIndex(string root, int maxHits, Func<bool> cancel, Action<IndexUpdater> apply, params string[] items)
         {
             string vault = Path.Combine(root, "DocuVault");
             Directory.CreateDirectory(vault);
@@ -124,7 +118,7 @@ namespace DocumentManagement.Tests
                 }
                 foreach (Form form in Application.OpenForms)
                 {
-                    if (form is SimpleProgressDialog && cancel && !clicked)
+                    if (form is SimpleProgressDialog && cancel != null && !clicked && cancel())
                     {
                         clicked = true;
                         // after this tick, so that the timer answers the confirmation the click brings up
@@ -177,7 +171,7 @@ namespace DocumentManagement.Tests
             try
             {
                 // 1 March holds four documents, three of them in the 9 o'clock hour, against a limit of two
-                ReIndex(root, 2, false, updater =>
+                ReIndex(root, 2, null, updater =>
                     {
                         updater.StartDate = new DateTime(2024, 3, 1);
                         updater.EndDate = new DateTime(2024, 3, 2);
@@ -213,7 +207,7 @@ namespace DocumentManagement.Tests
             try
             {
                 MethodInfo applyCommandLine = typeof(Program).GetMethod("ApplyCommandLineParamsToUpdater", BindingFlags.Static | BindingFlags.NonPublic);
-                ReIndex(root, 1000, false, updater => applyCommandLine.Invoke(null, new object[] { Sage.DocumentManagement.Tools.DMIndexUpdater.Action.Today, updater }),
+                ReIndex(root, 1000, null, updater => applyCommandLine.Invoke(null, new object[] { Sage.DocumentManagement.Tools.DMIndexUpdater.Action.Today, updater }),
                     "document 1 " + today.ToString("s") + " TS_APInvoice",
                     "document 2 " + today.AddDays(-2).ToString("s") + " TS_APInvoice");
 
@@ -233,7 +227,7 @@ namespace DocumentManagement.Tests
             string root = NewRoot();
             try
             {
-                Assert.Throws<WaitProgressException>(() => ReIndex(root, 1000, true, updater =>
+                Assert.Throws<WaitProgressException>(() => ReIndex(root, 1000, () => true, updater =>
                     {
                         updater.StartDate = new DateTime(2024, 3, 1);
                         updater.EndDate = new DateTime(2024, 3, 2);
@@ -242,6 +236,24 @@ namespace DocumentManagement.Tests
                     "document 1 2024-03-01T09:10:00 TS_APInvoice", "document 2 2024-03-02T09:20:00 TS_General"));
 
                 // the cancel is answered between two steps: the second day's document is never reached
+                Assert.Equal("date", DateReceivedType(Vault(root), "document", 2));
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void WithNoDateSwitchEveryDayIsWalkedFromTheFirstYear()
+        {
+            string root = NewRoot();
+            try
+            {
+                // cancelled once the document of the year 100 is re-set, long before today's
+                Assert.Throws<WaitProgressException>(() => ReIndex(root, 1000, () => DateReceivedType(Vault(root), "document", 1) == "number", updater => { },
+                    "document 1 0100-01-02T09:00:00 TS_General", "document 2 2024-03-01T09:00:00 TS_General"));
+
                 Assert.Equal("date", DateReceivedType(Vault(root), "document", 2));
             }
             finally

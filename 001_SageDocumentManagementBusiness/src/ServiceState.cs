@@ -26,13 +26,6 @@ namespace Sage.DocumentManagement.Business
         /// </summary>
         private static readonly HybridDictionary s_globalValues;
 
-        /// <summary>
-        /// Dictionaries of the other shared scopes (Account, Persistent, SessionScope)
-        /// </summary>
-        private static readonly HybridDictionary s_accountValues = new HybridDictionary();
-        private static readonly HybridDictionary s_persistentValues = new HybridDictionary();
-        private static readonly HybridDictionary s_sessionValues = new HybridDictionary();
-
 
         #endregion
 
@@ -66,11 +59,6 @@ namespace Sage.DocumentManagement.Business
         /// other instances of the service.
         /// </summary>
         private readonly HybridDictionary _localValues = new HybridDictionary();
-
-        /// <summary>
-        /// Dictionary of the request this service state carries to a target.
-        /// </summary>
-        private readonly HybridDictionary _requestValues = new HybridDictionary();
 
         #endregion
 
@@ -139,7 +127,23 @@ namespace Sage.DocumentManagement.Business
             // Assume the key is not present
             bool containsKey = false;
 
-            containsKey = (GetListWithKey(key) != null);
+            lock (_localValues.SyncRoot)
+            {
+                containsKey = _localValues.Contains(key);
+            }
+
+            if (!(containsKey))
+            {
+                // Find out if the key is not in both the global local
+                // dictionarys.  It is not enough to just look at the 
+                // keys returned from GetListWithKey since that function
+                // first searches the local dictionary.  We have to search 
+                // both dictionarys for the key to be sure it is not in both.
+                lock (s_globalValues.SyncRoot)
+                {
+                    containsKey = s_globalValues.Contains(key);
+                }
+            }
 
             return containsKey;
         }
@@ -166,10 +170,19 @@ namespace Sage.DocumentManagement.Business
             // Assume the key is not present
             bool containsKey = false;
 
-            IDictionary list = GetList(scope);
-            lock (((ICollection)list).SyncRoot)
+            if (scope == ServiceStateScope.Local)
             {
-                containsKey = list.Contains(key);
+                lock (_localValues.SyncRoot)
+                {
+                    containsKey = _localValues.Contains(key);
+                }
+            }
+            else
+            {
+                lock (s_globalValues.SyncRoot)
+                {
+                    containsKey = s_globalValues.Contains(key);
+                }
             }
 
             return containsKey;
@@ -193,11 +206,21 @@ namespace Sage.DocumentManagement.Business
             // Validate the request, throws exception if it is fails
             ValidateInsertParameters(key, newValue, scope);
 
-            // Add the value
-            IDictionary list = GetList(scope);
-            lock (((ICollection)list).SyncRoot)
+            if (scope == ServiceStateScope.Local)
             {
-                list.Add(key, newValue);
+                // Add the value
+                lock (_localValues.SyncRoot)
+                {
+                    _localValues.Add(key, newValue);
+                }
+            }
+            else
+            {
+                // Add the value
+				lock (s_globalValues.SyncRoot)
+                {
+                    s_globalValues.Add(key, newValue);
+                }
             }
         }
 
@@ -372,13 +395,9 @@ namespace Sage.DocumentManagement.Business
             {
                 ClearLocal();
             }
-            else if (scope == ServiceStateScope.Global)
-            {
-                ClearGlobal();
-            }
             else
             {
-                ClearList(GetList(scope));
+                ClearGlobal();
             }
         }
 
@@ -403,27 +422,6 @@ namespace Sage.DocumentManagement.Business
                 }
 
                 _localValues.Clear();
-            }
-        }
-
-
-        /// <summary>
-        /// Clear one dictionary, disposing the values that are disposable
-        /// </summary>
-        private static void ClearList(IDictionary list)
-        {
-            lock (((ICollection)list).SyncRoot)
-            {
-                foreach (DictionaryEntry entry in list)
-                {
-                    IDisposable disposableObject = entry.Value as IDisposable;
-                    if (disposableObject != null)
-                    {
-                        disposableObject.Dispose();
-                    }
-                }
-
-                list.Clear();
             }
         }
 
@@ -692,22 +690,6 @@ namespace Sage.DocumentManagement.Business
             {
                 list = s_globalValues;
             }
-            else if (scope == ServiceStateScope.RequestScope)
-            {
-                list = _requestValues;
-            }
-            else if (scope == ServiceStateScope.Account)
-            {
-                list = s_accountValues;
-            }
-            else if (scope == ServiceStateScope.SessionScope)
-            {
-                list = s_sessionValues;
-            }
-            else if (scope == ServiceStateScope.Persistent)
-            {
-                list = s_persistentValues;
-            }
 
             return list;
         }
@@ -724,20 +706,31 @@ namespace Sage.DocumentManagement.Business
         /// </returns>
         private IDictionary GetListWithKey(string key)
         {
-            // The instance's own dictionaries first, then the shared ones
-            foreach (IDictionary list in new IDictionary[] { _localValues, _requestValues, s_sessionValues, s_accountValues, s_globalValues, s_persistentValues })
+            IDictionary list;
+
+            if (_localValues.Contains(key))
             {
-                lock (((ICollection)list).SyncRoot)
+                // Found key is in local list
+                list = _localValues;
+            }
+            else
+            {
+                lock (s_globalValues.SyncRoot)
                 {
-                    if (list.Contains(key))
+                    if (s_globalValues.Contains(key))
                     {
-                        return list;
+                        // Found key is in global list
+                        list = s_globalValues;
+                    }
+                    else
+                    {
+                        // Key not in either list
+                        list = null;
                     }
                 }
             }
 
-            // Key not in any list
-            return null;
+            return list;
         }
         #endregion
     }

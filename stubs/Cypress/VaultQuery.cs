@@ -313,7 +313,9 @@ namespace Cypress
 				parts.Count > 3 ? parts[3] : 0, parts.Count > 4 ? parts[4] : 0, parts.Count > 5 ? parts[5] : 0);
 			DateTime end = parts.Count == 3 ? start.AddDays(1) : parts.Count == 4 ? start.AddHours(1)
 				: parts.Count == 5 ? start.AddMinutes(1) : start.AddSeconds(1);
-			return new Operand { IsNumber = true, Low = start.ToOADate(), High = end.ToOADate(), HighIncluded = false };
+			// no document is older than the first OLE date: a time before it is clamped to it, so such a range matches nothing
+			DateTime first = new DateTime(100, 1, 1);
+			return new Operand { IsNumber = true, Low = (start < first ? first : start).ToOADate(), High = (end < first ? first : end).ToOADate(), HighIncluded = false };
 		}
 
 		string ParseString()
