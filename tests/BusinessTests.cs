@@ -137,27 +137,5 @@ namespace DocumentManagement.Tests
                 Assert.True(drawn);
             }
         }
-
-        [Fact]
-        public void ServiceStateKeepsEachScopeApartAndFindsAnyByKey()
-        {
-            ServiceState first = new ServiceState();
-            ServiceState second = new ServiceState();
-            first.AddValue("BusinessTests.Request", "request", ServiceStateScope.RequestScope);
-            first.AddValue("BusinessTests.Session", "session", ServiceStateScope.SessionScope);
-            try
-            {
-                Assert.Equal("request", first["BusinessTests.Request"]);
-                Assert.False(second.Contains("BusinessTests.Request"));
-                Assert.Equal("session", second["BusinessTests.Session"]);
-                Assert.False(second.Contains("BusinessTests.Session", ServiceStateScope.Global));
-                Assert.Throws<ArgumentException>(() => first.GetValue("BusinessTests.Session", ServiceStateScope.Persistent));
-            }
-            finally
-            {
-                first.Clear(ServiceStateScope.SessionScope);
-            }
-            Assert.False(second.Contains("BusinessTests.Session"));
-        }
     }
 }

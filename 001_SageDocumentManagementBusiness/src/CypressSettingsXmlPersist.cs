@@ -54,7 +54,7 @@ namespace Sage.DocumentManagement.Data
 				if (file != null && file.HasAttribute(XmlAttribute))
 				{
 					DateTime saved = new DateTime(Int64.Parse(file.GetAttribute(SavedAttribute), CultureInfo.InvariantCulture));
-					return new XmlFileInfo(spec.FileName, true, file.GetAttribute(XmlAttribute), saved);
+					return new XmlFileInfo(true, file.GetAttribute(XmlAttribute), saved);
 				}
 			}
 			return _local.GetXmlFileInfo(spec);

@@ -26,8 +26,7 @@ namespace Sage.DocumentManagement.Business
             InvalidSaveMode,
             CannotAcquireLock,
             CannotSaveDocInvalid,
-            CannotSaveDocUnlinked,
-            noSaveTriedToStampIgnoredPage
+            CannotSaveDocUnlinked
         }
 
         #region Constructor related

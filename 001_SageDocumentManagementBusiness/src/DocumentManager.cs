@@ -1,7 +1,7 @@
 /*
  * What the UI holds while it runs: the settings (a ConfigurationMediator and its ServiceManager) and the
  * documents of the viewer it shows (DMDocuments, set by the classification mediator), with the active
- * one. Saving a document is announced to everyone through the static ActiveDocumentSaved event.
+ * one.
  */
 using System;
 
@@ -18,18 +18,8 @@ namespace Sage.DocumentManagement.Business
 			_settings = settings;
 		}
 
-		/// <summary>
-		/// Raised when a document was saved; the sender is the DMDocument.
-		/// </summary>
-		public static event EventHandler ActiveDocumentSaved;
-
 		public static void OnActiveDocumentSavedEvent(DMDocument document)
 		{
-			EventHandler handler = ActiveDocumentSaved;
-			if (handler != null)
-			{
-				handler(document, EventArgs.Empty);
-			}
 		}
 
 		public ServiceManager ServiceManager

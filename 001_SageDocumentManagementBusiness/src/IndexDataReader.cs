@@ -23,10 +23,6 @@ namespace Sage.DocumentManagement.Business
 {
 	public class IndexDataReader
 	{
-		private IndexDataReader()
-		{
-		}
-
 		public IndexDataReader(Index index, ServiceManager sm) : this(index, sm, null)
 		{
 		}

@@ -21,9 +21,9 @@ namespace Sage.DocumentManagement.Data
 			string path = PathOf(spec);
 			if (!File.Exists(path))
 			{
-				return new XmlFileInfo(spec.FileName, false, null, DateTime.MinValue);
+				return new XmlFileInfo(false, null, DateTime.MinValue);
 			}
-			return new XmlFileInfo(spec.FileName, true, File.ReadAllText(path), File.GetLastWriteTime(path));
+			return new XmlFileInfo(true, File.ReadAllText(path), File.GetLastWriteTime(path));
 		}
 
 		public DateTime Save(IXmlFileSpec spec, DateTime lastWriteTime, string xml)

@@ -13,13 +13,9 @@ namespace Sage.DocumentManagement.Data
 {
 	public class SettingsNodeValueReaderWriter
 	{
-		public SettingsNodeValueReaderWriter() : this(new RemoteSettingsXmlPersist())
+		public SettingsNodeValueReaderWriter()
 		{
-		}
-
-		internal SettingsNodeValueReaderWriter(IXmlFilePersist store)
-		{
-			_store = store;
+			_store = new RemoteSettingsXmlPersist();
 		}
 
 		public void WriteSingleNode(string xpath, string value)

@@ -22,7 +22,7 @@ namespace Sage.DocumentManagement.Data
 			XmlElement root = doc.DocumentElement;
 			bool exists = XmlConvert.ToBoolean(root.GetAttribute(ExistsAttribute));
 			DateTime lastWriteTime = new DateTime(Int64.Parse(root.GetAttribute(LastWriteTimeAttribute), CultureInfo.InvariantCulture));
-			return new XmlFileInfo(root.GetAttribute(NameAttribute), exists, exists ? root.InnerText : null, lastWriteTime);
+			return new XmlFileInfo(exists, exists ? root.InnerText : null, lastWriteTime);
 		}
 
 		public static string ToXml(string name, IXmlFileInfo info)

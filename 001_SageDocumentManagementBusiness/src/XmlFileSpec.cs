@@ -27,14 +27,6 @@ namespace Sage.DocumentManagement.Data
 			get { return _fileName; }
 		}
 
-		/// <summary>
-		/// The path of the file on this machine.
-		/// </summary>
-		internal string LocalPath
-		{
-			get { return ServerLocator.BuildLocalFilePath(_category, _fileName); }
-		}
-
 		private readonly string _category;
 		private readonly string _fileName;
 	}
@@ -44,15 +36,12 @@ namespace Sage.DocumentManagement.Data
 	/// </summary>
 	internal class XmlFileInfo : IXmlFileInfo
 	{
-		public XmlFileInfo(string name, bool exists, string xml, DateTime lastWriteTime)
+		public XmlFileInfo(bool exists, string xml, DateTime lastWriteTime)
 		{
-			Name = name;
 			_exists = exists;
 			_xml = xml;
 			_lastWriteTime = lastWriteTime;
 		}
-
-		public string Name;
 
 		public bool Exists
 		{

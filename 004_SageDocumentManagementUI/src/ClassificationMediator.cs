@@ -634,8 +634,7 @@ namespace Sage.DocumentManagement.UI
 
 					// Only refresh controls if an error and no save occured   
 					if (saveResult == DMDocument.SaveReturnVals.CannotSave ||
-						saveResult == DMDocument.SaveReturnVals.CannotSave ||
-						saveResult == DMDocument.SaveReturnVals.CannotSaveDocInvalid)
+						saveResult == DMDocument.SaveReturnVals.InvalidSaveMode)
 					{
 						bRefreshOCXControls = true;
 					}
@@ -643,7 +642,7 @@ namespace Sage.DocumentManagement.UI
 					{
 						MessageBox.Show(CodingPane, "Cannot classify batch - another user has modified this batch or released it to the DocuVault.", "Classification", MessageBoxButtons.OK, MessageBoxIcon.Error);
 					}
-					else if (saveResult == DMDocument.SaveReturnVals.noSaveTriedToStampIgnoredPage)
+					else if (saveResult == DMDocument.SaveReturnVals.CannotSaveDocInvalid)
 					{
 						MessageBox.Show(CodingPane, "Cannot modify document - the document may have been deleted.", "Classification", MessageBoxButtons.OK, MessageBoxIcon.Error);
 						bRefreshOCXControls = true;

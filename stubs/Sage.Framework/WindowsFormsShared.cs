@@ -1,6 +1,7 @@
-// Stand-in for the suite framework's shared Windows Forms dialogs (Sage.Windows.Forms.Shared):
+// Stand-in for the suite framework's shared Windows Forms dialogs and controls (Sage.Windows.Forms.Shared):
 // DoNotShowAgainMessageBox, a message box with a "Do not show this message again" check box whose choice
-// is kept per user, and MessageWithCheckBoxOption, a Yes/No question with one optional check box.
+// is kept per user, MessageWithCheckBoxOption, a Yes/No question with one optional check box, and ComboBoxAdv1,
+// the editable combo box of the list index controls.
 // The choices are kept in <ApplicationData>/Sage/Windows.Forms.Shared/DoNotShowAgain.xml
 // (~/.config/... under Mono): <DoNotShowAgain><Message InstanceId="..." Property="..." /></DoNotShowAgain>,
 // one Message element per message the user asked not to see again.
@@ -9,6 +10,8 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using System.Xml;
+
+using Syncfusion.Windows.Forms.Tools;
 
 namespace Sage.Windows.Forms.Shared
 {
@@ -217,6 +220,65 @@ namespace Sage.Windows.Forms.Shared
 					result = DialogResult.No;
 				_optionChecked = option.Enabled && option.Checked;
 				return result;
+			}
+		}
+	}
+
+	/// <summary>
+	/// The editable combo box of the list index controls: a combo box whose flat style is set the
+	/// way the other combo controls of the coding pane set theirs, and whose edit portion can be
+	/// written without going through the list.
+	/// </summary>
+	public class ComboBoxAdv1 : System.Windows.Forms.ComboBox
+	{
+		private ComboFlatStyle _flatStyle;
+		private EditPortion _textBox;
+
+		public ComboBoxAdv1()
+		{
+			_textBox = new EditPortion(this);
+		}
+
+		/// <summary>
+		/// Gets or sets the flat style; Flat draws the combo box flat, any other style draws it standard.
+		/// </summary>
+		public new ComboFlatStyle FlatStyle
+		{
+			get { return _flatStyle; }
+			set
+			{
+				_flatStyle = value;
+				base.FlatStyle = (value == ComboFlatStyle.Flat) ? System.Windows.Forms.FlatStyle.Flat : System.Windows.Forms.FlatStyle.Standard;
+			}
+		}
+
+		/// <summary>
+		/// Gets the edit portion of the combo box.
+		/// </summary>
+		public EditPortion TextBox
+		{
+			get { return _textBox; }
+		}
+
+		/// <summary>
+		/// The text box part of a ComboBoxAdv1.
+		/// </summary>
+		public class EditPortion
+		{
+			private ComboBoxAdv1 _owner;
+
+			internal EditPortion(ComboBoxAdv1 owner)
+			{
+				_owner = owner;
+			}
+
+			/// <summary>
+			/// Gets or sets the text in the edit portion.
+			/// </summary>
+			public string Text
+			{
+				get { return _owner.Text; }
+				set { _owner.Text = value; }
 			}
 		}
 	}
