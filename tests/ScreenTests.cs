@@ -81,29 +81,29 @@ namespace DocumentManagement.Tests
         }
 
         /// <summary>
-        /// Settings past setup: the general and the job document types with a list field, Department, and an
-        /// integer field, Copies.
+        /// Settings past setup: the general and the job document types with a list field, Department, an integer
+        /// field, Copies, and the index definitions given.
         /// </summary>
-        private static void SeedSettings()
+        private static void SeedSettings(string moreIndexes = "")
         {
             XmlDocument doc = new XmlDocument();
             doc.Load(Path.Combine(ServerLocator.ServerSettingsDefaultFolderPath.Replace('\\', '/'), ConfigurationMediator.CONFIG_FILENAME));
             ((XmlElement)doc.SelectSingleNode("//Settings")).SetAttribute("SetupMode", "false");
-            foreach (XmlElement type in doc.SelectNodes("//DocumentTypes/Document[@DocumentID='TS_General' or @DocumentID='TS_JobDocument']"))
-            {
-                foreach (string index in new[] { "TS_DM_Department", "TS_DM_Copies" })
-                {
-                    XmlElement use = doc.CreateElement("Index");
-                    use.SetAttribute("IndexID", index);
-                    use.SetAttribute("InUse", "true");
-                    type.InsertBefore(use, type.SelectSingleNode("DocGroup"));
-                }
-            }
             XmlDocumentFragment definition = doc.CreateDocumentFragment();
             definition.InnerXml = "<Index IndexID=\"TS_DM_Department\"><DisplaySpecification Type=\"SimpleList\"><Description Value=\"Department\"/>" +
                 "<Length Value=\"20\"/></DisplaySpecification><DataSpecification><SimpleList><ListItem Display=\"Sales\" Value=\"SALES\"/>" +
                 "<ListItem Display=\"Purchasing\" Value=\"PURCH\"/></SimpleList></DataSpecification></Index>" +
-                "<Index IndexID=\"TS_DM_Copies\"><DisplaySpecification Type=\"Integer\"><Description Value=\"Copies\"/></DisplaySpecification></Index>";
+                "<Index IndexID=\"TS_DM_Copies\"><DisplaySpecification Type=\"Integer\"><Description Value=\"Copies\"/></DisplaySpecification></Index>" + moreIndexes;
+            foreach (XmlElement type in doc.SelectNodes("//DocumentTypes/Document[@DocumentID='TS_General' or @DocumentID='TS_JobDocument']"))
+            {
+                foreach (XmlElement index in definition.ChildNodes)
+                {
+                    XmlElement use = doc.CreateElement("Index");
+                    use.SetAttribute("IndexID", index.GetAttribute("IndexID"));
+                    use.SetAttribute("InUse", "true");
+                    type.InsertBefore(use, type.SelectSingleNode("DocGroup"));
+                }
+            }
             doc.SelectSingleNode("//IndexDefinitions").AppendChild(definition);
             doc.Save(ServerSettingsFile);
         }
@@ -310,6 +310,38 @@ namespace DocumentManagement.Tests
             }
         }
     
+
+        [Fact]
+        public void InboxFieldsLookUpTheAccountingDataFolderTheShellOpened()
+        {
+            SeedSettings("<Index IndexID=\"TS_DM_Region\"><DisplaySpecification Type=\"Alpha\">" +
+                "<Description Value=\"Region\" ServiceID=\"TS_CustomDesc\"><Params>%12% (%12.1%)</Params></Description></DisplaySpecification></Index>" +
+                "<Index IndexID=\"TS_DM_Location\"><DisplaySpecification Type=\"DataList\"><Description Value=\"Location\"/><Length Value=\"10\"/></DisplaySpecification>" +
+                "<DataSpecification><DataList ServiceID=\"TS_SMLocationTarget\"><Params/><ColumnMap><Column ID=\"NAME\" Value=\"Location\"/></ColumnMap></DataList></DataSpecification></Index>");
+            SeedVault("<document id=\"1\" title=\"Site report\" pages=\"1\"/>");
+            SeedAccountingData("INSERT INTO CUSTOM_FIELD VALUES (12, 0, 'District', 0), (12, 1, 'Ward', 4);" +
+                "INSERT INTO SM_LOCATION VALUES ('NORTH', 'North yard'), ('EAST', 'East depot');");
+            Shell shell = Open("inbox");
+            try
+            {
+                Find<ListView>(shell.Screen, list => true).Items[0].Selected = true;
+                Pump();
+                CodingPane pane = Find<CodingPane>(shell.Screen, p => true);
+                Choose(Field<ClassificationDocTypeListIndexControl>(pane, "cboDocumentTypes").InnerControl as ComboBox, "General Document");
+
+                Assert.NotNull(Find<Label>(pane, label => label.Text == "District (Ward):"));
+                ComboBoxExt1 location = (ComboBoxExt1)IndexControl(pane, "TS_DM_Location").InnerControl;
+                location.DroppedDown = true;
+                Pump();
+                GridListControl locations = (GridListControl)location.ListControl;
+                Assert.Equal(new[] { "EAST", "NORTH" }, Enumerable.Range(0, locations.Grid.Rows.Count).Select(row => locations.Grid.Rows[row].Cells[0].Value).OrderBy(alias => alias));
+                location.PopupContainer.HidePopup(PopupCloseType.Done);
+            }
+            finally
+            {
+                shell.Dispose();
+            }
+        }
 
         [Fact]
         public void ScanViewListsTheBatchesAndSetsABatchsIndexes()

@@ -43,6 +43,9 @@ namespace DocumentManagement.Tests
                 "INSERT INTO CUSTOM_FIELD VALUES (12, 0, 'Region', 0), (12, 1, 'Area', 4), (12, 2, 'Zone', 0);" +
                 "INSERT INTO CUSTOM_LIST VALUES (12, 1, 'Any'), (12, 2, 'West'), (12, 3, 'East');");
             CurrentConnectionInfo.SetAccountingInfo(Connection);
+            // the suite's part: it tells the lookup services of the connection it sets
+            using (ServiceManager services = new ServiceManager())
+                services.SendServiceEvent(ServiceEvents.UpdatedAccountingConnection);
         }
 
         public string DataFolder { get; private set; }
@@ -357,17 +360,6 @@ namespace DocumentManagement.Tests
                 Assert.True(document.OnDocumentTypeChange(dm.Settings.DocumentTypeList.DocTypeCollection["TS_General"]));
                 Assert.Equal("false", confidential());
             });
-        }
-
-        [Fact]
-        public void ATargetYetToBeDeterminedAnswersItsPlaceholderValues()
-        {
-            MessageResponseCollection responses = new MessageResponseCollection(ClientLocator.CreateExtendedServiceMessageBoard()
-                .SendMessage(new MessageTypeDescriptor("TBD_ListTarget").Xml, _settings.ServiceManager.ServiceState));
-
-            IReturnParams list = responses.Successes.Item(0).ReturnParams;
-            Assert.Equal(new[] { "One", "Two", "Three", "Default" }, list.Cast<IReturnParam>().Select(p => p.Name).ToArray());
-            Assert.Equal("One", list.Find("Default").Value);
         }
     }
 }

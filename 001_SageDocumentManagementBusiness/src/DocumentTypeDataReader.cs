@@ -157,21 +157,6 @@ namespace Sage.DocumentManagement.Business
         private void InitializeMessageBoard()
         {
             _mb = ClientLocator.CreateExtendedServiceMessageBoard();
-            AnnounceAccountingConnection();
-        }
-
-        /// <summary>
-        /// The service targets keep what they read from the accounting connection (formatting service, SM board,
-        /// RM connection); they are told when the process's connection is not the one they were last told of.
-        /// </summary>
-        private void AnnounceAccountingConnection()
-        {
-            Sage.Data.CRE.IConnectionInfo connection = Sage.Data.CRE.CurrentConnectionInfo.GetAccountingInfo();
-            if (connection != null && connection != s_announcedConnection)
-            {
-                SendServiceEvent(ServiceEvents.UpdatedAccountingConnection);
-                s_announcedConnection = connection;
-            }
         }
 
         // Private Methods
@@ -321,7 +306,7 @@ namespace Sage.DocumentManagement.Business
 
                 // the previous request's answer, in whichever scope its target left it, is not this one's
                 _serviceState.RemoveValue("ReturnValue", ServiceStateScope.Local);
-                _serviceState.RemoveValue("ReturnValue", ServiceStateScope.RequestScope);
+                _serviceState.RemoveValue("ReturnValue", ServiceStateScope.Global);
                 string msgResponse = _mb.SendMessage(mtd.Xml, _serviceState);
                 MessageResponseCollection msgCol = new MessageResponseCollection(msgResponse);
                 msgCol.ThrowExceptionIfErrorExists();
@@ -332,7 +317,6 @@ namespace Sage.DocumentManagement.Business
         private const string ServiceIdStr = "ServiceID";
 
         private IMessageBoard _mb = null;			// key object
-        private static Sage.Data.CRE.IConnectionInfo s_announcedConnection;
         private readonly ServiceState _serviceState = new ServiceState();
     }
     #endregion

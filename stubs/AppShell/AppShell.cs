@@ -4,7 +4,8 @@
 // AppShellCatalog.xml) and opens, by a command-line word, the setup wizard (setup), the query window (query), the
 // inbox (inbox) or the scan view (scan). The accounting data folder open on the desktop is $ACCOUNTING_DATA_FOLDER
 // (default <CommonApplicationData>/Sage/Accounting/Data/Sample Company): the shell sets it as the current accounting
-// connection and its path as the DataFolderID of the service state. Tasks the screens ask the shell to run (EXECUTE_TASK, e.g. the AP invoice
+// connection, tells the lookup services of it (UpdatedAccountingConnection) when the folder exists and sets its path
+// as the DataFolderID of the service state. Tasks the screens ask the shell to run (EXECUTE_TASK, e.g. the AP invoice
 // task of the AP coding pane) belong to the suite: TaskTarget only logs each request.
 using System;
 using System.Collections;
@@ -41,8 +42,9 @@ namespace Sage.UI.AppShell.StandIn
 			string dataFolder = Environment.GetEnvironmentVariable("ACCOUNTING_DATA_FOLDER")
 				?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Sage", "Accounting", "Data", "Sample Company");
 			CurrentConnectionInfo.SetAccountingInfo(new AccountingConnectionInfo(dataFolder, Environment.UserName, ""));
+			if (Directory.Exists(dataFolder))
+				dm.ServiceManager.SendServiceEvent(ServiceEvents.UpdatedAccountingConnection);
 			dm.ServiceManager.ServiceState.AddOrUpdateValue(DataFolderIdKey, dataFolder, ServiceStateScope.Global);
-			dm.ServiceManager.ServiceState.AddOrUpdateValue(DataFolderIdKey, dataFolder, ServiceStateScope.Account);
 			_board = MessageBoardFactory.CreateMessageBoardFromCatalogFile(Path.Combine(Path.GetDirectoryName(typeof(Shell).Assembly.Location), CatalogFile));
 			Text = "Desktop - " + word;
 			ClientSize = new System.Drawing.Size(1000, 740);
