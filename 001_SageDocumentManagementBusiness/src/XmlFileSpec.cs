@@ -4,7 +4,6 @@
  * a null or empty category means the file name is a full path.
  */
 using System;
-using Sage.DocumentManagement.Common;
 using Sage.DocumentManagement.Interfaces;
 
 namespace Sage.DocumentManagement.Data
