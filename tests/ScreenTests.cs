@@ -1,7 +1,10 @@
 using System;
+using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 using System.Xml;
 using Mono.Data.Sqlite;
@@ -162,6 +165,80 @@ namespace DocumentManagement.Tests
             Raise(combo, "OnValidated");
         }
 
+        /// <summary>Selects the screen's first document or batch and picks its document type in the coding pane.</summary>
+        private static CodingPane PickType(Shell shell, string documentType)
+        {
+            Find<ListView>(shell.Screen, list => true).Items[0].Selected = true;
+            Pump();
+            CodingPane pane = Find<CodingPane>(shell.Screen, p => true);
+            Choose(Field<ClassificationDocTypeListIndexControl>(pane, "cboDocumentTypes").InnerControl as ComboBox, documentType);
+            return pane;
+        }
+
+        /// <summary>
+        /// Runs a message loop of the program's kind (Mono routes the keyboard to a drop-down only there) and, between
+        /// its messages, the steps in turn: a user's clicks and keys through xdotool, then what the user sees.
+        /// </summary>
+        private static void RunAsUser(params Action[] steps)
+        {
+            ApplicationContext loop = new ApplicationContext();
+            Exception failure = null;
+            int next = 0;
+            using (Timer timer = new Timer())
+            {
+                // clicks further apart than the double-click time
+                timer.Interval = SystemInformation.DoubleClickTime + 300;
+                timer.Tick += delegate
+                {
+                    try
+                    {
+                        steps[next++]();
+                    }
+                    catch (Exception e)
+                    {
+                        failure = e;
+                        next = steps.Length;
+                    }
+                    if (next == steps.Length)
+                    {
+                        timer.Stop();
+                        loop.ExitThread();
+                    }
+                };
+                timer.Start();
+                Application.Run(loop);
+            }
+            if (failure != null)
+                ExceptionDispatchInfo.Capture(failure).Throw();
+        }
+
+        private static void User(string xdotool)
+        {
+            using (Process tool = Process.Start("xdotool", xdotool))
+                tool.WaitForExit();
+        }
+
+        private static void ClickAt(Control control, Point point)
+        {
+            Point screen = control.PointToScreen(point);
+            User("mousemove " + screen.X + " " + screen.Y + " click 1");
+        }
+
+        /// <summary>Whether the control draws anything dark (text, lines) in the area.</summary>
+        private static bool HasInk(Control control, Rectangle area)
+        {
+            using (Bitmap shown = new Bitmap(control.Width, control.Height))
+            {
+                control.DrawToBitmap(shown, new Rectangle(Point.Empty, control.Size));
+                return Enumerable.Range(0, area.Width * area.Height).Any(i => shown.GetPixel(area.X + i % area.Width, area.Y + i / area.Width).GetBrightness() < 0.3);
+            }
+        }
+
+        private static void ClickDropButton(Control box)
+        {
+            ClickAt(box, new Point(box.Width - 6, box.Height / 2));
+        }
+
         private static T Find<T>(Control root, Func<T, bool> match) where T : Control
         {
             foreach (Control child in root.Controls)
@@ -248,10 +325,7 @@ namespace DocumentManagement.Tests
             Shell shell = Open("inbox");
             try
             {
-                Find<ListView>(shell.Screen, list => true).Items[0].Selected = true;
-                Pump();
-                CodingPane pane = Find<CodingPane>(shell.Screen, p => true);
-                Choose(Field<ClassificationDocTypeListIndexControl>(pane, "cboDocumentTypes").InnerControl as ComboBox, "Job Document");
+                CodingPane pane = PickType(shell, "Job Document");
                 Type(IndexControl(pane, "CP_DM_TEXT"), "Paid in full");
                 DateTimePickerExt2 received = (DateTimePickerExt2)IndexControl(pane, "TS_DM_DateReceived").InnerControl;
                 received.Value = new DateTime(2026, 12, 3);
@@ -293,6 +367,36 @@ namespace DocumentManagement.Tests
         }
 
         [Fact]
+        public void InboxTakesTypingAfterAJobIsPickedFromItsListWithTheMouse()
+        {
+            SeedSettings();
+            SeedVault("<document id=\"1\" title=\"Site letter\" pages=\"1\"/>");
+            SeedAccountingData("INSERT INTO JC_JOB VALUES ('J100', 'Office build'), ('J200', 'Road works');");
+            Shell shell = Open("inbox");
+            try
+            {
+                CodingPane pane = PickType(shell, "Job Document");
+                ComboBoxExt1 job = (ComboBoxExt1)IndexControl(pane, "TS_JC_Job").InnerControl;
+                TextBox notes = (TextBox)IndexControl(pane, "CP_DM_TEXT").InnerControl;
+                DataGridView jobs = ((GridListControl)job.ListControl).Grid;
+                RunAsUser(
+                    () => ClickDropButton(job),
+                    () => ClickAt(jobs, Rectangle.Round(jobs.GetCellDisplayRectangle(0, 0, false)).Location + new Size(5, 5)),
+                    () => ClickAt(notes, new Point(10, notes.Height / 2)),
+                    () => User("type Gate"),
+                    () => Field<Button>(pane, "cmdSave").PerformClick());
+
+                XmlElement saved = VaultItem("document", 1);
+                Assert.Equal("J100", saved.SelectSingleNode("index[@name='TS_JC_Job']").InnerText);
+                Assert.Equal("Gate", saved.SelectSingleNode("index[@name='CP_DM_TEXT']").InnerText);
+            }
+            finally
+            {
+                shell.Dispose();
+            }
+        }
+
+        [Fact]
         public void InboxShowsAClassifiedDocumentsStoredStamp()
         {
             SeedSettings();
@@ -324,10 +428,7 @@ namespace DocumentManagement.Tests
             Shell shell = Open("inbox");
             try
             {
-                Find<ListView>(shell.Screen, list => true).Items[0].Selected = true;
-                Pump();
-                CodingPane pane = Find<CodingPane>(shell.Screen, p => true);
-                Choose(Field<ClassificationDocTypeListIndexControl>(pane, "cboDocumentTypes").InnerControl as ComboBox, "General Document");
+                CodingPane pane = PickType(shell, "General Document");
 
                 Assert.NotNull(Find<Label>(pane, label => label.Text == "District (Ward):"));
                 ComboBoxExt1 location = (ComboBoxExt1)IndexControl(pane, "TS_DM_Location").InnerControl;
@@ -373,6 +474,54 @@ namespace DocumentManagement.Tests
             }
         }
     
+
+        [Fact]
+        public void ScanViewCalendarShowsTheDaysAndSetsOrEmptiesTheDateClicked()
+        {
+            SeedSettings();
+            SeedVault("<batch id=\"1\" name=\"Morning scan\" pages=\"3\"/>");
+            Shell shell = Open("scan");
+            try
+            {
+                CodingPane pane = PickType(shell, "Job Document");
+                DateTimePickerExt2 received = (DateTimePickerExt2)IndexControl(pane, "TS_DM_DateReceived").InnerControl;
+                MonthCalendar month = received.Calendar.Controls.OfType<MonthCalendar>().Single();
+                DateTime day = new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day == 9 ? 10 : 9);
+                Func<Rectangle> dayCell = () =>
+                {
+                    Point[] hits = Enumerable.Range(0, month.Width * month.Height).Select(i => new Point(i % month.Width, i / month.Width))
+                        .Where(p => month.HitTest(p).HitArea == MonthCalendar.HitArea.Date && month.HitTest(p).Time.Date == day).ToArray();
+                    return Rectangle.FromLTRB(hits.Min(p => p.X), hits.Min(p => p.Y), hits.Max(p => p.X), hits.Max(p => p.Y));
+                };
+                RunAsUser(
+                    () => ClickDropButton(received),
+                    () =>
+                    {
+                                // the day's number is drawn in its cell, and Today and None with their text inside the popup
+                        Assert.True(HasInk(month, dayCell()));
+                        Rectangle popup = received.Calendar.Parent.RectangleToScreen(received.Calendar.Parent.ClientRectangle);
+                        foreach (Button button in new[] { received.Calendar.TodayButton, received.Calendar.NoneButton })
+                            Assert.True(popup.Contains(button.RectangleToScreen(button.ClientRectangle)) && HasInk(button, Rectangle.Inflate(button.ClientRectangle, -6, -5)), button.Text);
+                        ClickAt(received.Calendar.NoneButton, new Point(received.Calendar.NoneButton.Width / 2, received.Calendar.NoneButton.Height / 2));
+                    },
+                    () => Assert.True(received.IsNullDate),
+                    () => ClickDropButton(received),
+                    () => ClickAt(month, Point.Round(new PointF(dayCell().X + dayCell().Width / 2f, dayCell().Y + dayCell().Height / 2f))),
+                    () =>
+                    {
+                        Assert.False(received.Calendar.Visible);
+                        Assert.Equal(day, received.Value.Date);
+                        Field<Button>(pane, "cmdSave").PerformClick();
+                    });
+
+                Assert.Equal(day.ToOADate().ToString(System.Globalization.CultureInfo.InvariantCulture),
+                    VaultItem("batch", 1).SelectSingleNode("index[@name='TS_DM_DateReceived']").InnerText);
+            }
+            finally
+            {
+                shell.Dispose();
+            }
+        }
 
         [Fact]
         public void QueryWindowFindNowListsTheMatchingDocuments()
@@ -468,6 +617,9 @@ namespace DocumentManagement.Tests
                 string request = (string)Assert.Single(TaskTarget.Requests);
                 Assert.Contains("EXECUTE_TASK", request);
                 Assert.Contains("AP_VENDOR=&quot;WIDGETS&quot;", request);
+                // the suite's answer for a task it cannot run, which ends the pane's block on mouse and keys
+                shell.LocalMessageBoard.SendMessage(new Sage.Messaging.MessageTypeDescriptor("TaskFailedToStart:0FEC0B00-A092-40fe-B690-3B4C698E6464").Xml, null);
+                Pump();
             }
             finally
             {

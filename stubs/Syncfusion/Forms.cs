@@ -4,6 +4,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 
 namespace Syncfusion.Windows.Forms
@@ -111,6 +112,7 @@ namespace Syncfusion.Windows.Forms
 					_dropDown.Items.Remove(_host);
 				_host = new ToolStripControlHost(content);
 				_host.AutoSize = false;
+				_host.ControlAlign = ContentAlignment.TopLeft;
 				_host.Margin = Padding.Empty;
 				_host.Padding = Padding.Empty;
 				_dropDown.Items.Add(_host);
@@ -127,6 +129,8 @@ namespace Syncfusion.Windows.Forms
 
 		private void OnDropDownClosed(object sender, ToolStripDropDownClosedEventArgs e)
 		{
+			// Mono's drop-down keeps the keyboard (menu mode) after Close() until Escape is pressed
+			typeof(ToolStrip).GetProperty("KeyboardActive", BindingFlags.Instance | BindingFlags.NonPublic)?.SetValue(_dropDown, false, null);
 			PopupCloseType closeType = _closeType;
 			_closeType = PopupCloseType.Canceled;
 			if (PopupClosed != null)

@@ -7,6 +7,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
+using System.Reflection;
 using System.Windows.Forms;
 using Syncfusion.Drawing;
 using Syncfusion.Windows.Forms.Grid;
@@ -99,6 +100,10 @@ namespace Syncfusion.Windows.Forms.Tools
 			_monthCalendar.Dock = DockStyle.Fill;
 			_monthCalendar.MaxSelectionCount = 1;
 			_monthCalendar.DateSelected += new DateRangeEventHandler(OnDateSelected);
+			// Mono lays the day names and days out with LineLimit in cells one font height high, which libgdiplus leaves empty
+			StringFormat cellFormat = typeof(MonthCalendar).GetField("centered_format", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(_monthCalendar) as StringFormat;
+			if (cellFormat != null)
+				cellFormat.FormatFlags &= ~StringFormatFlags.LineLimit;
 
 			_todayButton = new ButtonAdv();
 			_todayButton.Text = "Today";
@@ -111,7 +116,7 @@ namespace Syncfusion.Windows.Forms.Tools
 
 			_buttonBar = new Panel();
 			_buttonBar.Dock = DockStyle.Bottom;
-			_buttonBar.Height = 20;
+			_buttonBar.Height = _todayButton.PreferredSize.Height;
 			_buttonBar.Controls.Add(_todayButton);
 			_buttonBar.Controls.Add(_noneButton);
 
