@@ -579,8 +579,8 @@ namespace DocumentManagement.Tests
             }
         }
 
-        /// <summary>The inbox over an AP invoice document linked to an invoice of the accounting data folder.</summary>
-        private Shell OpenLinkedAPInvoice()
+        /// <summary>Settings whose AP invoice type shows the AP coding pane with its vendor and invoice fields.</summary>
+        private static void SeedAPSettings()
         {
             SeedSettings();
             XmlDocument settings = SavedSettings();
@@ -592,6 +592,12 @@ namespace DocumentManagement.Tests
                 "Assembly=\"Sage.DocumentManagement.UI.dll\" TypeName=\"Sage.DocumentManagement.UI.APCustomCodingPaneControl\"/></CustomDisplaySpecification>";
             apInvoice.InsertBefore(pane, apInvoice.SelectSingleNode("DocGroup"));
             settings.Save(ServerSettingsFile);
+        }
+
+        /// <summary>The inbox over an AP invoice document linked to an invoice of the accounting data folder.</summary>
+        private Shell OpenLinkedAPInvoice()
+        {
+            SeedAPSettings();
             SeedVault("<document id=\"3\" title=\"Invoice 2002\"><index name=\"CP_DM_TYPE\">AP Invoice</index>" +
                 "<index name=\"TS_DM_DocID\">screen-tests-3</index><index name=\"TS_AP_Vendor\">WIDGETS</index><index name=\"TS_DM_InvoiceNumber\">2002</index>" +
                 "<index name=\"TS_DM_Linked\" type=\"number\">1</index><index name=\"TS_DM_DataFolderId\">" + Path.Combine(_vaultRoot, "Data") + "</index></document>");
@@ -600,6 +606,26 @@ namespace DocumentManagement.Tests
             Find<ListView>(shell.Screen, list => true).Items[0].Selected = true;
             Pump();
             return shell;
+        }
+
+        [Fact]
+        public void APCodingPaneGroupHoldsTheVendorAndInvoiceRowsOfANewDocument()
+        {
+            SeedAPSettings();
+            SeedVault("<document id=\"1\" title=\"New invoice scan\" pages=\"1\"/>");
+            Shell shell = Open("inbox");
+            try
+            {
+                PickType(shell, "AP Invoice");
+                GroupBox group = Find<APCustomUserControl>(shell.Screen, c => true).GrpAPInvoice;
+                Control[] rows = group.Controls.Cast<Control>().Where(c => !(c is Button)).ToArray();
+                Assert.Equal(4, rows.Length);
+                Assert.All(rows, row => Assert.True(group.ClientRectangle.Contains(row.Bounds), row.Text + " " + row.Bounds));
+            }
+            finally
+            {
+                shell.Dispose();
+            }
         }
 
         [Fact]

@@ -53,7 +53,7 @@ namespace Sage.DocumentManagement.UI
 			// 
 			this.grpAPInvoice.Controls.Add(this.cmdUnlink);
 			this.grpAPInvoice.Controls.Add(this.cmdInvoiceDetails);
-			this.grpAPInvoice.Dock = System.Windows.Forms.DockStyle.Top;
+			this.grpAPInvoice.Dock = System.Windows.Forms.DockStyle.Fill;
 			this.grpAPInvoice.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			this.grpAPInvoice.Location = new System.Drawing.Point(0, 0);
 			this.grpAPInvoice.Name = "grpAPInvoice";
