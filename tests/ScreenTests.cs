@@ -234,6 +234,11 @@ namespace DocumentManagement.Tests
             }
         }
 
+        private static Point Center(Rectangle area)
+        {
+            return new Point(area.X + area.Width / 2, area.Y + area.Height / 2);
+        }
+
         private static void ClickDropButton(Control box)
         {
             ClickAt(box, new Point(box.Width - 6, box.Height / 2));
@@ -490,23 +495,23 @@ namespace DocumentManagement.Tests
                 Func<Rectangle> dayCell = () =>
                 {
                     Point[] hits = Enumerable.Range(0, month.Width * month.Height).Select(i => new Point(i % month.Width, i / month.Width))
-                        .Where(p => month.HitTest(p).HitArea == MonthCalendar.HitArea.Date && month.HitTest(p).Time.Date == day).ToArray();
+                        .Where(p => { MonthCalendar.HitTestInfo hit = month.HitTest(p); return hit.HitArea == MonthCalendar.HitArea.Date && hit.Time.Date == day; }).ToArray();
                     return Rectangle.FromLTRB(hits.Min(p => p.X), hits.Min(p => p.Y), hits.Max(p => p.X), hits.Max(p => p.Y));
                 };
                 RunAsUser(
                     () => ClickDropButton(received),
                     () =>
                     {
-                                // the day's number is drawn in its cell, and Today and None with their text inside the popup
+                        // the day's number is drawn in its cell, and Today and None with their text inside the popup
                         Assert.True(HasInk(month, dayCell()));
                         Rectangle popup = received.Calendar.Parent.RectangleToScreen(received.Calendar.Parent.ClientRectangle);
                         foreach (Button button in new[] { received.Calendar.TodayButton, received.Calendar.NoneButton })
                             Assert.True(popup.Contains(button.RectangleToScreen(button.ClientRectangle)) && HasInk(button, Rectangle.Inflate(button.ClientRectangle, -6, -5)), button.Text);
-                        ClickAt(received.Calendar.NoneButton, new Point(received.Calendar.NoneButton.Width / 2, received.Calendar.NoneButton.Height / 2));
+                        ClickAt(received.Calendar.NoneButton, Center(received.Calendar.NoneButton.ClientRectangle));
                     },
                     () => Assert.True(received.IsNullDate),
                     () => ClickDropButton(received),
-                    () => ClickAt(month, Point.Round(new PointF(dayCell().X + dayCell().Width / 2f, dayCell().Y + dayCell().Height / 2f))),
+                    () => ClickAt(month, Center(dayCell())),
                     () =>
                     {
                         Assert.False(received.Calendar.Visible);
