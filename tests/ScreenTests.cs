@@ -376,7 +376,7 @@ namespace DocumentManagement.Tests
         {
             SeedSettings();
             SeedVault("<document id=\"1\" title=\"Site letter\" pages=\"1\"/>");
-            SeedAccountingData("INSERT INTO JC_JOB VALUES ('J100', 'Office build'), ('J200', 'Road works');");
+            SeedAccountingData("INSERT INTO JC_JOB VALUES ('J100-ALPHA', 'Office build'), ('J200', 'Road works and a long description');");
             Shell shell = Open("inbox");
             try
             {
@@ -386,13 +386,16 @@ namespace DocumentManagement.Tests
                 DataGridView jobs = ((GridListControl)job.ListControl).Grid;
                 RunAsUser(
                     () => ClickDropButton(job),
+                    // each column is shown as wide as its longest value
+                    () => Assert.All(new[] { 0, 1 }, column => Assert.True(jobs.GetColumnDisplayRectangle(column, true).Width >=
+                        jobs.Rows.Cast<DataGridViewRow>().Max(row => row.Cells[column].PreferredSize.Width), jobs.Columns[column].Name)),
                     () => ClickAt(jobs, Rectangle.Round(jobs.GetCellDisplayRectangle(0, 0, false)).Location + new Size(5, 5)),
                     () => ClickAt(notes, new Point(10, notes.Height / 2)),
                     () => User("type Gate"),
                     () => Field<Button>(pane, "cmdSave").PerformClick());
 
                 XmlElement saved = VaultItem("document", 1);
-                Assert.Equal("J100", saved.SelectSingleNode("index[@name='TS_JC_Job']").InnerText);
+                Assert.Equal("J100-ALPHA", saved.SelectSingleNode("index[@name='TS_JC_Job']").InnerText);
                 Assert.Equal("Gate", saved.SelectSingleNode("index[@name='CP_DM_TEXT']").InnerText);
             }
             finally

@@ -953,6 +953,9 @@ namespace Syncfusion.Windows.Forms.Grid
 		private void OnGridBindingComplete(object sender, DataGridViewBindingCompleteEventArgs e)
 		{
 			ShowColumns();
+			// Mono's AllCells mode sizes a column only when it is added, before its rows.
+			if (AutoSizeColumns)
+				_grid.AutoResizeColumns(DataGridViewAutoSizeColumnsMode.AllCells);
 			ShowSelection();
 		}
 
