@@ -162,11 +162,11 @@ namespace Sage.DocumentManagement.Business
 			if ( IsDocumentLoaded() )
 			{
 				BuildSaveDocument();
-				if (InternalIsDirty() || !_settings.IsDocuvaultConfigured )
+				if (InternalIsDirty() || !ConfigurationSettings.IsDocuvaultConfigured )
 				{
 					RemoteSettingsXmlPersist persist = DataStore as RemoteSettingsXmlPersist;
 
-					persist.PersistToDocuVault = !_settings.IntendedSetupMode;
+					persist.PersistToDocuVault = !ConfigurationSettings.IntendedSetupMode;
 
 					try
 					{
@@ -256,7 +256,7 @@ namespace Sage.DocumentManagement.Business
 			string originalValue = original.OuterXml;
 			string modifiedValue = modified.OuterXml;
 
-			int result = string.Compare(originalValue, modifiedValue, true);
+			int result = string.CompareOrdinal(originalValue, modifiedValue);
 			return !(result == 0);
 		}
 
