@@ -1983,6 +1983,8 @@ namespace Sage.DocumentManagement.Business
 					throw new DmCypressAdapterException("Failed to convert the VARIANT type.", retval);
 				case CypressReturnCodes.InvalidImage:
 					throw new DmCypressAdapterException("Invalid image.", retval);
+				case CypressReturnCodes.Timeout:
+					throw new DmCypressAdapterException("The operation timed out.", retval);
 			}
 		}
 
@@ -2384,9 +2386,9 @@ namespace Sage.DocumentManagement.Business
 				rval = (CypressReturnCodes)_scanOcx.GetSecurityRoles(DBName, out numOfRoles, out roleNames);
 			}
 
+			ThrowExceptionForCypressError(rval);
 			NumOfRoles = (int)numOfRoles;
 			CypressAdapterHelper.GetStringArrayForObject(roleNames, out RoleNames);
-			ThrowExceptionForCypressError(rval);
 		}
 
 		/// <summary>
