@@ -130,6 +130,11 @@ namespace Sage.DocumentManagement.Business
 					}
 					catch(Exception e)
 					{		
+						if(xmlTextWriter != null)
+						{
+							xmlTextWriter.Close();
+							xmlTextWriter = null;
+						}
 						DeleteLogFile();
 						throw new DmBaseException("Could not create log file.", e);
 					}
