@@ -130,9 +130,11 @@ namespace Sage.DocumentManagement.Business
             {
                 if ( eventType == "MovedToHistory" )
                 {
-                    response = UpdateDVTarget( vendor, invoice, reader, pwdRaw );
+                    String updateResponse = UpdateDVTarget( vendor, invoice, reader, pwdRaw );
                     response = DVAMessageHelper.UnlinkDocumentForVendorAndInvoice( vendor, invoice,
                                 oldVendor, oldInvoice, userOperator, userUserId, "MoveToHistory" );
+                    if ( updateResponse != (new SuccessResponse()).Xml )
+                        response = updateResponse;
                 }
                 else
                 {
