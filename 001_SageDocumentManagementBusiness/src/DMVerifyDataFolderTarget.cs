@@ -33,7 +33,7 @@ namespace Sage.DocumentManagement.Business
                 String dataFolderMachine = PathUtils.ServerNameFromPath(dataConnectionUrl);
                 VerboseTrace.WriteLine(null, "server name of data folder = {0}.", dataFolderMachine);
                 
-                if (Environment.MachineName == dataFolderMachine ) // Bravo
+                if (String.Equals(Environment.MachineName, dataFolderMachine, StringComparison.OrdinalIgnoreCase)) // Bravo
                 {
                     if (Environment.MachineName != originatorMachineName) // Alpha
                     {
