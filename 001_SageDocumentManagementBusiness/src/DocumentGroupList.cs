@@ -61,7 +61,7 @@ namespace Sage.DocumentManagement.Business
 		{
 			foreach (DocumentGroup d in this.InnerList)
 			{
-				if (d.Id == docGroup.Id)
+				if (d.Id.ToLower() == docGroup.Id.ToLower())
 				{
 					throw new DmBaseException("Document group collection already contains element");
 				}
