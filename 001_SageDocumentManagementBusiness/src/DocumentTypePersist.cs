@@ -156,15 +156,14 @@ namespace Sage.DocumentManagement.Business
 
 						//Then check security as necessary.
 						//NOTE: New 'count' items should not contain any security objects.
-						XmlNodeList displayCondDMSecurityList = displayCondNode.SelectNodes("//DMSecurity/TypeInstance");
+						XmlNodeList displayCondDMSecurityList = displayCondNode.SelectNodes(".//DMSecurity/TypeInstance");
 
 						DMSecurityFactory secFact = new DMSecurityFactory();
 						foreach (XmlNode oNode in displayCondDMSecurityList)
 						{
 							// An exception while creating or checking one entry is traced and the
-							// loop moves on. The flag keeps the value it had before that entry,
-							// but an entry whose CheckSecurity threw has already been added to
-							// DMSecurityColl.
+							// loop moves on. The flag is cleared, and an entry whose
+							// CheckSecurity threw has already been added to DMSecurityColl.
 							try
 							{
 								// Entries are handled in document order, and each can only keep or
@@ -182,6 +181,7 @@ namespace Sage.DocumentManagement.Business
 							catch (System.Exception e)
 							{
 								Trace.WriteLine(string.Format("Exception when creating security object: {0}", e.Message));
+								documentType.DisplayConditionsMet = false;
 							}
 						}
 					}
