@@ -127,6 +127,7 @@ namespace Sage.DocumentManagement.Business
         internal void SetHasUserPermission(Operator currentUser)
         {
             this._hasPermission = (currentUser == null ||
+                (this.Id != "TS_DM_Confidential1" && this.Id != "TS_DM_Confidential2") ||
                 ((this.Id == "TS_DM_Confidential1" && currentUser.IsConfidentialOne) ||
                  (this.Id == "TS_DM_Confidential2" && currentUser.IsConfidentialTwo))) ? true : false;
         }
