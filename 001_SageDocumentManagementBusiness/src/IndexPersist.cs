@@ -280,8 +280,9 @@ namespace Sage.DocumentManagement.Business
 			// The XPath filter compares the text literally, so only IsCustom='true' elements are
 			// removed; an element with IsCustom="1" or "True" stays in place even though LoadFrom
 			// reads it as custom.
-			foreach(XmlNode nodeCustomIndex in nodesCustomIndexes)
+			for (int k = nodesCustomIndexes.Count - 1; k >= 0; k--)
 			{
+				XmlNode nodeCustomIndex = nodesCustomIndexes[k];
 				nodeCustomIndex.ParentNode.RemoveChild(nodeCustomIndex);
 			}
 			
