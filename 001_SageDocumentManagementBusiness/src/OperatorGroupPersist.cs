@@ -116,7 +116,7 @@ namespace Sage.DocumentManagement.Business
             {
                 // currentGroups holds every stored ID, deleted or not, so only groups never
                 // written before reach this branch.
-                if (!currentGroups.Contains(n.Name))
+                if (!ContainsIgnoreCase(currentGroups, n.Name))
                 {
                     XmlElement groupElement = xDoc.CreateElement(GROUP_ELEMENT);
                     groupElement.SetAttribute(GROUPID_ATTRIBUTE, n.Name);
@@ -165,13 +165,25 @@ namespace Sage.DocumentManagement.Business
             // finally, all new group users are appended to the group which was passed in.
             foreach (string member in group.Members)
             {
-                if (!memberNames.Contains(member)) 
+                if (!ContainsIgnoreCase(memberNames, member)) 
                 {
                     groupNode.AppendChild(GroupMemberBuilder(xDoc, member)); 
                 }
             }
         }
 		
+        private static bool ContainsIgnoreCase(StringCollection names, string name)
+        {
+            foreach (string s in names)
+            {
+                if (String.Equals(s, name, StringComparison.OrdinalIgnoreCase))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
         private XmlElement GroupMemberBuilder(XmlDocument xDoc, string oper)
         {
             XmlElement groupUserElement = xDoc.CreateElement(OPERATOR_ELEMENT);
