@@ -193,7 +193,7 @@ namespace Sage.DocumentManagement.Business
 		/// <summary>
 		/// Scans only the direct children of the Operators element and returns the first Operator
 		/// element whose LogonID and Domain both equal the given values, with a null value compared
-		/// as empty. An element lacking either attribute never matches.
+		/// as empty. An element lacking LogonID never matches; a missing Domain compares as empty.
 		/// </summary>
 		private static XmlNode FindOperatorNode(XmlElement operators, string logonId, string domain)
 		{
@@ -202,7 +202,7 @@ namespace Sage.DocumentManagement.Business
 				XmlElement candidate = child as XmlElement;
 				if (candidate != null && candidate.Name == OPERATOR_ELEMENT
 					&& candidate.HasAttribute(LOGONID_ATTRIBUTE) && candidate.GetAttribute(LOGONID_ATTRIBUTE) == (logonId ?? "")
-					&& candidate.HasAttribute(DOMAIN_ATTRIBUTE) && candidate.GetAttribute(DOMAIN_ATTRIBUTE) == (domain ?? ""))
+					&& candidate.GetAttribute(DOMAIN_ATTRIBUTE) == (domain ?? ""))
 				{
 					return candidate;
 				}
