@@ -348,6 +348,8 @@ namespace Sage.DocumentManagement.Business
             xmlWriter.WriteStartElement("DMQuery");
             xmlWriter.WriteElementString("QueryName", QueryName);
             xmlWriter.WriteElementString("QueryType", Type.ToString());
+            if (_queryTarget != CypressDocType.Document)
+                xmlWriter.WriteElementString("QueryTarget", CypressDocId.TypeAsString(_queryTarget));
 
             foreach (QueryCondition qc in _conditions)
             {
