@@ -362,8 +362,8 @@ namespace Sage.DocumentManagement.Business
                     double dblToValue = dblComparisonValue - delta;
                     double dblFromValue = dblComparisonValue + delta;
 
-                    cypressValueFrom = dblToValue.ToString();
-                    cypressValueTo = dblFromValue.ToString();
+                    cypressValueFrom = dblToValue.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                    cypressValueTo = dblFromValue.ToString(System.Globalization.CultureInfo.InvariantCulture);
                     break;
 
                 case Index.IndexDisplayType.Date :
@@ -560,11 +560,11 @@ namespace Sage.DocumentManagement.Business
 
 		public ComparisonOperatorEnum[] ComparisonOperatorsForIndex(Index index)
 		{
-			switch (_comparisonIndex.DisplayType)
+			switch (index.DisplayType)
 			{
 				case Index.IndexDisplayType.Alpha :
 					//Hack to get around text limitations
-					if (ComparisonIndex.Id == "CP_DM_TEXT")
+					if (index.Id == "CP_DM_TEXT")
 					{
 						return _comparisonOperatorsForKeyword;
 					}
@@ -585,7 +585,7 @@ namespace Sage.DocumentManagement.Business
 		public ComparisonOperatorEnum DefaultComparisonOperator(Index index)
 		{
 			// Hack to get around text limitations
-			if (ComparisonIndex.Id == "CP_DM_TEXT")
+			if (index.Id == "CP_DM_TEXT")
 			{
 				return ComparisonOperatorEnum.Contains;
 			}
