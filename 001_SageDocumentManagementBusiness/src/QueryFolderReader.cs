@@ -326,6 +326,10 @@ namespace Sage.DocumentManagement.Business
 			{
 				FillStringArray(msgCol.Successes.Item(2).ReturnParams, ref invalidQueriesArray);
 			}
+			else
+			{
+				invalidQueriesArray = new string[0];
+			}
 		}
 		
 		/// <summary>
