@@ -707,8 +707,14 @@ namespace Sage.DocumentManagement.Business
         private IDictionary GetListWithKey(string key)
         {
             IDictionary list;
+            bool inLocal;
 
-            if (_localValues.Contains(key))
+            lock (_localValues.SyncRoot)
+            {
+                inLocal = _localValues.Contains(key);
+            }
+
+            if (inLocal)
             {
                 // Found key is in local list
                 list = _localValues;
