@@ -92,82 +92,91 @@ namespace Sage.DocumentManagement.Business
 			DMDocument document = _docManager.ActiveDocument;
 
 			Bitmap imgBitmap = new Bitmap(stamp.Width*_widthPixel, stamp.Height*_heightPixel, PixelFormat.Format24bppRgb);
-			Graphics graph = Graphics.FromImage( imgBitmap );
-
-			using (Brush whiteBrush = new SolidBrush(Color.White))
-			{ graph.FillRectangle(whiteBrush, new Rectangle(0, 0,
-				stamp.Width*_widthPixel, stamp.Height*_heightPixel));}
-
-			foreach( StampElement element in stamp.Elements)
+			Graphics graph = null;
+			try
 			{
-				if(element is TextFieldElement)
+				graph = Graphics.FromImage( imgBitmap );
+
+				using (Brush whiteBrush = new SolidBrush(Color.White))
+				{ graph.FillRectangle(whiteBrush, new Rectangle(0, 0,
+					stamp.Width*_widthPixel, stamp.Height*_heightPixel));}
+
+				foreach( StampElement element in stamp.Elements)
 				{
-					if(!types.IsIndexActive(element.Id))
-						continue;
-
-					TextFieldElement fieldElement = (TextFieldElement)element;
-
-					string indexValue = "";
-					Alignment alignment = Alignment.Left;
-
-					if(fillValue)
+					if(element is TextFieldElement)
 					{
-						object docIndexValue = null;
-						if (document != null)
-						{
-							docIndexValue = document.GetIndexValue(element.Id);
-						}
+						if(!types.IsIndexActive(element.Id))
+							continue;
 
-						//if the stamp is for the receive page, and
-						//the indexValue from the document is successfully extracted, use it.
-						//Else, read the index value from the index in index stub.
-						if(stamp.Id == "Received")
+						TextFieldElement fieldElement = (TextFieldElement)element;
+
+						string indexValue = "";
+						Alignment alignment = Alignment.Left;
+
+						if(fillValue)
 						{
-							alignment = Alignment.Center;
-							if(element.Id == "TS_DM_DateReceived")
+							object docIndexValue = null;
+							if (document != null)
+							{
+								docIndexValue = document.GetIndexValue(element.Id);
+							}
+
+							//if the stamp is for the receive page, and
+							//the indexValue from the document is successfully extracted, use it.
+							//Else, read the index value from the index in index stub.
+							if(stamp.Id == "Received")
+							{
+								alignment = Alignment.Center;
+								if(element.Id == "TS_DM_DateReceived")
+								{
+									if(docIndexValue != null)
+									{
+										indexValue =
+											CypressTypeConverter.GetFormattedDateFromCypressDate(
+											Convert.ToDouble(docIndexValue));
+									}
+								}
+								else if(element.Id == "TS_Company")
+								{
+									IndexDataReader reader = new IndexDataReader(allIndexArray[element.Id], _docManager.ServiceManager);
+									indexValue = reader.GetDefaultIndexValue();
+								}
+							}
+							else
 							{
 								if(docIndexValue != null)
 								{
-									indexValue =
-										CypressTypeConverter.GetFormattedDateFromCypressDate(
-										Convert.ToDouble(docIndexValue));
+									indexValue = (string)docIndexValue;
 								}
 							}
-							else if(element.Id == "TS_Company")
-							{
-								IndexDataReader reader = new IndexDataReader(allIndexArray[element.Id], _docManager.ServiceManager);
-								indexValue = reader.GetDefaultIndexValue();
-							}
 						}
-						else
-						{
-							if(docIndexValue != null)
-							{
-								indexValue = (string)docIndexValue;
-							}
-						}
+
+						DrawTextFieldElement(graph, fieldElement, allIndexArray[element.Id], indexValue, alignment);
 					}
-
-					DrawTextFieldElement(graph, fieldElement, allIndexArray[element.Id], indexValue, alignment);
+					else if(element is TextElement)
+					{
+						TextElement textElement = (TextElement)element;
+						DrawTextElement(graph, textElement);
+					}
 				}
-				else if(element is TextElement)
+
+				//To get the Image object, we have to save the bitmap into a stream and read it.
+				byte[] bitmapData;
+				using (MemoryStream ms = new MemoryStream())
 				{
-					TextElement textElement = (TextElement)element;
-					DrawTextElement(graph, textElement);
+					imgBitmap.Save(ms, ImageFormat.Bmp);
+				    imgBitmap.Dispose();
+					graph.Dispose();
+					bitmapData = ms.ToArray();
 				}
-			}
 
-			//To get the Image object, we have to save the bitmap into a stream and read it.
-			byte[] bitmapData;
-			using (MemoryStream ms = new MemoryStream())
+				return(bitmapData);
+			}
+			finally
 			{
-				imgBitmap.Save(ms, ImageFormat.Bmp);
-			    imgBitmap.Dispose();
-				graph.Dispose();
-				bitmapData = ms.ToArray();
+				if (graph != null) graph.Dispose();
+				imgBitmap.Dispose();
 			}
-
-			return(bitmapData);
 		}
 
 		private void DrawTextFieldElement(Graphics graph,
@@ -179,66 +188,72 @@ namespace Sage.DocumentManagement.Business
 			SolidBrush brush = new SolidBrush(element.Color);
 			Font font = new Font(element.Font, element.FontSize, element.FontStyle);
 			Pen linePen = new Pen(Color.Black, 2);
-
-			int curXpos = element.Xposition*_widthPixel;
-			int curYpos = element.Yposition*_heightPixel;
-			int bottomYpos = curYpos;
-
-			if(element.Label)
+			try
 			{
-				string labelText = index.Description;
 
-				if(labelText.Length <= 0)
+				int curXpos = element.Xposition*_widthPixel;
+				int curYpos = element.Yposition*_heightPixel;
+				int bottomYpos = curYpos;
+
+				if(element.Label)
 				{
-					throw new ArgumentException(String.Format("The description field of Index {0} is not defined.", element.Id));
+					string labelText = index.Description;
+
+					if(labelText.Length <= 0)
+					{
+						throw new ArgumentException(String.Format("The description field of Index {0} is not defined.", element.Id));
+					}
+
+					//Draw the label of the element.
+					graph.DrawString( labelText, font, brush, curXpos, curYpos);
+					SizeF labelSize = graph.MeasureString(labelText, font);
+
+					curXpos += (int) labelSize.Width+HorizontalSpacing;
+
+					//calculate the bottom position of the line
+					bottomYpos = curYpos + (int)labelSize.Height + 1;
 				}
 
-				//Draw the label of the element.
-				graph.DrawString( labelText, font, brush, curXpos, curYpos);
-				SizeF labelSize = graph.MeasureString(labelText, font);
-
-				curXpos += (int) labelSize.Width+HorizontalSpacing;
-
-				//calculate the bottom position of the line
-				bottomYpos = curYpos + (int)labelSize.Height + 1;
-			}
-
-			//Draw a line after the label
-			if(element.FieldLine)
-			{
-				graph.DrawLine(linePen, curXpos, bottomYpos, (element.Xposition+element.FieldLength)*_widthPixel, bottomYpos);
-			}
-
-			if (indexValue != null && indexValue.Length > 0)
-			{
-				RectangleF textRect;
-				if(alignment == Alignment.Center)
+				//Draw a line after the label
+				if(element.FieldLine)
 				{
-					//Get the X position for text.
-					SizeF size = graph.MeasureString(indexValue, font);
-					float curSpacing =
-						(((element.FieldLength * _widthPixel)
-						- (curXpos - element.Xposition * _widthPixel))
-						- size.Width)/2;
-
-					textRect = new RectangleF(curXpos + curSpacing, curYpos,
-						((element.Xposition + element.FieldLength) * _widthPixel) - curXpos - curSpacing,
-						(bottomYpos - curYpos));
-				}
-				else
-				{
-					textRect = new RectangleF(curXpos,
-						curYpos,
-						(element.Xposition + element.FieldLength) * _widthPixel - curXpos,
-						bottomYpos - curYpos);
+					graph.DrawLine(linePen, curXpos, bottomYpos, (element.Xposition+element.FieldLength)*_widthPixel, bottomYpos);
 				}
 
-				graph.DrawString(indexValue, font, brush, textRect);
-			}
+				if (indexValue != null && indexValue.Length > 0)
+				{
+					RectangleF textRect;
+					if(alignment == Alignment.Center)
+					{
+						//Get the X position for text.
+						SizeF size = graph.MeasureString(indexValue, font);
+						float curSpacing =
+							(((element.FieldLength * _widthPixel)
+							- (curXpos - element.Xposition * _widthPixel))
+							- size.Width)/2;
 
-			brush.Dispose();
-			linePen.Dispose();
-			font.Dispose();
+						textRect = new RectangleF(curXpos + curSpacing, curYpos,
+							((element.Xposition + element.FieldLength) * _widthPixel) - curXpos - curSpacing,
+							(bottomYpos - curYpos));
+					}
+					else
+					{
+						textRect = new RectangleF(curXpos,
+							curYpos,
+							(element.Xposition + element.FieldLength) * _widthPixel - curXpos,
+							bottomYpos - curYpos);
+					}
+
+					graph.DrawString(indexValue, font, brush, textRect);
+				}
+
+			}
+			finally
+			{
+				brush.Dispose();
+				linePen.Dispose();
+				font.Dispose();
+			}
 		}
 
 		private void DrawTextElement(Graphics graph,
