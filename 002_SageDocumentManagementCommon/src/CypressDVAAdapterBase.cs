@@ -59,6 +59,7 @@ namespace Sage.DocumentManagement.Common
 			if (( _oDVA != null ) && (_connected))
 			{
 				_oDVA.DisconnectDB();
+				_connected = false;
 			}
 		}
 
