@@ -261,7 +261,7 @@ namespace Sage.DocumentManagement.Common
 					// this is a design time index
 					if (indexTypeNode == null)
 					{
-						break;
+						continue;
 					}
 					indexType = DVIndex.GetEnumForIndexTypeString(indexTypeNode.InnerXml);
 
@@ -278,7 +278,7 @@ namespace Sage.DocumentManagement.Common
 					descriptionNode = idxElem.SelectSingleNode("description");
 					if (descriptionNode != null)
 					{
-						description = descriptionNode.InnerXml;
+						description = descriptionNode.InnerText;
 					}
 					DVIndex dvIdx = new DVIndex(indexName, indexType, description, indexLength);
 					indexes.Add(indexName, dvIdx);
@@ -610,7 +610,8 @@ namespace Sage.DocumentManagement.Common
 		/// <param name="newMax">the new value</param>
 		public static void ChangeMaxDVHits(int newMax) 
 		{
-			string tempFileName = System.IO.Path.GetFileNameWithoutExtension(System.IO.Path.GetTempFileName()); 
+			string tempFilePath = System.IO.Path.GetTempFileName();
+			string tempFileName = System.IO.Path.GetFileNameWithoutExtension(tempFilePath); 
 			string xmlFileName = String.Format("{0}{1}.xml", System.IO.Path.GetTempPath(), tempFileName);
 			string logFileName = String.Format("{0}{1}.log", System.IO.Path.GetTempPath(), tempFileName);
 			CypressDVAAdapterResources.CreateMaxHitsXml(xmlFileName, newMax);
@@ -621,13 +622,17 @@ namespace Sage.DocumentManagement.Common
 			{
 				myCypDVAResources.Connect();
 				myCypDVAResources.Import(xmlFileName, DVAImportTypes.Replace, logFileName);
+			}
+			finally
+			{
 				if (File.Exists(xmlFileName))
 				{
 					File.Delete(xmlFileName);
 				}
-			}
-			finally
-			{
+				if (File.Exists(tempFilePath))
+				{
+					File.Delete(tempFilePath);
+				}
 				myCypDVAResources.Disconnect();
 			}
 		}
