@@ -69,26 +69,28 @@ namespace Sage.DocumentManagement.Common
 
 		public static bool operator !=( CypressUser user1, CypressUser user2 )
 		{
-			return ( ! user1.Equals( user2 ) );
+			return ( ! object.Equals( user1, user2 ) );
 		}
 
 		public static bool operator ==( CypressUser user1, CypressUser user2 )
 		{
-			return user1.Equals( user2 );
+			return object.Equals( user1, user2 );
 		}
 
 		/// <summary>Required method when overriding Equals.</summary>
 		public override int GetHashCode()
 		{
-			return this.AccountName.GetHashCode() + this.DomainName.GetHashCode();
+			return this.AccountName.GetHashCode() + NormalizeDomain( this.DomainName ).GetHashCode();
 		}
 
 		private bool DomainNamesMatch( string domainNameToCompare )
 		{
-			if ( DomainName == "." )
-				return ( domainNameToCompare == Environment.MachineName);
-			else
-				return ( DomainName == domainNameToCompare );
+			return ( NormalizeDomain( DomainName ) == NormalizeDomain( domainNameToCompare ) );
+		}
+
+		private static string NormalizeDomain( string domainName )
+		{
+			return ( domainName == "." ) ? Environment.MachineName : domainName;
 		}
 	}
 }
