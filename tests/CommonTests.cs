@@ -26,14 +26,14 @@ namespace DocumentManagement.Tests
         }
 
         [Fact]
-        public void IndexesTravelAsXmlWithEscapedNamesAndValuesAndDoublesComeBackAsText()
+        public void IndexesTravelAsXmlWithEscapedNamesAndValuesAndDoublesComeBackAsNumbers()
         {
             DMIndexes idxs = Indexes("Vendor & Co", "<A \"1\">", "Vendor & Co", "B", "Vendor & Co", "B", "TS_DM_Amount", 12.5);
 
             DMIndexes read = new DMIndexes(idxs.ToXml());
 
             Assert.Equal(new object[] { "<A \"1\">", "B" }, ((DMIndexValues)read["Vendor & Co"]).ToArray());
-            Assert.Equal((12.5).ToString(), read.GetSingleValue("TS_DM_Amount"));
+            Assert.Equal(12.5, read.GetSingleValue("TS_DM_Amount"));
             Assert.True(read.IndexesAreEqual(idxs));
             Assert.Throws<DmBaseException>(() => new DMIndexes(""));
         }
@@ -50,7 +50,7 @@ namespace DocumentManagement.Tests
             Assert.Equal(new object[] { "V1" }, ((DMIndexValues)merged["TS_AP_Vendor"]).ToArray());
             Assert.Equal(new object[] { "I1", "I2" }, ((DMIndexValues)merged["TS_DM_InvoiceNumber"]).ToArray());
             Assert.Equal(2, mine.Count);
-            Assert.Same(mine, mine.Merge(null));
+            Assert.NotSame(mine, mine.Merge(null));
         }
 
         [Fact]

@@ -239,7 +239,7 @@ namespace Sage.DocumentManagement.Common
         {
             if(idxsToMerge == null)
             {
-                return this;
+                return (DMIndexes)this.Clone();
             }
             DMIndexes mergedResults = (DMIndexes)this.Clone();
             DMIndexValues idxValues;
@@ -338,7 +338,7 @@ namespace Sage.DocumentManagement.Common
                         typedValue = GetTypedXmlValue(valNode.Attributes["val"].Value, typeName);
                         untypedValue = (typedValue == null) ? "" : typedValue.ToString();
                         unEscaped = (typeName == _xmlTypeString) ? XmlStringEscape.UnEscape(untypedValue) : untypedValue;
-                        Add(idUnEscaped, unEscaped);
+                        Add(idUnEscaped, (typeName == _xmlTypeDouble) ? typedValue : unEscaped);
                     }
                 }
             }
