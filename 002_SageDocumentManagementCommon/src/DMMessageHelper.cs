@@ -69,7 +69,7 @@ namespace Sage.DocumentManagement.Common
 			if ( dataFolderOutput != null && dataFolderOutput != "" )
 				dataFolderOutput = XmlStringEscape.Escape( dataFolderOutput );
 
-			mtd[ _DM_DataConnectionURL ] = XmlStringEscape.Escape( dataFolderOutput );
+			mtd[ _DM_DataConnectionURL ] = dataFolderOutput;
 			string machineNameOutput = System.Environment.MachineName == null ? "" : XmlStringEscape.Escape( System.Environment.MachineName );
 			mtd[ _DM_OriginatorMachineName ] = machineNameOutput;
 
