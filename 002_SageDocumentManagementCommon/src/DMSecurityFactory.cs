@@ -44,7 +44,7 @@ namespace Sage.DocumentManagement.Common
         /// <summary>
         /// Method to attempt to instantiate the security object during run-time, using our 
         /// type locator and type factory classes.  Returns null to allow the instantiator
-        /// to provide a specific exception message otherwise.
+        /// to provide a specific exception message otherwise; load failures keep their cause.
         /// </summary>
         private IDMSecurity CreateLateBoundSecurityObject(string xml)
         {
@@ -69,8 +69,10 @@ namespace Sage.DocumentManagement.Common
                     }
                 }
             }
-            catch
-            {}
+            catch(Exception ex)
+            {
+                throw new Exception("Could not create the security component.", ex);
+            }
 
             return idms;
         }
