@@ -29,9 +29,17 @@ namespace Sage.DocumentManagement.Common
 			{
 				bool lastGood = true;
 
-				// All conditions must be satisfied or returns false
+				// The results are joined left to right by their operators; the first one's is not used
+				bool firstResult = true;
 				foreach (SingleExpressionResult res in this)
 				{
+					if (firstResult)
+					{
+						lastGood = res.ValuesMatch;
+						firstResult = false;
+						continue;
+					}
+
 					switch ( res.JoinOperator )
 					{
 						case JoinOperatorEnum.And:
@@ -41,9 +49,6 @@ namespace Sage.DocumentManagement.Common
 							lastGood = res.ValuesMatch || lastGood;
 							break;
 					}
-
-					if (lastGood == false)
-						break;
 				}
 				operationSucceeded = lastGood;
 			}
