@@ -41,7 +41,9 @@ namespace Sage.DocumentManagement.Common
 				string nextFile;
 				do
 				{
-					nextFile = Path.GetFileNameWithoutExtension(Path.GetTempFileName());
+					string tempFile = Path.GetTempFileName();
+					File.Delete(tempFile);
+					nextFile = Path.GetFileNameWithoutExtension(tempFile);
 					fileDest = string.Format("{0}{1}.xml", this._msgQPath, nextFile);
 				}
 				while (File.Exists(fileDest));
@@ -150,6 +152,10 @@ namespace Sage.DocumentManagement.Common
 					{
 						File.Delete(strFile);
 					}
+					if(this._msgQ != null)
+					{
+						this._msgQ.Clear();
+					}
 				}
 				catch (XmlException ex)
 				{
@@ -190,15 +196,17 @@ namespace Sage.DocumentManagement.Common
 			
 			try
 			{
-				RegistryKey key = 
+				using (RegistryKey key = 
 					Registry.LocalMachine.OpenSubKey("Software\\Solvinor\\"+
-					"Document Management\\", false);
-				if (key != null)
+					"Document Management\\", false))
 				{
-					object obj = key.GetValue("MsgQExpirationDays");
-					if (obj != null)
+					if (key != null)
 					{
-						defaultExpirationDays = Convert.ToInt32(obj);
+						object obj = key.GetValue("MsgQExpirationDays");
+						if (obj != null)
+						{
+							defaultExpirationDays = Convert.ToInt32(obj);
+						}
 					}
 				}	
 			}
