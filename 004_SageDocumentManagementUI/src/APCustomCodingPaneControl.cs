@@ -116,6 +116,7 @@ namespace Sage.DocumentManagement.UI
 
             ParentCodingPane.ChangeSaveButtonStatus  -= new CodingPane.ChangeSaveButtonStatusDelegate(this.OnChangeSaveButtonStatus);
             ParentCodingPane.ChangeRouteButtonStatus -= new CodingPane.ChangeRouteButtonStatusDelegate(this.OnChangeRouteButtonStatus);
+            ParentCodingPane.OnBeforeSave            -= new ClassificationPaneEventHandlers(this.OnBeforeSave);
         }
 
         public override Control InnerControl
@@ -211,6 +212,7 @@ namespace Sage.DocumentManagement.UI
                 Button btnCmdInvDetails = _innerControl.CmdInvoiceDetails;
 
                 // loop through the indexes in the active document type
+                if (docType != null)
                 foreach (ActiveIndex activeIndex in docType.CodingIndexesInUse)
                 {
                     Index index = activeIndex.Parent;
@@ -695,7 +697,7 @@ namespace Sage.DocumentManagement.UI
         {
             bool bCacheAP = true;  // Default to true (desktop shell's default)
 
-            RegistryKey subkey = Registry.LocalMachine.OpenSubKey(REG_KEY_DM, true);
+            RegistryKey subkey = Registry.LocalMachine.OpenSubKey(REG_KEY_DM, false);
             if (subkey != null)
             {
                 object objectValue = subkey.GetValue("CacheAP");
@@ -716,7 +718,7 @@ namespace Sage.DocumentManagement.UI
         {
             int timeOutMsec = 60000; // Default to 60 seconds
 
-            RegistryKey subkey = Registry.LocalMachine.OpenSubKey(REG_KEY_DM, true);
+            RegistryKey subkey = Registry.LocalMachine.OpenSubKey(REG_KEY_DM, false);
             if (subkey != null)
             {
                 object objectValue = subkey.GetValue("ServerProcessingTimeout");
@@ -1307,7 +1309,7 @@ namespace Sage.DocumentManagement.UI
         private void OnUnknownException(string message, string stacktrace)
         {
             string msg = String.Format("An error occurred when trying to launch AP:\n{0}", message);
-            string logMsg = String.Format(msg + "\nStack Trace:\n{0}", stacktrace);
+            string logMsg = String.Format("{0}\nStack Trace:\n{1}", msg, stacktrace);
             DmBaseException.LogError(logMsg);
 
             MessageBox.Show(InnerControl, msg, ("Document Management"), MessageBoxButtons.OK, MessageBoxIcon.Error);
