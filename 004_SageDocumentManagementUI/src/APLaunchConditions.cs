@@ -185,6 +185,7 @@ namespace Sage.DocumentManagement.UI {
                             }
 							else
                             {
+								FireEditSecurityError();
 								launchOK = false;
                             }
 						}
