@@ -294,7 +294,8 @@ namespace Sage.DocumentManagement.UI
 					addButton.Enabled = false;	// Disable the Add button if reached maximum selectable limit
 			}
             
-			this.Parent.Invalidate();
+			if( this.Parent != null )
+				this.Parent.Invalidate();
 
 		}
 
@@ -367,7 +368,10 @@ namespace Sage.DocumentManagement.UI
 		{
 			addButton.Cursor = Cursors.WaitCursor;
 			if( !OnAdd() )	//Call the OnAdd to do application .Net based event
+			{
+				addButton.Cursor = Cursors.Default;
 				return;
+			}
             
 			ListView.SelectedListViewItemCollection collItemsSelected = this.availableList.SelectedItems;
 			// SelectedItems is live, so removing entry 0 from the available list shrinks it, and
@@ -396,7 +400,10 @@ namespace Sage.DocumentManagement.UI
 		{
 			addButton.Cursor = Cursors.WaitCursor;
 			if( !OnAddAll() )	//Call the OnAddAll to do application .Net based event
+			{
+				addButton.Cursor = Cursors.Default;
 				return;
+			}
             
 			// Texts are copied first and the available list is cleared after, so the collection
 			// being enumerated is not changed inside the loop.
@@ -414,7 +421,10 @@ namespace Sage.DocumentManagement.UI
 		{
 			removeButton.Cursor = Cursors.WaitCursor;
 			if( !OnRemove() )
+			{
+				removeButton.Cursor = Cursors.Default;
 				return;
+			}
 
 			ListView.SelectedListViewItemCollection collItemsSelected = this.selectedList.SelectedItems;
 			// Walking from the last index down keeps the lower indexes valid while each removal
@@ -439,7 +449,10 @@ namespace Sage.DocumentManagement.UI
 		{
 			removeButton.Cursor = Cursors.WaitCursor;
 			if( !OnRemoveAll() )
+			{
+				removeButton.Cursor = Cursors.Default;
 				return;
+			}
             
 			foreach( ListViewItem item in selectedList.Items )		//Each item in user selected list
 				availableList.Items.Add(item.Text);			//Add it to the available list
