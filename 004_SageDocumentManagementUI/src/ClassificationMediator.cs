@@ -321,14 +321,18 @@ namespace Sage.DocumentManagement.UI
 				InitHidePropertyTabs();
 
 				InitCustomization();
-
-				RegisterClassifyDockingEvents();
-				RegisterAdapterEvents();
-				RegisterClassificationPaneEvents();
-				RegisterDocumentsEvents();
 			}
-			catch (DmCypressAdapterException)
+			catch (DmCypressAdapterException err)
 			{
+				CommonUIFunctions.ShowMessageOnCypressAdapterException(CodingPane, err.Message);
+			}
+
+			RegisterClassifyDockingEvents();
+			RegisterAdapterEvents();
+			RegisterClassificationPaneEvents();
+			if (_documents != null)
+			{
+				RegisterDocumentsEvents();
 			}
 		}
 
