@@ -619,6 +619,7 @@ namespace Sage.DocumentManagement.UI
             }
             else
             {
+                lstCodeFlds.Items[e.Item].Text = e.Label;
                 this.grpAttributes.Text = e.Label + ":";
             }
 
