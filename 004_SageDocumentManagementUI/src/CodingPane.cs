@@ -1005,13 +1005,15 @@ namespace Sage.DocumentManagement.UI
                 foreach (System.Windows.Forms.Control ctrl in ctrlsToDisplay)
                     ctrl.Show();
                 ctrlsToDisplay.Clear();
-                
-                pnlMain.ResumeLayout(false);
-                this.ResumeLayout(false);
             }
             catch (DmCypressAdapterException cae)
             {
                 CommonUIFunctions.ShowMessageOnCypressAdapterException(this, cae.Message);
+            }
+            finally
+            {
+                pnlMain.ResumeLayout(false);
+                this.ResumeLayout(false);
             }
         }
 
