@@ -42,7 +42,7 @@ namespace Sage.DocumentManagement.UI
 		{
 			get
 			{
-				if (m_refViolator != null)
+				if (m_refViolator == null)
 				{
 					m_refViolator =  base.GetType().BaseType.BaseType.GetMethod("ProcessKey", BindingFlags.NonPublic | BindingFlags.Instance);
 				}
