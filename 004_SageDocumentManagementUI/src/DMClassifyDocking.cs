@@ -24,6 +24,9 @@ namespace Sage.DocumentManagement.UI
 		private Control _controlToDock;
 		private UserControl _userControl;
 		private bool _bResizeEventAdded;
+		private Font _captionFont = new System.Drawing.Font("Tahoma", 9.0F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point);
+		private SolidBrush _activeCaptionBrush = new SolidBrush(Color.FromArgb(156, 173, 214));
+		private SolidBrush _inactiveCaptionBrush = new SolidBrush(Color.DarkGray);
 
 		//event to Update Document Preview control if this doesn't get done, we have scrolling weirdness
 		public event DMClassifyDockingHandler VisibilityUpdateEvent;
@@ -131,6 +134,9 @@ namespace Sage.DocumentManagement.UI
 		{
 			UnRegisterEvents();
 			_dockMngr.Dispose();
+			_captionFont.Dispose();
+			_activeCaptionBrush.Dispose();
+			_inactiveCaptionBrush.Dispose();
 		}
 								   
 		private void InitializeUserControl()
@@ -232,16 +238,16 @@ namespace Sage.DocumentManagement.UI
 	
 		private void ProvideGraphicsItems_DockClassifyMngr(object sender, Syncfusion.Windows.Forms.Tools.ProvideGraphicsItemsEventArgs arg)
 		{
-			arg.CaptionFont = new System.Drawing.Font("Tahoma", 9.0F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point);
+			arg.CaptionFont = _captionFont;
 
 			if(arg.Control.ContainsFocus)
 			{
-				arg.CaptionBackground = new SolidBrush(Color.FromArgb(156, 173, 214));
+				arg.CaptionBackground = _activeCaptionBrush;
 				arg.CaptionForeground = Color.White;
 			}
 			else
 			{
-				arg.CaptionBackground = new SolidBrush(Color.DarkGray);
+				arg.CaptionBackground = _inactiveCaptionBrush;
 				arg.CaptionForeground = Color.BlanchedAlmond ;
 			}
 		}
