@@ -851,18 +851,22 @@ namespace Sage.DocumentManagement.UI
 		{
 			// Gets the stamp being selected
 			string stampID = ((StampIndexControl)sender).Value;
+			Image oldImage = pctStampHolder.Image;
 			
 			if( stampID.Length > 0 )
 			{
 				// Returns image from the StampGenerator which looks up images from the 
 				// resource file
 				using( MemoryStream ms = new MemoryStream(StampGen.GenerateStamp(stampID, false)) )    // Convert byte[] to Image
-					pctStampHolder.Image	= new Bitmap(ms);
+					using( Bitmap bmp = new Bitmap(ms) )
+						pctStampHolder.Image	= new Bitmap(bmp);
 			}
 			else
 			{
 				pctStampHolder.Image = null;
 			}
+			if( oldImage != null )
+				oldImage.Dispose();
 		}
 
 		private void OnItemCheck_lstCodeFld(object sender, System.Windows.Forms.ItemCheckEventArgs e)
