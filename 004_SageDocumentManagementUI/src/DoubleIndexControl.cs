@@ -62,6 +62,7 @@ namespace Sage.DocumentManagement.UI
 				catch (Exception e)
 				{
 					string msg = e.Message;
+					textBox.Text = string.Empty;
 				}
 			}
 
@@ -178,9 +179,10 @@ namespace Sage.DocumentManagement.UI
 			if (Char.IsDigit(key) || Char.IsControl(key) || ((key == '-' || key == '.') && (IsHighlightedOrNotExist(textBox, key))))
 			{
 				// the key is '-' and the text box is not empty
-				if (key == '-' && textBox.Text.Length > 0)
+				if (key == '-' && textBox.Text.Length > 0 && textBox.Text.IndexOf(key) < 0)
 				{
 					textBox.Text = "-" + textBox.Text;
+					textBox.SelectionStart = textBox.Text.Length;
 					args.Handled = true;
 				}
 
