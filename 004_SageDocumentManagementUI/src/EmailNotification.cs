@@ -234,7 +234,13 @@ namespace Sage.DocumentManagement.UI
 			_emailSettingsCache.Server = txtEServer.Text;
 			if (txtEPort.Text.Trim().Length > 0) 
 			{
-				_emailSettingsCache.Port = Int32.Parse(txtEPort.Text);
+				try
+				{
+					_emailSettingsCache.Port = Int32.Parse(txtEPort.Text);
+				}
+				catch (FormatException)
+				{
+				}
 			}
 			_emailSettingsCache.SenderEmail = txtDfltEmail.Text;
 		}
