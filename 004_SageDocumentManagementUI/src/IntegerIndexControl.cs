@@ -63,6 +63,7 @@ namespace Sage.DocumentManagement.UI
 				catch (Exception e)
 				{
 					string msg = e.Message;
+					textBox.Text = string.Empty;
 				}
 			}
 
@@ -153,9 +154,10 @@ namespace Sage.DocumentManagement.UI
 			if (Char.IsDigit(key) || Char.IsControl(key) || ((key == '-') && (dashPos == -1 || highlighted)))
 			{
 				// the key is '-' and the text box is not empty
-				if (key == '-' && textBox.Text.Length > 0)
+				if (key == '-' && textBox.Text.Length > 0 && !highlighted)
 				{
 					textBox.Text = "-" + textBox.Text;
+					textBox.SelectionStart = textBox.Text.Length;
 					args.Handled = true;
 				}
 			}
