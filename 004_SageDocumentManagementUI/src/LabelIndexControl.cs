@@ -173,6 +173,7 @@ namespace Sage.DocumentManagement.UI
                     _controlToolTip = null;
 				}
 
+				base.Dispose(disposing);
 				_control = null;
 				return;
 			}
