@@ -258,6 +258,7 @@ namespace Sage.DocumentManagement.UI
     {
       if (this.Visible)
       {
+        _helpProvider.Parent = this.ParentForm;
         this.LoadDetailsGrid();
         grdDetails.Focus();
         this.ScrollControlIntoView(lblHeader);
