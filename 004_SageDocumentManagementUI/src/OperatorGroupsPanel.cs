@@ -413,7 +413,7 @@ namespace Sage.DocumentManagement.UI
 
             foreach (OperatorGroup objGroup in this._lstGrpOperatorsCache)
             {
-                for (int i = 0; i < (objGroup.MemberCount); i++)
+                for (int i = objGroup.MemberCount - 1; i >= 0; i--)
                 {
                     if (!this._lstOperatorsCache.Contains(objGroup.GetMember(i)))
                         objGroup.RemoveMember(i);
@@ -428,10 +428,12 @@ namespace Sage.DocumentManagement.UI
         #region OnClick_btnNewGrp()
         private void OnClick_btnNewGrp(object sender, System.EventArgs e)
         {
-            NewOperatorGroupDlg frm = new NewOperatorGroupDlg(this);
-            if (frm.ShowDialog(this) == DialogResult.OK)
+            using (NewOperatorGroupDlg frm = new NewOperatorGroupDlg(this))
             {
-                this.AddNewGroup(frm.GetNewOperatorGroupName().Trim());
+                if (frm.ShowDialog(this) == DialogResult.OK)
+                {
+                    this.AddNewGroup(frm.GetNewOperatorGroupName().Trim());
+                }
             }
         }
         #endregion
