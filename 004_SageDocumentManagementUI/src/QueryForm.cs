@@ -210,6 +210,7 @@ namespace Sage.DocumentManagement.UI
 
 				RefreshQueryFolders();
 			}
+			saveBox.Dispose();
 			_query.QueryName = origName;
 			_query.Type = origType;
 			return bSaved;
