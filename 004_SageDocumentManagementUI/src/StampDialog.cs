@@ -275,7 +275,7 @@ namespace Sage.DocumentManagement.UI
             }
 
             // set unit of measurement
-           	SetGraphicsUnit (MeasureString, Font.ToString(), Font.Size, Font.Style);
+           	SetGraphicsUnit (MeasureString, Font.Name, Font.Size, Font.Style);
 
             // calculate height 
             Size delta = this.indexPanel.Size;
@@ -302,7 +302,7 @@ namespace Sage.DocumentManagement.UI
 		/// Set unit of measurement
 		/// </summary>
 		/// <param name="measureString">Measurement string</param>
-		/// <param name="font">Font name should be generated from Font.ToString() to avoid internationalization issues</param>
+		/// <param name="font">Font family name, taken from Font.Name</param>
 		/// <param name="fontSize">Font size in points</param>
 		/// <param name="fontStyle">Font style</param>
         void SetGraphicsUnit (string measureString, string font, float fontSize, FontStyle fontStyle)
@@ -324,6 +324,7 @@ namespace Sage.DocumentManagement.UI
 			
 			// dispose
 			g.Dispose();
+			newFont.Dispose();
         }
 
 		/// <summary>
@@ -602,7 +603,7 @@ namespace Sage.DocumentManagement.UI
             {
                 // On every close, OK included, the labels and index controls inside each element
                 // are disposed.
-                foreach (Control control in panel.Controls)
+                foreach (Control control in new ArrayList(panel.Controls))
                 {
                     if (control != null)
                     {
