@@ -86,7 +86,7 @@ namespace Sage.DocumentManagement.UI.Utils
 					
 				msg = "Please type a " + sInputString + "name.";
 
-				MessageBox.Show(msg, "Document Management", MessageBoxButtons.OK,MessageBoxIcon.Error);
+				MessageBox.Show(owner, msg, "Document Management", MessageBoxButtons.OK,MessageBoxIcon.Error);
 
 				return false;
 			}
