@@ -68,8 +68,10 @@ namespace Sage.DocumentManagement.Services
 							StringCollection sarry = new StringCollection();
 							DataTable dt = formattingService.GetCustomListForFieldCode(code);
 							string[] array = GetStringArrayForDtRows(dt, "description");
-							sarry.AddRange(array);
-							sarry.RemoveAt(0);
+							if (null != array)
+								sarry.AddRange(array);
+							if (sarry.Count > 0)
+								sarry.RemoveAt(0);
 							ReturnValue = sarry;
 							break;
 						case "TS_CustomListDefault":
