@@ -62,6 +62,10 @@ namespace Sage.ServiceHost
 		{
 			//Start the control code in a seperate thread so we can
 			//return to the system as quickly as possible.
+			lock (typeof(Host))
+			{
+				_stopRequested = false;
+			}
 			ThreadPool.QueueUserWorkItem(new WaitCallback(OnStartThreadProc), args);
 		}
 
@@ -96,7 +100,11 @@ namespace Sage.ServiceHost
 		{
 			lock (typeof(Host))
 			{
-				_controller.DoStop();
+				_stopRequested = true;
+				if (null != _controller)
+				{
+					_controller.DoStop();
+				}
 			}
 		}
 
@@ -104,7 +112,11 @@ namespace Sage.ServiceHost
         {
             lock (typeof(Host))
             {
-                _controller.DoShutdown();
+                _stopRequested = true;
+                if (null != _controller)
+                {
+                    _controller.DoShutdown();
+                }
             }
         }
         #endregion
@@ -117,6 +129,11 @@ namespace Sage.ServiceHost
         {
             lock (typeof(Host))
             {
+                if (_stopRequested)
+                {
+                    return;
+                }
+
                 if (null == _controller)
                 {
                     _controller = new Controller();
@@ -130,6 +147,7 @@ namespace Sage.ServiceHost
 
         private System.ComponentModel.Container components = null;
         private Controller _controller = null;
+        private bool _stopRequested = false;
 
 		#endregion
 	}
