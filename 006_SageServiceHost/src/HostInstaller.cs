@@ -46,9 +46,10 @@ namespace Sage.ServiceHost
 			}
 			catch (Exception ex)
 			{
-				// The exception is logged and not rethrown, so the install run goes on and the
+				// The exception is logged and rethrown so the install run fails and rolls back; the
 				// finally block still writes the End line.
 				Context.LogMessage(String.Format(System.Globalization.CultureInfo.InvariantCulture, "An exception occurred during installation:\n\n{0}", new object[]{ex.ToString()}));
+				throw;
 			}
 			finally
 			{
@@ -72,6 +73,7 @@ namespace Sage.ServiceHost
 			catch (Exception ex)
 			{
 				Context.LogMessage(String.Format(System.Globalization.CultureInfo.InvariantCulture, "An exception occurred during installation:\n\n{0}", new object[]{ex.ToString()}));
+				throw;
 			}
 			finally
 			{
