@@ -33,17 +33,20 @@ namespace Sage.ServiceHost
 			{
 				// The board is built on first use only and is never rebuilt afterwards. A catalog
 				// folder that appears later is therefore ignored until the object is recreated.
-				if (_messageBoard == null)
+				lock (_syncRoot)
 				{
-					if (Directory.Exists(_catalogFolder))
+					if (_messageBoard == null)
 					{
-						_messageBoard = MessageBoardFactory.CreateMessageBoardFromCatalogFolder(_catalogFolder);
-					}
-					else
-					{
-						WarningTrace.WriteLine(this, "Could not find routing catalog '{0}', using default catalog.", _catalogFolder);
+						if (Directory.Exists(_catalogFolder))
+						{
+							_messageBoard = MessageBoardFactory.CreateMessageBoardFromCatalogFolder(_catalogFolder);
+						}
+						else
+						{
+							WarningTrace.WriteLine(this, "Could not find routing catalog '{0}', using default catalog.", _catalogFolder);
 						
-						_messageBoard = MessageBoardFactory.CreateMessageBoardFromDefaultCatalogFile();
+							_messageBoard = MessageBoardFactory.CreateMessageBoardFromDefaultCatalogFile();
+						}
 					}
 				}
 				return _messageBoard;
@@ -55,5 +58,6 @@ namespace Sage.ServiceHost
 		/// </summary>
 		private readonly string                  _catalogFolder;
 		private          Sage.Messaging.IMessageBoard _messageBoard;
+		private readonly object                  _syncRoot = new object();
 	}
 }
