@@ -382,12 +382,17 @@ namespace Sage.ServiceHost
 		{
 			get
 			{
-				if (_messageChannel == null)
-					_messageChannel = _policy.CreateMessageChannel();
+				lock (_messageChannelLock)
+				{
+					if (_messageChannel == null)
+						_messageChannel = _policy.CreateMessageChannel();
 
-				return _messageChannel;
+					return _messageChannel;
+				}
 			}
 		}
+
+		private readonly object _messageChannelLock = new object();
 
 		private bool IsWorkstationModeServerProxy
 		{
