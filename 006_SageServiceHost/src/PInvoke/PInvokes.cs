@@ -221,7 +221,8 @@ namespace PInvoke
       if (GetVersionEx(ref osVersionInfo))
       {
         if ((osVersionInfo.wSuiteMask & VER_SUITE_TERMINAL) == 
-            VER_SUITE_TERMINAL)
+            VER_SUITE_TERMINAL &&
+            (osVersionInfo.wSuiteMask & VER_SUITE_SINGLEUSERTS) == 0)
         { 
           returnValue = true; 
         } 
