@@ -107,6 +107,10 @@ namespace Sage.ServiceHost
 							catch (Exception processSessionMessagesException)
 							{
 								ErrorTrace.WriteLine(this, "Unhandled exception during SendMessage to {0}:  \n{1}", workstationMachineName, processSessionMessagesException.ToString());
+
+								ErrorResponse sendErrorResponse = new ErrorResponse();
+								sendErrorResponse.Message = processSessionMessagesException.Message;
+								messageResponseAsXml = sendErrorResponse.Xml;
 							}
 
 							if (MessageResponse.IsMessageResponseCollection(messageResponseAsXml))
@@ -250,6 +254,14 @@ namespace Sage.ServiceHost
 						"ServerModeNetworkBroadcastMessageChannel received an unexpected message '{0}'",
 						reader.MessageId
 					);
+
+				ErrorResponse unexpectedMessageResponse = new ErrorResponse();
+				unexpectedMessageResponse.Message = unexpectedMessageIdErrorMessage;
+
+				MessageResponseCollection unexpectedMessageResponseCollection = new MessageResponseCollection();
+				unexpectedMessageResponseCollection.Add(unexpectedMessageResponse);
+
+				messageResponseSink.MessageResponse = unexpectedMessageResponseCollection.Xml;
 			}
 		}
 
