@@ -452,7 +452,7 @@ namespace Sage.ServiceHost
 					{
 						//The console session and listening sessions are skipped.
 						int	structSize	= Marshal.SizeOf( typeof( PInvoke.WTSapi32.WTS_SESSION_INFO ) );
-						int	currentPtr	= (int)sessionInfoAsNonManaged;
+						long	currentPtr	= sessionInfoAsNonManaged.ToInt64();
 						for (int i = 0; i < (long)sessionCount; i++)
 						{
 							PInvoke.WTSapi32.WTS_SESSION_INFO	sessionInfo	= (PInvoke.WTSapi32.WTS_SESSION_INFO)Marshal.PtrToStructure( (IntPtr)currentPtr,typeof(PInvoke.WTSapi32.WTS_SESSION_INFO));
