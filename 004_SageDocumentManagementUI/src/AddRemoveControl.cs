@@ -235,6 +235,7 @@ namespace Sage.DocumentManagement.UI
 			// available list focused.
 			if( this.Visible )
 			{
+				_helpProvider.Parent = this.ParentForm;
 				availableList.Focus();
 				availableList.Select();
 				if( availableList.Items.Count > 0 )

@@ -686,6 +686,7 @@ namespace Sage.DocumentManagement.UI
                 UpdateOnExit();
                 return;
             }            
+            _helpProvider.Parent = this.ParentForm;
             
             LoadClassificationFields();
             this.ScrollControlIntoView(this.lblHeader);

@@ -145,6 +145,7 @@ namespace Sage.DocumentManagement.UI
         {
             if ( this.Visible )
             {
+                this._helpProvider.Parent = this.ParentForm;
                 this.ScrollControlIntoView(this.lblHeader);
             }
         }

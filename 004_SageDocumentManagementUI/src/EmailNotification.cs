@@ -190,6 +190,7 @@ namespace Sage.DocumentManagement.UI
 		{
 			if (Visible)
 			{
+				_helpProvider.Parent = ParentForm;
 				InitEmailNotification();
 				ScrollControlIntoView(lblHeader);
 			}
