@@ -37,6 +37,15 @@ namespace DocumentManagement.Tests
             Assert.Equal("[TS_AP_Vendor] = \"ACME \"\"East\"\"\" OR [TS_DM_InvoiceNumber] != \"1001\"", expression);
             Assert.Equal("Vendor invoices", reread.QueryName);
             Assert.Equal(expression, reread.ToCypressExpression(false));
+
+            // A batch query's conditions are weighed as DocuVault joins them: (true AND false) OR true.
+            Assert.True(new QueryExpressionResults { new SingleExpressionResult(true, JoinOperatorEnum.And),
+                new SingleExpressionResult(false, JoinOperatorEnum.And), new SingleExpressionResult(true, JoinOperatorEnum.Or) }.AllConditionsSucceed());
+            Query batches = new Query();
+            batches.PopulateByXMLString("<DMQuery><QueryName>Batches</QueryName><QueryType>UserQuery</QueryType><QueryTarget>batch</QueryTarget></DMQuery>");
+            reread = new Query();
+            reread.PopulateByXMLString(batches.ToXMLString());
+            Assert.Equal(CypressDocType.Batch, reread.QueryTarget);
         }
 
         [Fact]

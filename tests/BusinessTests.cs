@@ -39,6 +39,7 @@ namespace DocumentManagement.Tests
                 settings.DocumentTypeList.FindFromDescription("General Document").Description = "Correspondence";
                 Assert.True(settings.IsDirty());
 
+                settings.ConfigurationSettings.IntendedSetupMode = false;
                 settings.Save();
 
                 Assert.True(File.Exists(ServerSettingsFile));
@@ -47,6 +48,12 @@ namespace DocumentManagement.Tests
                 Assert.Equal("Correspondence", reread.DocumentTypeList.DocTypeCollection["TS_General"].Description);
                 Assert.Equal(settings.DocumentTypeList.Count, reread.DocumentTypeList.Count);
                 Assert.False(reread.IsDirty());
+
+                // Only the letter case changes, once the settings are kept in the DocuVault.
+                reread.DocumentTypeList.DocTypeCollection["TS_General"].Description = "CORRESPONDENCE";
+                reread.Save();
+                ConfigurationMediator third = new ConfigurationMediator(new ServiceManager(false));
+                Assert.Equal("CORRESPONDENCE", third.DocumentTypeList.DocTypeCollection["TS_General"].Description);
             }
             finally
             {

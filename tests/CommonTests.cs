@@ -199,7 +199,7 @@ namespace DocumentManagement.Tests
         {
             CypressDVAAdapterResources resources = Connect(NewVaultName());
             DVIndexesCollection idxs = new DVIndexesCollection();
-            idxs.Add("TS_AP_Vendor", new DVIndex("TS_AP_Vendor", DVIndexType.Text, "Vendor", 20));
+            idxs.Add("TS_AP_Vendor", new DVIndex("TS_AP_Vendor", DVIndexType.Text, "Vendor & payee", 20));
             idxs.Add("TS_DM_Amount", new DVIndex("TS_DM_Amount", DVIndexType.Numeric, "Amount"));
 
             resources.AddIndexesSchemaToDV(idxs);
@@ -213,7 +213,7 @@ namespace DocumentManagement.Tests
             DVIndex amount = (DVIndex)added["TS_DM_Amount"];
             Assert.Equal(DVIndexType.Text, vendor.Type);
             Assert.Equal(20, vendor.Length);
-            Assert.Equal("Vendor", vendor.Description);
+            Assert.Equal("Vendor & payee", vendor.Description);
             Assert.Equal(DVIndexType.Numeric, amount.Type);
             Assert.Equal(DVIndex._maxTextLength, amount.Length);
             Assert.Equal(new[] { "TS_AP_VendorID" }, left.Keys.Cast<string>().ToArray());

@@ -362,9 +362,13 @@ namespace DocumentManagement.Tests
         {
             DMMessageHelper.VerifyDataFolder(_data.DataFolder);
 
-            Exception refused = Record.Exception(() => DMMessageHelper.VerifyDataFolder(@"\\OTHERHOST\Data\Company"));
+            string name = Environment.MachineName;
+            DMMessageHelper.VerifyDataFolder(@"\\" + (name.ToLower() == name ? name.ToUpper() : name.ToLower()) + @"\Data\Company");
+
+            Exception refused = Record.Exception(() => DMMessageHelper.VerifyDataFolder(@"\\OTHERHOST\Smith & Sons\Company"));
             Assert.NotNull(refused);
             Assert.Contains("Data folder is not on the same machine as the Accounting Server", refused.Message);
+            Assert.Contains(@"Data Folder: \\OTHERHOST\Smith & Sons\Company", refused.Message);
         }
 
         [Fact]
