@@ -133,7 +133,7 @@ namespace Sage.DocumentManagement.Business
                     String updateResponse = UpdateDVTarget( vendor, invoice, reader, pwdRaw );
                     response = DVAMessageHelper.UnlinkDocumentForVendorAndInvoice( vendor, invoice,
                                 oldVendor, oldInvoice, userOperator, userUserId, "MoveToHistory" );
-                    if ( updateResponse != (new SuccessResponse()).Xml )
+                    if ( new MessageResponseCollection( updateResponse ).ErrorCount > 0 )
                         response = updateResponse;
                 }
                 else

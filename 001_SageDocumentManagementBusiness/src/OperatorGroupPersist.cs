@@ -92,7 +92,7 @@ namespace Sage.DocumentManagement.Business
                 foreach (XmlElement groupNode in groupNodes)
                 {
                     string groupID = groupNode.GetAttribute(GROUPID_ATTRIBUTE);
-                    currentGroups.Add(groupID);
+                    currentGroups.Add(groupID.ToLower());
                     // find the matching group in the list
                     OperatorGroup n = ((OperatorGroupList) ListBase)[groupID];
                     // A stored group whose ID the list lookup does not return is flagged as
@@ -116,7 +116,7 @@ namespace Sage.DocumentManagement.Business
             {
                 // currentGroups holds every stored ID, deleted or not, so only groups never
                 // written before reach this branch.
-                if (!ContainsIgnoreCase(currentGroups, n.Name))
+                if (!currentGroups.Contains(n.Name.ToLower()))
                 {
                     XmlElement groupElement = xDoc.CreateElement(GROUP_ELEMENT);
                     groupElement.SetAttribute(GROUPID_ATTRIBUTE, n.Name);
@@ -150,7 +150,7 @@ namespace Sage.DocumentManagement.Business
                 foreach (XmlElement operatorNode in operatorNodes)
                 {
                     string memberName = operatorNode.GetAttribute(LOGONID_ATTRIBUTE);
-                    memberNames.Add(memberName);
+                    memberNames.Add(memberName.ToLower());
                     // find the matching member in the group
                     if (group.HasMember(memberName))
                     {
@@ -165,25 +165,13 @@ namespace Sage.DocumentManagement.Business
             // finally, all new group users are appended to the group which was passed in.
             foreach (string member in group.Members)
             {
-                if (!ContainsIgnoreCase(memberNames, member)) 
+                if (!memberNames.Contains(member.ToLower())) 
                 {
                     groupNode.AppendChild(GroupMemberBuilder(xDoc, member)); 
                 }
             }
         }
 		
-        private static bool ContainsIgnoreCase(StringCollection names, string name)
-        {
-            foreach (string s in names)
-            {
-                if (String.Equals(s, name, StringComparison.OrdinalIgnoreCase))
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         private XmlElement GroupMemberBuilder(XmlDocument xDoc, string oper)
         {
             XmlElement groupUserElement = xDoc.CreateElement(OPERATOR_ELEMENT);

@@ -165,8 +165,6 @@ namespace Sage.DocumentManagement.Business
 				using (MemoryStream ms = new MemoryStream())
 				{
 					imgBitmap.Save(ms, ImageFormat.Bmp);
-				    imgBitmap.Dispose();
-					graph.Dispose();
 					bitmapData = ms.ToArray();
 				}
 
