@@ -71,7 +71,7 @@ namespace DocumentManagement.Tests
             XmlDocument documents = new XmlDocument();
             documents.LoadXml("<vault/>");
             int id = 1;
-            foreach (string invoice in new[] { "INV-DOQUERY", "INV-UPDATE", "INV-UNLINK", "INV-LISTED", "INV-EVENT", "INV-QUEUED" })
+            foreach (string invoice in new[] { "INV-DOQUERY", "INV-UPDATE", "INV-UNLINK", "INV-LISTED", "INV-EVENT", "INV-QUEUED", "INV-HISTORY" })
             {
                 for (int copy = 0; copy < 2; copy++)
                 {
@@ -165,9 +165,10 @@ namespace DocumentManagement.Tests
         /// <summary>
         /// The accounting side's event for a changed payable invoice.
         /// </summary>
-        public string InvoiceChanged(string invoice)
+        public string InvoiceChanged(string invoice, string eventType = "")
         {
             MessageTypeDescriptor message = new MessageTypeDescriptor(DMMessageHelper._AP_MTD_PayableInvoiceChanged);
+            message["EventType"] = eventType;
             message["Vendor"] = Vendor;
             message["Invoice"] = invoice;
             message["Operator"] = "root";
@@ -378,6 +379,11 @@ namespace DocumentManagement.Tests
 
             Assert.Equal(0, responses.ErrorCount);
             Assert.All(_data.Documents("INV-EVENT"), document => Assert.Equal("Paper for INV-EVENT", DocuVaultTargetsData.Index(document, "TS_AP_Description")));
+
+            // Moved to history without AP data: the documents are unlinked, and the failed update is answered.
+            responses = new MessageResponseCollection(ProxyFactory.ServerMessageBoardChannel.SendMessage(_data.InvoiceChanged("INV-HISTORY", "MovedToHistory"), ""));
+            Assert.Contains("could not get AP data for vendorId = V100 and invoiceId = INV-HISTORY", responses.FormattedErrorString);
+            Assert.False(DVAMessageHelper.DoesLinkedDocExistForVendorAndInvoice("doc-0", DocuVaultTargetsData.Vendor, "INV-HISTORY"));
         }
 
         [Fact]
