@@ -244,6 +244,30 @@ namespace DocumentManagement.Tests
             ClickAt(box, new Point(box.Width - 6, box.Height / 2));
         }
 
+        /// <summary>Runs the action while a timer clicks, in turn, the named button of each message box that comes up.</summary>
+        private static void Answering(Action action, params string[] buttons)
+        {
+            int next = 0;
+            using (Timer answer = new Timer())
+            {
+                answer.Interval = 50;
+                answer.Tick += delegate
+                {
+                    Button button = next == buttons.Length ? null : Application.OpenForms.Cast<Form>().Where(form => form.Modal)
+                        .Select(form => Find<Button>(form, b => b.Text.Replace("&", "") == buttons[next])).FirstOrDefault(b => b != null);
+                    if (button != null)
+                    {
+                        next++;
+                        button.PerformClick();
+                    }
+                };
+                answer.Start();
+                action();
+            }
+            Pump();
+            Assert.Equal(buttons.Length, next);
+        }
+
         private static T Find<T>(Control root, Func<T, bool> match) where T : Control
         {
             foreach (Control child in root.Controls)
@@ -358,6 +382,10 @@ namespace DocumentManagement.Tests
                 Assert.Equal("2", saved.SelectSingleNode("index[@name='TS_DM_Copies']").InnerText);
                 Assert.Equal("Paid in full", saved.SelectSingleNode("index[@name='CP_DM_TEXT']").InnerText);
                 Assert.Equal("PURCH", saved.SelectSingleNode("index[@name='TS_DM_Department']").InnerText);
+                // a save that names no indexes keeps the document's own
+                DMDocuments documents = Field<DocumentManager>(shell, "_dm").Documents;
+                Field<IDocumentAdapter>(documents, "_DocAdapter").Save(documents.GetActiveDocument().DocuVaultName, 1, null);
+                Assert.Equal("PURCH", VaultItem("document", 1).SelectSingleNode("index[@name='TS_DM_Department']").InnerText);
                 Assert.Equal(new DateTime(2026, 12, 3).ToOADate().ToString(System.Globalization.CultureInfo.InvariantCulture),
                     saved.SelectSingleNode("index[@name='TS_DM_DateReceived']").InnerText);
                 // the type's received stamp, drawn through gdi32 into a DIB of the stamp picture's size
@@ -424,6 +452,35 @@ namespace DocumentManagement.Tests
     
 
         [Fact]
+        public void InboxSaveCanceledOverAnotherOperatorsClassificationKeepsTheEditsToSave()
+        {
+            SeedSettings();
+            SeedVault("<document id=\"2\" title=\"Lease\"><index name=\"CP_DM_TYPE\">General Document</index><index name=\"CP_DM_TEXT\">First</index></document>");
+            Shell shell = Open("inbox");
+            try
+            {
+                Find<ListView>(shell.Screen, list => true).Items[0].Selected = true;
+                Pump();
+                CodingPane pane = Find<CodingPane>(shell.Screen, p => true);
+                TextBox notes = (TextBox)IndexControl(pane, "CP_DM_TEXT").InnerControl;
+                notes.Text = "Mine";
+                typeof(TextBox).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(notes, new object[] { new KeyPressEventArgs('e') });
+                // another operator classifies the document meanwhile
+                File.WriteAllText(VaultItems, File.ReadAllText(VaultItems).Replace(">First<", ">Theirs<"));
+
+                Button save = Field<Button>(pane, "cmdSave");
+                Answering(save.PerformClick, "Cancel");
+                Answering(save.PerformClick, "Yes");
+
+                Assert.Equal("Mine", VaultItem("document", 2).SelectSingleNode("index[@name='CP_DM_TEXT']").InnerText);
+            }
+            finally
+            {
+                shell.Dispose();
+            }
+        }
+
+        [Fact]
         public void InboxFieldsLookUpTheAccountingDataFolderTheShellOpened()
         {
             SeedSettings("<Index IndexID=\"TS_DM_Region\"><DisplaySpecification Type=\"Alpha\">" +
@@ -475,6 +532,11 @@ namespace DocumentManagement.Tests
                 Assert.Equal("General Document", saved.SelectSingleNode("index[@name='CP_DM_TYPE']").InnerText);
                 Assert.Equal("Second run", saved.SelectSingleNode("index[@name='CP_DM_TEXT']").InnerText);
                 Assert.Null(VaultItem("batch", 1).SelectSingleNode("index"));
+
+                // a save that names no indexes keeps the batch's own
+                DMDocuments batchList = Field<DocumentManager>(shell, "_dm").Documents;
+                Field<IDocumentAdapter>(batchList, "_DocAdapter").Save(batchList.GetActiveDocument().DocuVaultName, 2, null);
+                Assert.Equal("Second run", VaultItem("batch", 2).SelectSingleNode("index[@name='CP_DM_TEXT']").InnerText);
             }
             finally
             {
@@ -531,6 +593,20 @@ namespace DocumentManagement.Tests
             }
         }
 
+        /// <summary>The user query "ScreenTests invoices": documents whose type is AP Invoice, after the opening parentheses given.</summary>
+        private static QueryFileWriter SaveInvoiceQuery(short leftParentheses)
+        {
+            Query query = new Query();
+            query.IndexListReference = new ConfigurationMediator(new ServiceManager(false)).IndexList.QueryIndexes;
+            query.QueryName = "ScreenTests invoices";
+            query.Type = Query.QueryType.UserQuery;
+            query.AddCondition("CP_DM_TYPE", ComparisonOperatorEnum.Is, "AP Invoice");
+            query.GetCondition(0).NumLeftParends = leftParentheses;
+            QueryFileWriter file = new QueryFileWriter(query);
+            file.ForceSave();
+            return file;
+        }
+
         [Fact]
         public void QueryWindowFindNowListsTheMatchingDocuments()
         {
@@ -538,13 +614,7 @@ namespace DocumentManagement.Tests
             SeedVault("<document id=\"1\" title=\"Invoice 1001\"><index name=\"CP_DM_TYPE\">AP Invoice</index></document>" +
                 "<document id=\"2\" title=\"Bank letter\"><index name=\"CP_DM_TYPE\">General Document</index></document>" +
                 "<document id=\"3\" title=\"Invoice 2002\"><index name=\"CP_DM_TYPE\">AP Invoice</index></document>");
-            Query query = new Query();
-            query.IndexListReference = new ConfigurationMediator(new ServiceManager(false)).IndexList.QueryIndexes;
-            query.QueryName = "ScreenTests invoices";
-            query.Type = Query.QueryType.UserQuery;
-            query.AddCondition("CP_DM_TYPE", ComparisonOperatorEnum.Is, "AP Invoice");
-            QueryFileWriter file = new QueryFileWriter(query);
-            file.ForceSave();
+            QueryFileWriter file = SaveInvoiceQuery(0);
             Shell shell = Open("query", "ScreenTests invoices");
             try
             {
@@ -563,6 +633,26 @@ namespace DocumentManagement.Tests
             }
         }
     
+
+        [Fact]
+        public void QueryWindowFindNowHighlightsTheLoadedConditionWithAnUnmatchedParenthesis()
+        {
+            SeedSettings();
+            QueryFileWriter file = SaveInvoiceQuery(1);
+            Shell shell = Open("query", "ScreenTests invoices");
+            try
+            {
+                QueryForm window = (QueryForm)shell.Screen;
+                Answering(Field<Button>(Field<QueryDesignPanel>(window, "_queryDesignPanel"), "buttonFindNow").PerformClick, "OK");
+
+                Assert.Equal(QueryConditionControl.ConditionState.StaticHighlighted, Find<QueryConditionControl>(window, row => true).CurrentState);
+            }
+            finally
+            {
+                shell.Dispose();
+                file.Delete();
+            }
+        }
 
         [Fact]
         public void QueryWindowAddConditionLinkAddsAConditionWhenItsTextIsClicked()
@@ -669,19 +759,7 @@ namespace DocumentManagement.Tests
             {
                 APCustomUserControl box = Find<APCustomUserControl>(shell.Screen, c => true);
                 Assert.True(box.CmdUnlink.Enabled);
-                using (Timer answer = new Timer())
-                {
-                    answer.Interval = 50;
-                    answer.Tick += delegate
-                    {
-                        Button yes = Application.OpenForms.Cast<Form>().Select(form => Find<Button>(form, button => button.Text == "&Yes")).FirstOrDefault(button => button != null);
-                        if (yes != null)
-                            yes.PerformClick();
-                    };
-                    answer.Start();
-                    box.CmdUnlink.PerformClick();
-                }
-                Pump();
+                Answering(box.CmdUnlink.PerformClick, "Yes");
                 Assert.Equal("Unlinked", VaultItem("document", 3).SelectSingleNode("index[@name='CP_DM_TYPE']").InnerText);
             }
             finally

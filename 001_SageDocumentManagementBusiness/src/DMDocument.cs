@@ -415,7 +415,11 @@ namespace Sage.DocumentManagement.Business
                         if (res == DialogResult.Cancel)
                             return SaveReturnVals.Canceled;
                         else if (res == DialogResult.No)
+                        {
+                            // the indexes were read again from the DocuVault: nothing is left to save
+                            IsDirty = false;
                             return SaveReturnVals.CancelAndReGetFromDV;
+                        }
                     }
 
                     BackupStateForCancel();
@@ -426,7 +430,7 @@ namespace Sage.DocumentManagement.Business
                     _DocSecurity.ApplyDocSecurity(_DocuVaultName, _ID, _IdxsCurrUI);
                     retVal = _DocAdapter.Save(_DocuVaultName, _ID, _IdxsCurrUI);
 
-                    if (_DocType.DocumentTypeId == "TS_Unlinked" && _DocType.DocumentTypeId != _LastSavedDocType.DocumentTypeId)
+                    if (_DocType.DocumentTypeId == "TS_Unlinked" && (_LastSavedDocType == null || _DocType.DocumentTypeId != _LastSavedDocType.DocumentTypeId))
                         Common.DVAMessageHelper.LogMessageToDV("DocDisassociated", _configMediator.OperatorList.CurrentUser.LogonId, GetTimberlineUserName(), _IdxsCurrUI);
 
                     if (_IdxsCurrUI == null)
@@ -438,12 +442,12 @@ namespace Sage.DocumentManagement.Business
                     _IsClassified = true;
                     if (StampExists(StampTypes.Received))
                         _IsReceivedStamped = true;
+                    IsDirty = false;
                 }
             }
             finally
             {
                 _DocAdapter.ReleaseLock(_DocuVaultName, _ID);
-                IsDirty = false;
             }
 
             DocumentManager.OnActiveDocumentSavedEvent(this);

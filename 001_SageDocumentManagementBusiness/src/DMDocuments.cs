@@ -517,7 +517,8 @@ namespace Sage.DocumentManagement.Business
 			{
 				bool	doActivateStamps = true;
 				// Each subscriber is called in order, and the first false leaves stamps inactive
-				// without calling the remaining subscribers.
+				// without calling the remaining subscribers. With no subscriber the stamps are activated.
+				if(OnActivatingStampOnActiveDocument != null)
 				foreach(ToActivateStamp d in OnActivatingStampOnActiveDocument.GetInvocationList())
 				{
 					doActivateStamps = d();

@@ -31,9 +31,11 @@ namespace Sage.DocumentManagement.Business
         public DMDocument.SaveReturnVals Save(string DocuVaultName, int DocID, DMIndexes Idxs)
         {
             //If within inbox realm..
-            ClearDocumentIndexesFromDV(DocuVaultName, DocID);
             if(Idxs != null)
+            {
+                ClearDocumentIndexesFromDV(DocuVaultName, DocID);
                 _CypressAdapter.SetDocumentIndexes(DocuVaultName, DocID, Idxs);
+            }
             return DMDocument.SaveReturnVals.Succeeded;
         }
         public void ClearDocumentIndexesFromDV(string DocuVaultName, int DocID)

@@ -37,11 +37,11 @@ namespace Sage.DocumentManagement.Business {
         public DMDocument.SaveReturnVals Save(string DocuVaultName, int DocID, Sage.DocumentManagement.Common.DMIndexes Idxs) {
             DMDocument.SaveReturnVals retVal = DMDocument.SaveReturnVals.Succeeded;
 
-            DMIndexes DocIdxs = GetIndexesFromDV(DocuVaultName, DocID);
-            _CypressAdapter.ClearAllIndexes(DocuVaultName, DocID, DocIdxs);
-
             if (Idxs != null) 
             {
+                DMIndexes DocIdxs = GetIndexesFromDV(DocuVaultName, DocID);
+                _CypressAdapter.ClearAllIndexes(DocuVaultName, DocID, DocIdxs);
+
                 // if we are saving new indexes, then we need to recompute the title
                 // this is mainly necessary for checkin, for copies, we also need to recompute
                 // the title but that is taken care of already

@@ -798,7 +798,7 @@ namespace Sage.DocumentManagement.UI
 			}
 		}
 
-		private int ConditionIndex()
+		internal int ConditionIndex()
 		{
 			return this.QueryForm.Query.IndexOfCondition(_queryCondition);
 		}

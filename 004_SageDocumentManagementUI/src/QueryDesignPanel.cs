@@ -536,15 +536,19 @@ namespace Sage.DocumentManagement.UI
         }
 
         /// <summary>
-        /// The slot is computed from the condition count; 'as' returns null when that slot holds a
-        /// control that is not a condition, and ValidateQuery treats null as having no line to
+        /// The condition control whose condition stands at the index in the query. Loaded conditions
+        /// follow the four fixed controls and added ones come first, so the control is found by its
+        /// condition. Null when there is none, which ValidateQuery treats as having no line to
         /// highlight.
         /// </summary>
         private QueryConditionControl GetQueryConditionControl(int index)
         {
-            // last innerChild is AddConditionLink control, skip it
-            int controlIndex = _parentForm.Query.NumConditions() - index + 1;
-            return panelConditions.Controls[controlIndex] as QueryConditionControl;
+            foreach (Control control in panelConditions.Controls)
+            {
+                if (control.GetType() == typeof(QueryConditionControl) && ((QueryConditionControl)control).ConditionIndex() == index)
+                    return (QueryConditionControl)control;
+            }
+            return null;
         }
 
         internal bool ValidateQuery()
