@@ -24,11 +24,9 @@ namespace Sage.DocumentManagement.Common
 		/// <returns>The BMP data.</returns>
 		public static byte[] ConvertBitmap2GDI(byte[] bitmapData)
 		{
-			Bitmap bitmap;
-			using (MemoryStream stream = new MemoryStream(bitmapData))
-			{
-				bitmap = new Bitmap(stream);
-			}
+			// GDI+ reads the image from its stream while the bitmap lives, so the stream stays open until then
+			MemoryStream stream = new MemoryStream(bitmapData);
+			Bitmap bitmap = new Bitmap(stream);
 
 			IntPtr hdc, hdcmem;
 			IntPtr temp;
@@ -97,19 +95,23 @@ namespace Sage.DocumentManagement.Common
 				hdc,
 				// The output buffer
 				0); // Output format
+			WindowGDI32.DeleteObject(hbitmap);
       
 			if (iBits == 0) 
 			{ 
 				Marshal.FreeHGlobal(hdc);
 				WindowGDI32.DeleteDC(hdcmem);
+				return null;
 			}
       
 			WindowGDI32.DeleteDC(hdcmem);
 			// Allocate and copy result into a managed byte array
 			byte[] gdiBitmap = new byte[iSize];
 			Marshal.Copy(hdc,gdiBitmap,0,iSize);
+			Marshal.FreeHGlobal(hdc);
 
 			bitmap.Dispose();
+			stream.Close();
 
 			return gdiBitmap;
 		}

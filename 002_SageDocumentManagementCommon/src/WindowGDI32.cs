@@ -57,5 +57,8 @@ namespace Sage.DocumentManagement.Common
 
 		[DllImport("gdi32")]
 		public static extern int DeleteDC(IntPtr hdc);   
+
+		[DllImport("gdi32")]
+		public static extern int DeleteObject(IntPtr hObject);
 	}
 }

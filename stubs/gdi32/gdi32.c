@@ -1,4 +1,4 @@
-/* Stand-in for Windows' gdi32 (the graphics device interface), which this machine lacks: the four calls that
+/* Stand-in for Windows' gdi32 (the graphics device interface), which this machine lacks: the five calls that
  * Sage.DocumentManagement.Common's WindowGDI32 declares, joined to that assembly alone by the Mono dllmap
  * Sage.DocumentManagement.Common.dll.config beside it. There is no display device: a DC is a token.
  * Under Mono Bitmap.GetHbitmap hands back a libgdiplus bitmap; GetDIBits reads its size and pixels through
@@ -16,6 +16,7 @@ typedef struct {
 extern int GdipGetImageWidth(void *image, uint32_t *width);
 extern int GdipGetImageHeight(void *image, uint32_t *height);
 extern int GdipBitmapGetPixel(void *bitmap, int x, int y, uint32_t *argb);
+extern int GdipDisposeImage(void *image);
 
 static int display;
 
@@ -32,6 +33,12 @@ void *CreateCompatibleDC(void *hdc)
 int DeleteDC(void *hdc)
 {
 	return 1;
+}
+
+/* Only bitmaps: the libgdiplus copy that Bitmap.GetHbitmap made. */
+int DeleteObject(void *hObject)
+{
+	return GdipDisposeImage(hObject) == 0;
 }
 
 /* Only 24-bit RGB DIBs. With no bits, fills in biSizeImage; else copies scan lines from uStartScan
