@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Specialized;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Xml;
 using Sage.DocumentManagement.Business;
@@ -214,6 +216,29 @@ namespace DocumentManagement.Tests
                 XmlDocument items = Vault(root);
                 Assert.Equal("number", DateReceivedType(items, "document", 1));
                 Assert.Equal("date", DateReceivedType(items, "document", 2));
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void AQueryTheDocuVaultRefusesEndsTheRunWithItsError()
+        {
+            string root = NewRoot();
+            try
+            {
+                // a document type with an inch mark, which ends the query's string early
+                COMException error = Assert.Throws<COMException>(() => ReIndex(root, 1000, null, updater =>
+                    {
+                        updater.StartDate = new DateTime(2024, 3, 1);
+                        updater.EndDate = new DateTime(2024, 3, 2);
+                        updater.DocTypesToReIndex = new StringCollection { "12\" Drawings" };
+                    },
+                    "document 1 2024-03-01T09:10:00 TS_General"));
+
+                Assert.Contains("Query syntax error", error.Message);
             }
             finally
             {

@@ -72,12 +72,12 @@ namespace Sage.DocumentManagement.Tools.DMIndexUpdater
 		/// Set by OnConsoleCancel, which Windows runs on its own thread rather than the thread
 		/// doing the work.
 		/// </summary>
-		private static bool						_consoleCancelled;
+		private static volatile bool				_consoleCancelled;
 		/// <summary>
 		/// Stays true while OnConsoleCancel waits for the y/n answer, so CheckForCancel can wait
 		/// for the answer instead of reading a stale _consoleCancelled.
 		/// </summary>
-		private static bool						_waitingForResponse;
+		private static volatile bool				_waitingForResponse;
 
 		public static readonly String			MsgAppTitle		= "DMIndexUpdater";
 
@@ -214,6 +214,8 @@ namespace Sage.DocumentManagement.Tools.DMIndexUpdater
 							// The same day is re-run one hour at a time.
 							ProcessDocumentsHourly(incrementedStartDate);
 						}
+						else
+							throw;
 					}
 
 					// The day counts as one progress unit whether or not it had to be split.
@@ -230,11 +232,14 @@ namespace Sage.DocumentManagement.Tools.DMIndexUpdater
 			}
 			catch (System.Runtime.InteropServices.COMException COMEx)
 			{
-				// In console mode this error is not printed.
+				// Any other error, and this one in console mode, goes on to Program.Main, which
+				// reports it.
 				if (_showUI && (COMEx.ErrorCode == _exceptionNumberCypressMaxDocHits))
 				{
 					DisplayMessage(_showUI, null, COMEx.Message, MsgAppTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				}
+				else
+					throw;
 			}
 		}
 
@@ -575,6 +580,8 @@ namespace Sage.DocumentManagement.Tools.DMIndexUpdater
 						// The minute is re-run one second at a time.
 						ProcessDocumentsBySecond(dtMinute);
 					}
+					else
+						throw;
 				}
 				dtMinute				= dtMinute.AddMinutes(1.0);
 			}
@@ -602,6 +609,8 @@ namespace Sage.DocumentManagement.Tools.DMIndexUpdater
 						// The hour is re-run one minute at a time.
 						ProcessDocumentsByMinute(dtHourly);
 					}
+					else
+						throw;
 				}
 				dtHourly				= dtHourly.AddHours(1.0);
 			}
