@@ -88,6 +88,12 @@ namespace DocumentManagement.Tests
         private readonly RemoteHost _workstation;
     }
 
+    /// <summary>Takes the response to a posted message.</summary>
+    public class ResponseSink : MarshalByRefObject, IPostMessageReturn
+    {
+        public string MessageResponse { get; set; }
+    }
+
     [CollectionDefinition("ServiceHost")]
     public class ServiceHostCollection : ICollectionFixture<ServiceHostFixture>
     {
@@ -103,12 +109,15 @@ namespace DocumentManagement.Tests
                 "pipe://" + Dns.GetHostName() + "/" + SharedConstants.ServerPipeName + "/" + objectUri);
         }
 
-        private static string Handshake(string machine, string type)
+        private static string Handshake(string machine, string type, IPostMessageReturn postedTo = null)
         {
             MessageTypeDescriptor request = new MessageTypeDescriptor(Constants.HandshakeMessageId);
             request[SharedConstants.OriginatorMachineNameParamName] = machine;
             request[Constants.HandshakeTypeParamName] = type;
-            return ServerPipe("ServerModeLocalMessageBoard.rem").SendMessage(request.Xml, null);
+            if (postedTo == null)
+                return ServerPipe("ServerModeLocalMessageBoard.rem").SendMessage(request.Xml, null);
+            ServerPipe("ServerModeLocalMessageBoard.rem").PostMessage(request.Xml, null, postedTo);
+            return null;
         }
 
         private static string WithReturnAddress(string machine, string innerXml)
@@ -142,6 +151,14 @@ namespace DocumentManagement.Tests
 
             Handshake("WS-HELLO", Constants.GoodbyeHandshakeTypeParamValue);
             Assert.DoesNotContain("WS-HELLO", Controller.ConnectedWorkstations);
+
+            // a posted hello is answered through the sink it names
+            ResponseSink sink = new ResponseSink();
+            Handshake("WS-POST", Constants.HelloHandshakeTypeParamValue, sink);
+            for (int wait = 0; sink.MessageResponse == null && wait < 100; wait++)
+                Thread.Sleep(100);
+            Handshake("WS-POST", Constants.GoodbyeHandshakeTypeParamValue);
+            Assert.Equal(1, new MessageResponseCollection(sink.MessageResponse).SuccessCount);
         }
 
         [Fact]

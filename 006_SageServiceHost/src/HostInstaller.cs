@@ -97,6 +97,7 @@ namespace Sage.ServiceHost
 			catch (Exception ex)
 			{
 				Context.LogMessage(String.Format(System.Globalization.CultureInfo.InvariantCulture, "An exception occurred during installation:\n\n{0}", new object[]{ex.ToString()}));
+				throw;
 			}
 			finally
 			{

@@ -161,7 +161,9 @@ namespace Sage.ServiceHost
       }
       else if (IsHandshakeMessage(reader))
       {
-        HandleHandshakeMessage(reader, argument);
+        string response = HandleHandshakeMessage(reader, argument);
+        if (messageResponseSink != null)
+          messageResponseSink.MessageResponse = response;
       }
       else
       {
